@@ -139,7 +139,7 @@ namespace EvbeNix.Engine
               totalProcessed -= startPos;
               fs.Write(msg, 0, endPos);
 
-              if (startPos < length)
+              if (startPos <= length)
               {
                 fs.Write(msg, startPos, length - startPos);
 

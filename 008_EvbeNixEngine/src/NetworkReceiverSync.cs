@@ -32,6 +32,8 @@ namespace EvbeNix.Engine
 		/// </summary>
 		private const int MAX_HEADER_SIZE = 65536;
 		
+		private static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
+
 		private const string CODE_OK = "200 OK";
 		private const string CODE_REDIRECT = "302 Found";
 		
@@ -294,9 +296,9 @@ namespace EvbeNix.Engine
 				if(bytesReceived == 0)
 					throw new SocketException((int)SocketError.ConnectionReset);
 
-				// ASCII decoding yields one char per byte, so char offsets below match byte
-				// offsets.
-				headerString.Append(Encoding.ASCII.GetString(headerBytes,0,bytesReceived));
+				// Latin-1 decoding yields one char per byte and gives each byte back unchanged, so
+				// char offsets below match byte offsets and audio after the header stays intact.
+				headerString.Append(Latin1.GetString(headerBytes,0,bytesReceived));
 
 				// The limit is checked only after it is exceeded, so a header ending inside the
 				// last chunk is still accepted.
@@ -321,7 +323,7 @@ namespace EvbeNix.Engine
 				// now pull the bytes following carriage returns, and put them in packet 0
 				if(carriageIndex != -1 && carriageIndex != messageReceived.Length - 4)
 				{
-					b.FillBucket(new Packet(0, metaInterval, Encoding.ASCII.GetBytes(messageReceived.ToCharArray(), carriageIndex + 4, headerString.Length - carriageIndex - 4)));
+					b.FillBucket(new Packet(0, metaInterval, Latin1.GetBytes(messageReceived.ToCharArray(), carriageIndex + 4, headerString.Length - carriageIndex - 4)));
 				}
 			}
 		}	// end NegotiateTransfer()

@@ -4,7 +4,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.IO;
-using Quadelix.Devices;
 using Quadelix.Errors;
 namespace Quadelix
 {
@@ -17,20 +16,23 @@ namespace Quadelix
             {
                 Assembly thisAssem = Assembly.GetExecutingAssembly();
 
-                string appPath = thisAssem.CodeBase;
-                string folderPath = Path.GetDirectoryName(appPath);
-                // CodeBase is a file URI; dropping the first six characters of its directory
-                // removes the "file:" scheme prefix and a slash left after GetDirectoryName.
-                return folderPath.Substring(6, folderPath.Length - 6);
+                string appPath = new Uri(thisAssem.CodeBase).LocalPath;
+                // CodeBase is a file URI; its local path's folder ends with a separator, so that
+                // callers can append a file name with or without one of their own.
+                return Path.GetDirectoryName(appPath) + Path.DirectorySeparatorChar;
             }
         }
         /// <summary>
-        /// Retrieve the last IPv4 address listed for the local host
+        /// The LocalNetworkAddress setting when it is set, else the last IPv4 address listed for
+        /// the local host
         /// </summary>
         public static string LocalNetworkAddress
         {
             get
             {
+                if (Properties.Settings.Default.LocalNetworkAddress.Length > 0)
+                    return Properties.Settings.Default.LocalNetworkAddress;
+
                 // Stays null when the host has no IPv4 address or the lookup fails; callers
                 // parsing the result then fail.
                 string sIp = null;

@@ -7,11 +7,10 @@ using System.Data.SqlClient;
 using System.Xml.XPath;
 using System.Collections.Generic;
 using Quadelix.Communication;
-using Quadelix.Data;
-using Quadelix.Parsing;
 using Quadelix.Errors;
 using Quadelix.Commands;
 using Quadelix.Devices;
+using Quadelix.Devices.Streams;
 
 namespace Quadelix
 {
@@ -296,7 +295,7 @@ namespace Quadelix
                     }
                     mg.AdHocXml.MakeActiveNode("//Command");
                     //now chuck in local data
-                    P.Settings.GetXmlSettingList(ref mg);
+                    P.Configuration.GetXmlConfigList(ref mg);
                     mg.SendMessage(true);
                 }
             }

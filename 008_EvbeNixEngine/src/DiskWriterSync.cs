@@ -15,8 +15,6 @@ namespace EvbeNix.Engine
     public event StreamEventHandler StreamEvent;
     private Stream fs = null;
     private SyncBucket b;
-    private int metaInterval;
-    private int totalProcessed;
     private string prevTitle;
     private string destination;
     private string stationName = null;
@@ -76,9 +74,7 @@ namespace EvbeNix.Engine
       try
       {
         Packet p = null;
-        int length = 0, startPos = 0, endPos = 0;
-        // Starting at -1 makes the first packet always reset the metadata state.
-        int seqNo = -1;
+        MetaDataStripper stripper = new MetaDataStripper();
 
         while (b.IsValid)
         {
@@ -92,81 +88,15 @@ namespace EvbeNix.Engine
           else
           {
             Trace.WriteLine(DateTime.Now.ToLongTimeString() + " DW\tPacket Received\t" + DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture));
-            byte[] msg = p.GetData();
-            length = msg.Length;
-
-            // A new sequence number restarts the byte count with that packet's interval.
-            if (p.SequenceNumber != seqNo)
+            string metadata;
+            if (!stripper.Strip(p, fs, out metadata))
             {
-              Trace.WriteLine(DateTime.Now.ToLongTimeString() + " DW\tSequence # Changed\t" + DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture));
-              seqNo = p.SequenceNumber;
-              metaInterval = p.MetaInterval;
-              startPos = 0;
-              endPos = 0;
-              totalProcessed = 0;
+              Trace.WriteLine(DateTime.Now.ToLongTimeString() + " DW\tMetadata offset out of range\t" + DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture));
+              b.IsValid = false;
+              break;
             }
-            // After every metaInterval audio bytes comes one length byte, then length * 16 bytes
-            // of text. Example: interval 8192 and 4096-byte packets; the third packet makes the
-            // total 12288, extra is 4096, so the length byte is msg[0]; with value 2 the text is
-            // msg[1..32] and audio resumes at 33.
-            if (metaInterval > 0)
-            {
-              totalProcessed += length;
-              if (totalProcessed > metaInterval)
-              {
-                // figure out actual no. of bytes to write and cut off
-                int extra = totalProcessed - metaInterval;
-                endPos = msg.Length - extra;
-
-                // The length byte must lie inside this packet; otherwise recording stops rather
-                // than writing misaligned audio.
-                if (endPos < 0 || endPos >= length)
-                {
-                  Trace.WriteLine(DateTime.Now.ToLongTimeString() + " DW\tMetadata offset out of range\t" + DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture));
-                  b.IsValid = false;
-                  break;
-                }
-
-                // get meta length byte
-                int metaLen = msg[endPos];
-                // calc. start position for subsequent data
-                startPos = endPos + (metaLen << 4) + 1;
-                totalProcessed = length;
-              }
-
-              // From here totalProcessed counts only audio past the last metadata block, 4063 in
-              // the example above.
-              totalProcessed -= startPos;
-              fs.Write(msg, 0, endPos);
-
-              if (startPos <= length)
-              {
-                fs.Write(msg, startPos, length - startPos);
-
-                // A length byte of zero means no text to parse.
-                if (startPos > endPos + 1)
-                {
-                  ProcessMetaData(Encoding.ASCII.GetString(msg, endPos + 1, startPos - endPos - 1));
-                }
-
-                startPos = 0;
-                endPos = 0;
-
-              }
-              else
-              {
-                // The metadata block runs past this packet; the bytes still to skip become the
-                // start offset of the next packet.
-                startPos -= length;
-                endPos = 0;
-                totalProcessed = 0;
-              }
-            }
-            else
-            {
-              // An interval of zero means no inline metadata, so packets are written whole.
-              fs.Write(msg, 0, msg.Length);
-            }
+            if (metadata != null)
+              ProcessMetaData(metadata);
           }
         }
       }

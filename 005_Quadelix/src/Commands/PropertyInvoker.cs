@@ -4,7 +4,7 @@ using System.Xml;
 using Quadelix.Communication;
 namespace Quadelix.Commands
 {
-    public class PropertyInvoker:Invoker, IInvoker
+    public class PropertyInvoker<commandType>:Invoker, IInvoker<commandType>
     {
         PropertyInfo _PropertyInfo;
 
@@ -34,29 +34,9 @@ namespace Quadelix.Commands
             Property = type.GetProperty(InvokerName);
         }
 
-        public void Invoke(ref Devices.PlayerManager pm)
+        public void Invoke(ref commandType commandObject)
         {
-            Property.SetValue(pm, Convert.ChangeType(Parameters[0], Property.PropertyType), null);
-        }
-
-        public void Invoke(ref Devices.ControlManager cm)
-        {
-            Property.SetValue(cm, Convert.ChangeType(Parameters[0], Property.PropertyType), null);
-        }
-
-        public void Invoke(ref Devices.MusicServer ms)
-        {
-            Property.SetValue(ms, Convert.ChangeType(Parameters[0], Property.PropertyType), null);
-        }
-
-        public void Invoke(ref Devices.Player p)
-        {
-            Property.SetValue(p, Convert.ChangeType(Parameters[0], Property.PropertyType), null);
-        }
-
-        public void Invoke(ref object o)
-        {
-            Property.SetValue(o, Convert.ChangeType(Parameters[0], Property.PropertyType), null);
+            Property.SetValue(commandObject, Convert.ChangeType(Parameters[0], Property.PropertyType), null);
         }
     }
 }

@@ -32,7 +32,7 @@ namespace Quadelix.Communication
 
         }
         /// <summary>
-        /// Sends the ASCII bytes to the broadcast address, split into several datagrams when
+        /// Sends the ASCII bytes to the BroadcastAddress setting, split into several datagrams when
         /// manageBuffer allows.
         /// </summary>
         public static void BroadCast(string message, int port, bool manageBuffer, bool enableMonitoring)
@@ -43,7 +43,7 @@ namespace Quadelix.Communication
             // Non-ASCII characters are replaced during encoding, so byte offsets equal string
             // offsets.
             byte[] sendbuf = Encoding.ASCII.GetBytes(message);
-            IPEndPoint targetSocket = new IPEndPoint(IPAddress.Broadcast, port);
+            IPEndPoint targetSocket = new IPEndPoint(IPAddress.Parse(Settings.Default.BroadcastAddress), port);
             int currentBufferLoc = 0;
             if ((sendbuf.Length > udpClient.SendBufferSize) && (!manageBuffer))
             {

@@ -29,7 +29,7 @@ namespace Quadelix.Library
         public string Search(string searchVariable, string searchType)
         {
             XslCompiledTransform xslt = new XslCompiledTransform();
-            XmlTextReader xr = new XmlTextReader(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quadelix.Classes.Xml.RadioSearch.xslt"));
+            XmlTextReader xr = new XmlTextReader(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quadelix.Xml.RadioSearch.xslt"));
 
             xslt.Load(xr);
             StringWriter sr = new StringWriter();

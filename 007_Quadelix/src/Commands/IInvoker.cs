@@ -3,11 +3,8 @@ using Quadelix.Communication;
 using Quadelix.Errors;
 using Quadelix.Devices.Streams;
 using Quadelix.Library;
-using Quadelix.Overridable;
 using System.Net.Sockets;
 using Quadelix.Devices;
-using Quadelix.Events;
-using Quadelix.Userables.Logging;
 
 namespace Quadelix.Commands
 {

@@ -1,10 +1,7 @@
 using System.Net;
 using System.Net.Sockets;
-using Quadelix.Events;
 using Quadelix.Communication;
 using Quadelix.Errors;
-using Quadelix.Controls;
-using Quadelix.Userables.Logging;
 
 namespace Quadelix.Devices
 {

@@ -1,6 +1,5 @@
 using System;
 using Quadelix.Devices.Streams;
-using Justeport;
 
 namespace Quadelix.Devices {
 	public class ExStreamer : Player{

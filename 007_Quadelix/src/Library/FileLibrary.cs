@@ -6,6 +6,7 @@ using System.Xml.Xsl;
 using Quadelix.Errors;
 using System.Xml.Serialization;
 using System.Reflection;
+using Quadelix.Library.FileSystem;
 
 namespace Quadelix.Library
 {
@@ -29,6 +30,7 @@ namespace Quadelix.Library
         public FileLibrary()
         {
             Loader = new FileLibraryLoader();
+            LibraryName = Loader.LibraryFile;
             MusicLibrary = Loader.GetLibrary(false);
             Monitor.Enable();
         }        
@@ -134,6 +136,10 @@ namespace Quadelix.Library
         {
             FileLibraryLoader loader = new FileLibraryLoader();
             MusicLibrary = loader.GetLibrary(true);
+            // The music folder may have changed, so the watcher starts again on it.
+            _Monitor.Dispose();
+            _Monitor = new FileMonitor();
+            _Monitor.Enable();
         }
 
         public override void Dispose()

@@ -97,7 +97,7 @@ namespace Quadelix.Library
             // A cache that cannot be read is deleted so the next load scans the folder again.
             ErrorLog.WriteToLog(ex);
             File.Delete(musicFile);            
-            LoadTracks();
+            tracks = LoadTracks();
           }
         }
         catch (Exception ex)
@@ -107,7 +107,7 @@ namespace Quadelix.Library
           {
             sr.Close();
             File.Delete(musicFile);
-            LoadTracks();
+            tracks = LoadTracks();
           }
           catch
           {
@@ -125,7 +125,7 @@ namespace Quadelix.Library
         // Tracks are serialised to a file so DataSet.ReadXml can load them as a table for sorting.
         XmlSerializer trackSerializer = new XmlSerializer(typeof(TrackCollection));
 
-        FileInfo outFile = new FileInfo("c:\\xmlFile.xml");
+        FileInfo outFile = new FileInfo(Applocator.AppPath + "xmlFile.xml");
         if (outFile.Exists)
           outFile.Delete();
 

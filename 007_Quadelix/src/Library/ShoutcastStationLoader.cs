@@ -80,7 +80,7 @@ namespace Quadelix.Library
                     stationItem = new RadioStation();
                     stationItem.Name = sStationName;
                     stationItem.Search = Loader.GetSearchID(sStationName.ToUpper());
-                    stationItem.SourceURL = String.Format(@"http://www.shoutcast.com/sbin/shoutcast-playlist.pls?rn={0}&file=filename.pls", station.Attributes["id"].Value);
+                    stationItem.SourceURL = String.Format(Quadelix.Properties.Settings.Default.StationPlaylist, station.Attributes["id"].Value);
                     collection.Stations.Add(stationItem);
                   }
                   if (collection.Genres.Find(find.Find) != null)

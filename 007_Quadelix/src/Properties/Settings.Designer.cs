@@ -12,5 +12,32 @@ namespace Quadelix.Properties {
                 return defaultInstance;
             }
         }
+            
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string LocalNetworkAddress {
+            get {
+                return ((string)(this["LocalNetworkAddress"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("255.255.255.255")]
+        public string BroadcastAddress {
+            get {
+                return ((string)(this["BroadcastAddress"]));
+            }
+        }
+            
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://www.shoutcast.com/sbin/shoutcast-playlist.pls?rn={0}&file=filename.pls")]
+        public string StationPlaylist {
+            get {
+                return ((string)(this["StationPlaylist"]));
+            }
+        }
     }
 }

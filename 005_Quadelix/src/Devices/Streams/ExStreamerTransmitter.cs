@@ -23,13 +23,30 @@ namespace Quadelix.Devices.Streams
 		}
 
 
-		public void Start(FeedStream streamSource, System.Net.IPAddress ipAddress)
+		public ExStreamerTransmitter(System.Net.IPAddress ipAddress) : base(ipAddress)
+		{
+		}
+
+		public void Start(FeedStream streamSource)
 		{
 			//Don't open the port until we want to start streaming, that way we decrease the chance of an old stream becoming jammed onto our new stream. 
-			if (BinarySender == null || BinarySender.IsClosed) BinarySender = new TcpBinarySender(ipAddress, Quadelix.Devices.DevicePort.ExStreamerTCP);
+			if (BinarySender == null || BinarySender.IsClosed) BinarySender = new TcpBinarySender(TargetIPAddress, DevicePort.ExStreamerTCP);
 			StreamSource = streamSource;
-			TargetIPAddress = ipAddress;
 			Resume();
+		}
+
+		/// <summary>
+		/// Settings go to the device as hardware commands.
+		/// </summary>
+		public void ChangeSetting(string itemName, string itemValue)
+		{
+			ExStreamerHardware.SendHWCommand(itemName, itemValue, TargetIPAddress);
+		}
+
+		public void Close()
+		{
+			Stop();
+			if (_PlayingThread != null) _PlayingThread.Join(100);
 		}
 		public void Pause()
 		{
@@ -88,7 +105,7 @@ namespace Quadelix.Devices.Streams
 
 				bool notifySubscribers = (this.OnSourcePlayedEvent != null);
 
-				if (BinarySender == null || BinarySender.IsClosed) BinarySender = new TcpBinarySender(TargetIPAddress, Quadelix.Devices.DevicePort.ExStreamerTCP);
+				if (BinarySender == null || BinarySender.IsClosed) BinarySender = new TcpBinarySender(TargetIPAddress, DevicePort.ExStreamerTCP);
 				// Data is pulled in 20480-byte requests; an empty array means the source is
 				// finished.
 				byte[] data = StreamSource(20480, currentThread);
@@ -99,15 +116,19 @@ namespace Quadelix.Devices.Streams
 				ExStreamerHardware.SendHWCommand("Start", "", TargetIPAddress);
 				while (DeviceState == DeviceState.Playing && data.Length != 0 && currentThread == LatestThread)
 				{
-					if (BinarySender == null || BinarySender.IsClosed) BinarySender = new TcpBinarySender(TargetIPAddress, Quadelix.Devices.DevicePort.ExStreamerTCP);
+					if (BinarySender == null || BinarySender.IsClosed) BinarySender = new TcpBinarySender(TargetIPAddress, DevicePort.ExStreamerTCP);
 
 					BinarySender.Send(data);
 					data = StreamSource(20480, currentThread);
 					// Fires only when this thread's source ran dry, not when a newer thread took
-					// over.
-					if (notifySubscribers && data.Length == 0 && currentThread == LatestThread) OnSourcePlayedEvent(this, EventArgs.Empty);
+					// over. The handler loads the next track, which this loop then sends on.
+					if (notifySubscribers && data.Length == 0 && currentThread == LatestThread)
+					{
+						OnSourcePlayedEvent(this, EventArgs.Empty);
+						data = StreamSource(20480, currentThread);
+					}
 				}
-				/*If we got to here then there is no more data to stream for *that* source*/
+				/*If we got to here then the queue has ended, or playing stopped or moved on*/
 
 
 			}

@@ -1,5 +1,4 @@
 using System;
-using Quadelix.Events;
 using Quadelix.Errors;
 using Quadelix.Devices.Streams;
 using System.Net;

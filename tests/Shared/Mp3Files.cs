@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text;
 
 namespace Quadelix.Tests
 {
@@ -25,6 +26,29 @@ namespace Quadelix.Tests
 		public static string WriteSilent(string path, int frames)
 		{
 			File.WriteAllBytes(path, SilentFrames(frames));
+			return path;
+		}
+
+		/// <summary>An ID3v2.3 tag with title, artist, album and track number, then the frames.</summary>
+		public static string WriteTagged(string path, string title, string artist, string album, int track, int frames = 20)
+		{
+			MemoryStream tagFrames = new MemoryStream();
+			string[,] fields = { { "TIT2", title }, { "TPE1", artist }, { "TALB", album }, { "TRCK", track.ToString() } };
+			for (int i = 0; i < fields.GetLength(0); i++)
+			{
+				byte[] text = Encoding.GetEncoding(28591).GetBytes(fields[i, 1]);
+				tagFrames.Write(Encoding.ASCII.GetBytes(fields[i, 0]), 0, 4);
+				tagFrames.Write(new byte[] { 0, 0, (byte)((text.Length + 1) >> 8), (byte)(text.Length + 1), 0, 0, 0 }, 0, 7);
+				tagFrames.Write(text, 0, text.Length);
+			}
+			int size = (int)tagFrames.Length;
+			using (FileStream file = File.Create(path))
+			{
+				file.Write(new byte[] { (byte)'I', (byte)'D', (byte)'3', 3, 0, 0, 0, 0, (byte)(size >> 7), (byte)(size & 0x7F) }, 0, 10);
+				tagFrames.WriteTo(file);
+				byte[] audio = SilentFrames(frames);
+				file.Write(audio, 0, audio.Length);
+			}
 			return path;
 		}
 	}

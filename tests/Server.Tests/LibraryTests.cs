@@ -1,0 +1,128 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Xml;
+using Xunit;
+
+namespace Quadelix.Tests
+{
+	[Collection("Server")]
+	public class LibraryTests
+	{
+		static string MusicFolder()
+		{
+			string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "music-" + Guid.NewGuid().ToString("N"))).FullName;
+			Directory.CreateDirectory(Path.Combine(folder, "Rock", "Arrival"));
+			Mp3Files.WriteTagged(Path.Combine(folder, "Rock", "Arrival", "01.mp3"), "Alpha Song", "Aardvark Band", "Arrival", 1);
+			Mp3Files.WriteTagged(Path.Combine(folder, "Rock", "Arrival", "02.mp3"), "Another Way", "Aardvark Band", "Arrival", 2);
+			Mp3Files.WriteTagged(Path.Combine(folder, "Blue Sky.mp3"), "Blue Sky", "Beta Group", "Autumn Days", 1);
+			return folder;
+		}
+
+		static XmlDocument SavedLibrary()
+		{
+			return ManagerTests.Load(File.ReadAllText(Server.AppPath + "musiclibrary.xml"));
+		}
+
+		static string Search(FakeController controller, string letter, string sortType)
+		{
+			controller.Clear();
+			controller.Send(FakeController.Command("Search", "Query", letter, "SortType", sortType));
+			return controller.WaitFor(m => m.Contains("Action=\"Search\""));
+		}
+
+		static void WaitUntil(Func<bool> condition)
+		{
+			for (DateTime end = DateTime.Now.AddSeconds(20); !condition() && DateTime.Now < end; )
+				Thread.Sleep(100);
+			Assert.True(condition());
+		}
+
+		[Fact]
+		public void LibraryIsBuiltFromTheTagsSavedAndLoadedAtTheNextStart()
+		{
+			string folder = MusicFolder();
+			using (Server server = new Server(musicFolder: folder))
+			{
+				XmlDocument library = SavedLibrary();
+				XmlElement track = (XmlElement)library.SelectSingleNode("/Artists/Artist[@Name='Aardvark Band']/Album[@Name='Arrival']/Track[@Name='Another Way']");
+				Assert.Equal(Path.Combine(folder, "Rock", "Arrival", "02.mp3"), track.GetAttribute("SourceURL"));
+				Assert.Equal("2", track.GetAttribute("Id"));
+				Assert.Equal(3, library.SelectNodes("//Track").Count);
+
+				// Loaded from the saved file, not the folder: a file gone meanwhile is still listed.
+				File.Delete(Path.Combine(folder, "Blue Sky.mp3"));
+				server.Restart();
+				Assert.Equal(3, SavedLibrary().SelectNodes("//Track").Count);
+			}
+		}
+
+		[Fact]
+		public void SearchByEachTypeSendsTheMatchingTree()
+		{
+			using (new Server(musicFolder: MusicFolder()))
+			using (FakeController controller = new FakeController("127.0.0.24"))
+			{
+				controller.Announce();
+
+				XmlDocument artists = ManagerTests.Load(Search(controller, "A", "Artist"));
+				Assert.Equal("true", artists.SelectSingleNode("/*/Command[@Action='Search']/@AddHocUsed").Value);
+				Assert.Equal(new[] { "Alpha Song", "Another Way" },
+					artists.SelectNodes("/*/Command/Artist[@Name='Aardvark Band']/Album[@Name='Arrival']/Track/@Name").Cast<XmlNode>().Select(n => n.Value).ToArray());
+				Assert.NotEmpty(artists.SelectSingleNode("//Track/@SourceURL").Value);
+
+				XmlDocument albums = ManagerTests.Load(Search(controller, "A", "Album"));
+				Assert.Equal(new[] { "Arrival", "Autumn Days" }, albums.SelectNodes("/*/Command/Album/@Name").Cast<XmlNode>().Select(n => n.Value).ToArray());
+
+				XmlDocument tracks = ManagerTests.Load(Search(controller, "B", "Track"));
+				Assert.Equal("Blue Sky", tracks.SelectSingleNode("/*/Command/Track/@Name").Value);
+				Assert.Single(tracks.SelectNodes("//Track"));
+
+				XmlDocument genres = ManagerTests.Load(Search(controller, "R", "Genre"));
+				Assert.Equal("Rock", genres.SelectSingleNode("/*/Command/Genre/@Name").Value);
+				Assert.Equal("Loopback Rock", genres.SelectSingleNode("/*/Command/Genre/Station/@Name").Value);
+			}
+		}
+
+		[Fact]
+		public void AddedAndDeletedFilesChangeTheLibraryAndItsFile()
+		{
+			string folder = MusicFolder();
+			using (new Server(musicFolder: folder))
+			{
+				Mp3Files.WriteTagged(Path.Combine(folder, "Rock", "Delta Dawn.mp3"), "Delta Dawn", "Delta Crew", "Dusk", 1);
+				File.Delete(Path.Combine(folder, "Blue Sky.mp3"));
+
+				WaitUntil(() => SavedLibrary().SelectSingleNode("//Artist[@Name='Delta Crew']/Album[@Name='Dusk']/Track[@Name='Delta Dawn']") != null);
+				Assert.Null(SavedLibrary().SelectSingleNode("//Artist[@Name='Beta Group']"));
+				Assert.Equal(3, SavedLibrary().SelectNodes("//Track").Count);
+			}
+		}
+
+		[Fact]
+		public void UpdateMusicServerStoresTheSettingsAndRebuildsFromTheNewFolder()
+		{
+			using (Server server = new Server())
+			using (FakeController controller = new FakeController("127.0.0.25"))
+			{
+				string folder = MusicFolder();
+				controller.Send(FakeController.Command("UpdateMusicServer", "MusicFolder", folder, "MinBitRate", "100", "MinListeners", "10"));
+				WaitUntil(() => File.Exists(Server.AppPath + "musiclibrary.xml") && SavedLibrary().SelectNodes("//Track").Count == 3);
+				XmlElement configuration = ManagerTests.Load(server.Configuration).DocumentElement;
+				Assert.Equal(folder, configuration.GetAttribute("MusicLibrary"));
+				Assert.Equal("100", configuration.GetAttribute("MinBitRate"));
+				Assert.Equal("10", configuration.GetAttribute("MinListeners"));
+
+				// The new folder is the one watched.
+				Mp3Files.WriteTagged(Path.Combine(folder, "Delta Dawn.mp3"), "Delta Dawn", "Delta Crew", "Dusk", 1);
+				WaitUntil(() => SavedLibrary().SelectSingleNode("//Track[@Name='Delta Dawn']") != null);
+
+				// A changed tag is not a created or deleted file; RebuildLibrary reads the folder again.
+				Mp3Files.WriteTagged(Path.Combine(folder, "Blue Sky.mp3"), "Blue Moon", "Beta Group", "Autumn Days", 1);
+				controller.Send(FakeController.Command("RebuildLibrary"));
+				WaitUntil(() => SavedLibrary().SelectSingleNode("//Track[@Name='Blue Moon']") != null);
+			}
+		}
+	}
+}

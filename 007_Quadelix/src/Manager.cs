@@ -27,6 +27,11 @@ namespace Quadelix
         private const string SERVER = "SERVER";
 
         /// <summary>
+        /// The controllers read a player's state as its number in this list
+        /// </summary>
+        private static readonly string[] ControllerStates = { "Disconnected", "Connected", "Playing", "Paused", "Stopped" };
+
+        /// <summary>
         /// Holds the playermanager for this implementation
         /// </summary>
         private PlayerManager _PlayerManager;
@@ -274,11 +279,11 @@ namespace Quadelix
                                   DevicePort.MessageIn,
                                   musicServer.IPString,
                                   SERVER);
-                    mg.Command("Trace");
+                    mg.Command("Status", "true");
                     mg.AdHocXml.AddElement("Player");
                     mg.AdHocXml.AddAttributetoCurrentElement("NetworkAddress", P.IPString);
                     mg.AdHocXml.AddAttributetoCurrentElement("DeviceState", 
-                        P.PlayerState.ToString());
+                        Array.IndexOf(ControllerStates, P.PlayerState.ToString()).ToString());
                     mg.AdHocXml.AddAttributetoCurrentElement("ActiveTrack",
                         P.ActiveTrack.ToString());
                     mg.AdHocXml.AddAttributetoCurrentElement("DeviceName",deviceName);

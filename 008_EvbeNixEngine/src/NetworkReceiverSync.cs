@@ -65,7 +65,7 @@ namespace EvbeNix.Engine
 
 			b = bucket;
 
-			// SetupResourceAndPort replaces resource with the path alone, so the URL as given is
+			// SetupResourceAndPort replaces resource with the path and query, so the URL as given is
 			// kept here.
 			originalSource = resource;			// Save this for later comparison
 		}	// end NetworkReceiver::Constructor
@@ -104,8 +104,8 @@ namespace EvbeNix.Engine
 		//---------------------------------------------------------------------------------
 		public void Connect()
 		{
-			// Parsing runs only once, because afterwards resource holds only the path. If the URL
-			// cannot be parsed, name stays null and IPAddress.Parse below throws
+			// Parsing runs only once, because afterwards resource holds only the path and query.
+			// If the URL cannot be parsed, name stays null and IPAddress.Parse below throws
 			// ArgumentNullException.
 			if(!IsSetup) SetupResourceAndPort();
 
@@ -140,7 +140,7 @@ namespace EvbeNix.Engine
 			socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveTimeout, TIMEOUT);
 			Trace.WriteLine(DateTime.Now.ToLongTimeString() + " NR\tConnected with rec. timeout " + TIMEOUT.ToString(CultureInfo.InvariantCulture) + "\t" + DateTime.Now.ToString(CultureInfo.InvariantCulture));
 
-			// resource is now the path only; name goes into the Host header.
+			// resource is now the path and query; name goes into the Host header.
 			NegotiateTransfer(resource, name);
 			Trace.WriteLine(DateTime.Now.ToLongTimeString() + " NR\tStation: " + stationName + ", bitrate: " + bitRate + "\t" + DateTime.Now.ToString(CultureInfo.InvariantCulture) );
 		}	// end Connect()
@@ -261,7 +261,7 @@ namespace EvbeNix.Engine
 
 				name = tempUri.DnsSafeHost;
 				port = tempUri.Port;
-				resource = tempUri.AbsolutePath;
+				resource = tempUri.PathAndQuery;
 
 				IsSetup = true;
 			}

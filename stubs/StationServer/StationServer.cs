@@ -2,8 +2,8 @@
 // From a small file of stations it serves, on one port:
 //   /sbin/newxml.phtml                       the genre list      <genrelist><genre name/>
 //   /sbin/newxml.phtml?genre=G               a genre's stations  <stationlist><station name id br lc mt/>
-//   /sbin/shoutcast-playlist.pls?rn=ID       a station's playlist, File1 pointing at /stream/ID
-//   /stream/ID                               an ICY stream: an MP3 file played in a loop at the
+//   /sbin/shoutcast-playlist.pls?rn=ID       a station's playlist, File1 pointing at /stream?sid=ID
+//   /stream?sid=ID                           an ICY stream: an MP3 file played in a loop at the
 //                                            station's bit rate, a metadata block every metaint
 //                                            bytes, the title changing on each pass
 using System;
@@ -99,12 +99,12 @@ namespace StationServer
 			{
 				XElement station = FindStation(query["rn"]);
 				IPEndPoint local = (IPEndPoint)listener.LocalEndpoint;
-				Reply(stream, "audio/x-scpls", "[playlist]\r\nNumberOfEntries=1\r\nFile1=http://" + local.Address + ":" + Port + "/stream/" + query["rn"] +
+				Reply(stream, "audio/x-scpls", "[playlist]\r\nNumberOfEntries=1\r\nFile1=http://" + local.Address + ":" + Port + "/stream?sid=" + query["rn"] +
 					"\r\nTitle1=" + (string)station.Attribute("name") + "\r\nLength1=-1\r\nVersion=2\r\n");
 			}
-			else if (path.StartsWith("/stream/") && FindStation(path.Substring(8)) != null)
+			else if (path == "/stream" && FindStation(query.ContainsKey("sid") ? query["sid"] : "") != null)
 			{
-				PlayStation(stream, FindStation(path.Substring(8)), wantsMeta);
+				PlayStation(stream, FindStation(query["sid"]), wantsMeta);
 			}
 			else
 			{

@@ -39,7 +39,7 @@ namespace EvbeNix.Engine.Tests
 
 		string StreamUrl
 		{
-			get { return "http://127.0.0.1:" + server.Port + "/stream/7"; }
+			get { return "http://127.0.0.1:" + server.Port + "/stream?sid=7"; }
 		}
 
 		Thread Receive(NetworkReceiverSync receiver)
@@ -97,7 +97,7 @@ namespace EvbeNix.Engine.Tests
 		public void ReceiverReportsARefusedConnection()
 		{
 			SyncBucket bucket = new SyncBucket();
-			Receive(new NetworkReceiverSync("http://127.0.0.1:" + server.Port + "/stream/99", "Quadelix", bucket, null)).Join(5000);
+			Receive(new NetworkReceiverSync("http://127.0.0.1:" + server.Port + "/stream?sid=99", "Quadelix", bucket, null)).Join(5000);
 			Assert.False(bucket.IsValid);
 			Assert.Contains(events, e => e.Type == StreamOperationType.ConnectError && e.Message.Contains("404"));
 		}

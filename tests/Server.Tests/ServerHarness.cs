@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Security;
 using System.Text;
 using System.Threading;
 using Xunit;
@@ -172,7 +173,7 @@ namespace Quadelix.Tests
 		{
 			StringBuilder command = new StringBuilder("<Command Action=\"" + action + "\">");
 			for (int i = 0; i < data.Length; i += 2)
-				command.Append("<CommandData Type=\"" + data[i] + "\">" + data[i + 1] + "</CommandData>");
+				command.Append("<CommandData Type=\"" + data[i] + "\">" + SecurityElement.Escape(data[i + 1]) + "</CommandData>");
 			return command.Append("</Command>").ToString();
 		}
 
@@ -189,6 +190,7 @@ namespace Quadelix.Tests
 		/// <summary>Announces itself over UDP, as the handheld does, until the server answers.</summary>
 		public void Announce()
 		{
+			Clear();
 			byte[] data = Encoding.ASCII.GetBytes(MessageSet(Command("Announce", "DeviceName", "Controller", "IPAddress", Address)));
 			using (UdpClient udp = new UdpClient())
 			{

@@ -73,6 +73,9 @@ namespace Quadelix.Communication
 					if(TcpClient == null || ! TcpClient.Connected)
 					{
 						TcpClient = new TcpClient();
+						// A small send buffer (the Windows default) keeps sends to the device's
+						// pace; a buffer that grows would take whole tracks ahead of playing.
+						TcpClient.SendBufferSize = 8192;
 					}
 
 					// The DevicePort enum's numeric value is used as the TCP port number.

@@ -26,7 +26,9 @@ namespace Quadelix.Commands
         public void LocateFromType(Type type)
         {
             InvokerName = Commands.Attributes.GetNamedItem("item").Value;
-            Method = type.GetMethod(InvokerName);
+            // Of a method's overloads, the one that takes the parameters the route names.
+            int parameterCount = Commands.SelectNodes("Parameter").Count;
+            Method = Array.Find(type.GetMethods(), m => m.Name == InvokerName && m.GetParameters().Length == parameterCount);
             if (Method == null)
             {
                 CommandRouterException cre

@@ -194,6 +194,10 @@ namespace Quadelix.Devices
                     // not caught here.
                     IPAddress newAddress = IPAddress.Parse(mMessage.GetAttribute("IPAddress"));
                     this.NetworkAddress = newAddress;
+                    // The transmitter is made again for the new address.
+                    StreamManager.Close();
+                    StreamManager = PlayerFactory.GetTransmitter(DeviceType, IPString);
+                    Configure();
                     break;
             }
         }

@@ -48,7 +48,7 @@ namespace Quadelix.Devices
       return player;
     }
 
-    private static IStreamTransmitter GetTransmitter(string deviceType, string networkAddress)
+    internal static IStreamTransmitter GetTransmitter(string deviceType, string networkAddress)
     {
       IStreamTransmitter transmitter = null;
       // Unrecognised device types get a null transmitter, which is handed to the player as is. A

@@ -19,6 +19,8 @@ namespace Quadelix.Devices
         {
             for (int i = 0; i < DeviceCount; i++)
             {
+                // Slots of deleted players stay empty.
+                if (DeviceList[i] == null) continue;
                 messageGenerator.Command("Devices", true);
                 messageGenerator.CommandData("DeviceName", DeviceList[i].DeviceName);
                 messageGenerator.CommandData("NetworkAddress", DeviceList[i].NetworkAddress.ToString());

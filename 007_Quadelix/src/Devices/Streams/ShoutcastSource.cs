@@ -23,7 +23,9 @@ namespace Quadelix.Devices.Streams
 
             if (CurrentConsumingThread == currentThreadId)
                 {
-                    while (_Bucket.QueueLength == 0) Thread.Sleep(50);
+                    while (_Bucket.QueueLength == 0 && _Bucket.IsValid) Thread.Sleep(50);
+                    // A stream that has ended gives nothing more, which ends this source.
+                    if (_Bucket.QueueLength == 0) return new byte[0];
                     Packet pack = _Bucket.PourBucket();
                     // Metadata is stripped from the packet, which can leave nothing; an empty
                     // result is retried recursively rather than returned as silence.

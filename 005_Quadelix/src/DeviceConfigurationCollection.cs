@@ -193,8 +193,8 @@ namespace Quadelix
             // Records the minimum date in the current culture's short form, meaning the radio
             // library has never been updated.
             defaultItems.Add("RadioLibraryUpdated", DateTime.MinValue.ToShortDateString());
-            defaultItems.Add("LastFMUser", "");
-            defaultItems.Add("LastFMPassword", "");
+            defaultItems.Add("LASTFM_USER", "");
+            defaultItems.Add("LASTFM_PASSWORD", "");
             DeviceConfigurationCollection dcfg = DeviceConfigurationCollection.ActiveConfigurationCollection;
             foreach(KeyValuePair<string,string> item in defaultItems)
                 if (dcfg[item.Key] == string.Empty)

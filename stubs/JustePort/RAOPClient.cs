@@ -1,7 +1,8 @@
 // Stand-in for JustePort (no registry serves it), the client of an AirPort Express. The device's
-// protocol (RTSP, AES, ALAC) is not rebuilt: the client takes the samples it is sent and appends
-// them to <host>.raop.pcm, and writes its connects, volumes and flushes to <host>.raop.log, both
-// in the folder named by the environment variable RAOP_OUTPUT (else the current folder).
+// protocol (RTSP, AES, ALAC) is not rebuilt: the client takes the samples it is sent (16-bit
+// stereo at 44.1 kHz) at the pace the device plays them and appends them to <host>.raop.pcm, and
+// writes its connects, volumes and flushes to <host>.raop.log, both in the folder named by the
+// environment variable RAOP_OUTPUT (else the current folder).
 using System;
 using System.IO;
 
@@ -9,8 +10,11 @@ namespace JustePort
 {
 	public class RAOPClient
 	{
+		private const int BytesPerSecond = 44100 * 4;
 		private readonly string host;
 		private double volume;
+		private DateTime started;
+		private long taken;
 
 		public RAOPClient(string host)
 		{
@@ -33,6 +37,8 @@ namespace JustePort
 		public void Connect()
 		{
 			JackStatus = 1;
+			started = DateTime.UtcNow;
+			taken = 0;
 			Log("connect");
 		}
 
@@ -46,8 +52,12 @@ namespace JustePort
 		{
 			if (JackStatus == 0)
 				throw new IOException("Not connected to " + host);
-			using (FileStream output = new FileStream(OutputPath(".raop.pcm"), FileMode.Append))
+			using (FileStream output = new FileStream(OutputPath(".raop.pcm"), FileMode.Append, FileAccess.Write, FileShare.ReadWrite))
 				output.Write(sample, offset, count);
+			taken += count;
+			double ahead = taken / (double)BytesPerSecond - (DateTime.UtcNow - started).TotalSeconds;
+			if (ahead > 0)
+				System.Threading.Thread.Sleep(TimeSpan.FromSeconds(ahead));
 		}
 
 		public void Flush()

@@ -103,9 +103,15 @@ namespace Mp3Sharp
 
 			public ForwardStream(Stream inner) { this.inner = inner; }
 
+			/// <summary>
+			/// Reads at the start of a buffer of its own, as Mp3Sharp does, since some sources
+			/// fill from the start of the buffer they are given.
+			/// </summary>
 			public override int Read(byte[] buffer, int offset, int count)
 			{
-				int n = inner.Read(buffer, offset, count);
+				byte[] read = new byte[count];
+				int n = inner.Read(read, 0, count);
+				Buffer.BlockCopy(read, 0, buffer, offset, n);
 				position += n;
 				return n;
 			}

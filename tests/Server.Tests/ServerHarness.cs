@@ -40,7 +40,7 @@ namespace Quadelix.Tests
 			foreach (string file in new[] { "Configuration.xml", "musiclibrary.xml", "RadioLibrary.xml", "err.log" })
 				File.Delete(AppPath + file);
 			File.WriteAllText(AppPath + "Configuration.xml", "<MasterConfiguration MinListeners=\"0\" MinBitRate=\"60\" MusicLibrary=\"" +
-				MusicFolder + "\" RadioLibraryUpdated=\"" + DateTime.Now + "\" LastFMUser=\"\" LastFMPassword=\"\">" + devices + "</MasterConfiguration>");
+				MusicFolder + "\" RadioLibraryUpdated=\"" + DateTime.Now + "\">" + devices + "</MasterConfiguration>");
 			Start();
 		}
 

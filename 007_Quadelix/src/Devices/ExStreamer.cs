@@ -8,6 +8,7 @@ namespace Quadelix.Devices {
 		protected override void Configure() {
 			// Every finished source runs this handler, which advances the queue and starts the
 			// next track.
+			StreamManager.OnSourcePlayed += new EventHandler(StreamSource_onSourcePlayed);
 			StreamManager.OnSourcePlayed += new EventHandler(ExStreamer_OnSourcePlayed);
 		}
 

@@ -25,8 +25,8 @@ namespace Quadelix.Devices
     
     public void ConfigureLastFM(string userName, string password)
     {
-      DeviceConfigurationCollection.ActiveConfigurationCollection["LastFMUser"] = userName;
-      DeviceConfigurationCollection.ActiveConfigurationCollection["LastFMPassword"] = password;
+      DeviceConfigurationCollection.ActiveConfigurationCollection["LASTFM_USER"] = userName;
+      DeviceConfigurationCollection.ActiveConfigurationCollection["LASTFM_PASSWORD"] = password;
     }
 
     public void ActivateLibrary()

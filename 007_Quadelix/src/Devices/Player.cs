@@ -107,6 +107,7 @@ namespace Quadelix.Devices
 
         protected virtual void Configure()
         {
+            StreamManager.OnSourcePlayed += new EventHandler(StreamSource_onSourcePlayed);
             StreamManager.OnSourcePlayed += new EventHandler(StreamManager_OnSourcePlayed);
         }
 
@@ -202,16 +203,13 @@ namespace Quadelix.Devices
             }
         }
 
+        /// <summary>
+        /// Runs first when the transmitter has played a track out, while the queue still points at
+        /// that track, and submits it to Last.fm when an account is set; the handler after it
+        /// moves the queue on.
+        /// </summary>
         protected void StreamSource_onSourcePlayed(object sender, EventArgs e)
         {
-            System.Threading.Thread.Sleep(250);
-            
-            MusicQueue.ActiveTrack += 1;
-
-            CommunicateNextTrack();
-
-            Play();
-
             DeviceConfigurationCollection dcc = DeviceConfigurationCollection.ActiveConfigurationCollection;
 
             if (MusicQueue.CurrentTrack.QueueType == ItemType.File && dcc["LASTFM_USER"].Length > 0 && dcc["LASTFM_PASSWORD"].Length > 0)               

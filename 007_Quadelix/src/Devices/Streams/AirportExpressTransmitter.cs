@@ -60,17 +60,17 @@ namespace Quadelix.Devices.Streams
                 int x = mp3Stream.Read(buffer, 0, plannedSource.PumpSize);
 
                 //Loop around until we're finished, or we need to change the playing track
-                while (buffer.Length != 0 && DeviceState == Devices.DeviceState.Playing && currentThread == LatestThread)
+                while (x != 0 && DeviceState == Devices.DeviceState.Playing && currentThread == LatestThread)
                 {
                     if (BinarySender == null || BinarySender.IsClosed)
                         BinarySender = new AirPortExpressBinarySender(TargetIPAddress);
 
                     BinarySender.Send(buffer);
 
-                    mp3Stream.Read(buffer, 0, plannedSource.PumpSize);
+                    x = mp3Stream.Read(buffer, 0, plannedSource.PumpSize);
 
                     //We didn't finish, just stopped because we need to change track
-                    if (callback && buffer.Length == 0 && currentThread == LatestThread)
+                    if (callback && x == 0 && currentThread == LatestThread)
                     {
                         // The handler loads the next track into the shared source. The new pumped
                         // stream then reads from it, so audio from the old track does not run on
@@ -80,7 +80,7 @@ namespace Quadelix.Devices.Streams
                         //We changedTracks, but need to make sure we pre-load out next source so stop the current track playing from overlapping.
                         plannedSource = new PumpedStream(StreamSource, LatestThread);
                         mp3Stream = new ExtendedMp3Stream(plannedSource);
-                        mp3Stream.Read(buffer, 0, plannedSource.PumpSize);
+                        x = mp3Stream.Read(buffer, 0, plannedSource.PumpSize);
                     }
                 }
             }
@@ -122,8 +122,10 @@ namespace Quadelix.Devices.Streams
         private void FlushStream(DeviceState newState)
         {
             // The state is set before flushing, so the streaming loop stops pushing data as soon
-            // as it checks the state again.
+            // as it checks the state again. Its thread is also superseded, so a stream started
+            // before it has checked cannot bring it back.
             DeviceState = newState;
+            LatestThread++;
 
             AirPortExpressBinarySender bs = BinarySender as AirPortExpressBinarySender;
             if (bs != null)

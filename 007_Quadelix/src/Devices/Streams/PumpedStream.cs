@@ -198,35 +198,24 @@ namespace Quadelix.Devices.Streams
         {
             //overall goal is write to the Write Buffer until it is full, then write this
             //write the write buffer to the cache and start again
-            int i = 0, bufferLength = 0;
-
-            if (buffer != null)
+            while (buffer != null && count > 0)
             {
-                while (true)
-                {
-                    //see how much room there is left in the buffer
-                    i = (buffer.Length - _WriterStartingPosition - _PumpFilled) % _ByteArrayLength;
-                    if (i == 0) { i = buffer.Length; }
-                    //copy in either the number of bytes left, or enough to bring the buffer to full capacity
-                    Array.Copy(buffer, bufferLength, _WriteBuffer, _PumpFilled, buffer.Length);
-                    if (i < buffer.Length) { bufferLength = buffer.Length - i; }
+                //copy in either the number of bytes left, or enough to bring the buffer to full capacity
+                int length = Math.Min(count, _ByteArrayLength - _PumpFilled);
+                Array.Copy(buffer, offset, _WriteBuffer, _PumpFilled, length);
+                _PumpFilled += length;
+                offset += length;
+                count -= length;
 
-                    if (i + _PumpFilled == _ByteArrayLength)
-                    {//we filled the buffer, so lets write it to the cache and clear for the next block
-                        _ByteLength += _ByteArrayLength;
-                        _StreamCache.Enqueue(_WriteBuffer);
-                        _PumpFilled = 0;
-                        _WriteBuffer = new byte[_ByteArrayLength];
-                        _WriterStartingPosition = 0;
-                        break;
-                    }
-                    else if (_WriterStartingPosition == buffer.Length)
-                    { break; }
-                    else
-                    {
-                        _WriterStartingPosition += i;
-                    }
+                if (_PumpFilled == _ByteArrayLength)
+                {//we filled the buffer, so lets write it to the cache and clear for the next block
+                    _ByteLength += _ByteArrayLength;
+                    _StreamCache.Enqueue(_WriteBuffer);
+                    _PumpFilled = 0;
+                    _WriteBuffer = new byte[_ByteArrayLength];
                 }
+                // The pump is finished from where the writer has got to.
+                _WriterStartingPosition = _PumpFilled;
             }
         }
     }

@@ -91,6 +91,7 @@ namespace Quadelix
             // 1000, 2000, 4000, 8000 and then 16000, where it stays.
             if (Heartbeat.Interval < 15000)
                 Heartbeat.Interval *= 2;
+            Heartbeat.Start();
         }
 
         private void TCPAsciiReceiver_onMessageReceived(string s)
@@ -151,9 +152,11 @@ namespace Quadelix
         }//TCPReceiver_onBinaryMessageReceived
         private void Player_OnPlayerStopped(object sender, EventArgs e)
         {
+            // The server address comes from the most recent text message; before any has come
+            // there is no server to ask.
+            if (_SourceIPAddress == null)
+                return;
             MessageGenerator messageGen = new MessageGenerator();
-            // The server address comes from the most recent text message, so a text command must
-            // arrive before this point; IPAddress.Parse throws on a null string.
             messageGen.NewMessage(IPAddress.Parse(_SourceIPAddress), DevicePort.ServerPort, Applocator.LocalNetworkAddress);
             messageGen.Command("Next");
             messageGen.SendMessage();

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Text;
 
@@ -29,8 +30,17 @@ namespace Quadelix.Tests
 			return path;
 		}
 
-		/// <summary>An ID3v2.3 tag with title, artist, album and track number, then the frames.</summary>
-		public static string WriteTagged(string path, string title, string artist, string album, int track, int frames = 20)
+		/// <summary>One second of two tones, 96 kbit/s, 44.1 kHz, stereo (tone.mp3 beside the tests).</summary>
+		public static byte[] Tone()
+		{
+			return File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tone.mp3"));
+		}
+
+		/// <summary>
+		/// An ID3v2.3 tag with title, artist, album and track number, then the audio given, else
+		/// that many silent frames.
+		/// </summary>
+		public static string WriteTagged(string path, string title, string artist, string album, int track, int frames = 20, byte[] audio = null)
 		{
 			MemoryStream tagFrames = new MemoryStream();
 			string[,] fields = { { "TIT2", title }, { "TPE1", artist }, { "TALB", album }, { "TRCK", track.ToString() } };
@@ -46,7 +56,7 @@ namespace Quadelix.Tests
 			{
 				file.Write(new byte[] { (byte)'I', (byte)'D', (byte)'3', 3, 0, 0, 0, 0, (byte)(size >> 7), (byte)(size & 0x7F) }, 0, 10);
 				tagFrames.WriteTo(file);
-				byte[] audio = SilentFrames(frames);
+				audio = audio ?? SilentFrames(frames);
 				file.Write(audio, 0, audio.Length);
 			}
 			return path;

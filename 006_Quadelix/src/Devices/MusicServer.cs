@@ -34,7 +34,7 @@ namespace Quadelix.Devices
         // The broadcast reaches every host listening on the music server port.
         newMessage.NewMessage(IPAddress.Broadcast, DevicePort.Music_Server, ipAddress, "SERVER");
         newMessage.Command("AnnounceClient");
-        newMessage.CommandData("DeviceFamily", "ManagedStream");
+        newMessage.CommandData("DeviceFamily", "Player");
         newMessage.CommandData("DeviceName", deviceName);
         newMessage.CommandData("IPAddress", ipAddress);
         newMessage.CommandData("DeviceType", "PCClient");

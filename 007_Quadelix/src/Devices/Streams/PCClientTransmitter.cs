@@ -59,8 +59,6 @@ namespace Quadelix.Devices.Streams
             finally
             {
                 sender.Close();
-                if (currentThread == LatestThread)
-                    IsStreaming = false;
             }
         }
 
@@ -74,11 +72,16 @@ namespace Quadelix.Devices.Streams
             EndStream("Stop");
         }
 
+        /// <summary>
+        /// The player is told only when something was started since the last stop: it may still
+        /// be playing what it was sent.
+        /// </summary>
         private void EndStream(string command)
         {
             LatestThread++;
+            if (IsStreaming)
+                SendCommand(command, null);
             IsStreaming = false;
-            SendCommand(command, null);
         }
 
         public void ChangeSetting(string itemName, string itemValue)

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Collections.Generic;
 
-namespace Quadelix
+namespace Quadelix.Forms
 {
     public class CreatePlayer : System.Windows.Forms.Form
     {

@@ -988,9 +988,11 @@ namespace Quadelix
         private void cmStatus_Click(object sender, System.EventArgs e)
         {
             System.Windows.Forms.ListView.SelectedIndexCollection sIC = lvMusicQ.SelectedIndices;
-            foreach (int sel in sIC)
+            // The last positions go first, so each removal leaves the positions before it as they
+            // were.
+            for (int i = sIC.Count - 1; i >= 0; i--)
             {
-                Controller.removeFromQueue(sel.ToString());
+                Controller.removeFromQueue(sIC[i].ToString());
             }
         }
         private void cmClearStatus_Click(object sender, System.EventArgs e)
@@ -1095,15 +1097,13 @@ namespace Quadelix
 
 
         /// <summary>
-        /// Changing Value raises ValueChanged, and this then calls the handler again, so the volume
-        /// is sent twice for one step.
+        /// Changing Value raises ValueChanged, whose handler sends the new volume.
         /// </summary>
         private void tbVolumne_DecrementValue(object sender, System.EventArgs e)
         {
             if (tbVolume.Value > tbVolume.Minimum)
             {
                 tbVolume.Value -= 1;
-                tbVolume_ValueChanged(tbVolume, e);
             }
         }
         private void tbVolumne_IncrementValue(object sender, System.EventArgs e)
@@ -1111,7 +1111,6 @@ namespace Quadelix
             if (tbVolume.Value < tbVolume.Maximum)
             {
                 tbVolume.Value += 1;
-                tbVolume_ValueChanged(tbVolume, e);
             }
         }
 
@@ -1152,6 +1151,8 @@ namespace Quadelix
         #region Unloading Events
         private void Form1_UnLoad(object sender, System.ComponentModel.CancelEventArgs e)
         {
+            // Application.Exit raises Closing on this form again; that must not come back here.
+            this.Closing -= new System.ComponentModel.CancelEventHandler(this.Form1_UnLoad);
             Controller.Close();
             System.Windows.Forms.Application.Exit();
         }

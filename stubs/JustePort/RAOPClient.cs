@@ -67,7 +67,8 @@ namespace JustePort
 
 		private void Log(string line)
 		{
-			File.AppendAllText(OutputPath(".raop.log"), line + Environment.NewLine);
+			lock (typeof(RAOPClient))
+				File.AppendAllText(OutputPath(".raop.log"), line + Environment.NewLine);
 		}
 
 		private string OutputPath(string suffix)

@@ -93,8 +93,9 @@ namespace WaveLib
 				{
 					fill(buffer, bufferSize);
 					Marshal.Copy(buffer, samples, 0, bufferSize);
-					using (FileStream output = new FileStream(OutputPath("waveout.pcm"), FileMode.Append, FileAccess.Write, FileShare.ReadWrite))
-						output.Write(samples, 0, bufferSize);
+					lock (Output)
+						using (FileStream output = new FileStream(OutputPath("waveout.pcm"), FileMode.Append, FileAccess.Write, FileShare.ReadWrite))
+							output.Write(samples, 0, bufferSize);
 					played += bufferSize;
 					silence = Array.TrueForAll(samples, b => b == 0) ? silence + bufferSize : 0;
 					if (silence >= format.BytesPerSecond && !stopping)
@@ -116,9 +117,13 @@ namespace WaveLib
 			}
 		}
 
+		/// <summary>Players of one program share the files, one write at a time.</summary>
+		private static readonly object Output = new object();
+
 		private static void Log(string line)
 		{
-			File.AppendAllText(OutputPath("waveout.log"), line + Environment.NewLine);
+			lock (Output)
+				File.AppendAllText(OutputPath("waveout.log"), line + Environment.NewLine);
 		}
 
 		private static string OutputPath(string name)

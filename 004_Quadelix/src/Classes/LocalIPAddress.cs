@@ -13,6 +13,11 @@ namespace Quadelix.Classes
         #region IntegratedMethodForIPManagement
         internal static string GetIPAddress()
         {
+            // The LocalAddress setting (app.config) names the address when it is set.
+            string sConfigured = System.Configuration.ConfigurationManager.AppSettings["LocalAddress"];
+            if (!string.IsNullOrEmpty(sConfigured))
+                return sConfigured;
+
             //get hostname of this machine
             string strHostName = Dns.GetHostName();
             string strIpAddress = null;

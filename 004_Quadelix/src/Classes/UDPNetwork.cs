@@ -21,7 +21,10 @@ namespace Quadelix.Classes
             s.SetSocketOption(System.Net.Sockets.SocketOptionLevel.Socket,
                               System.Net.Sockets.SocketOptionName.Broadcast, 1);
             byte[] data = System.Text.Encoding.ASCII.GetBytes(sMessage);
-            IPEndPoint ep = new IPEndPoint(IPAddress.Broadcast, iPort);
+            // The ServerSearchAddress setting (app.config) takes the place of the broadcast when it
+            // is set.
+            string sTarget = System.Configuration.ConfigurationManager.AppSettings["ServerSearchAddress"];
+            IPEndPoint ep = new IPEndPoint(string.IsNullOrEmpty(sTarget) ? IPAddress.Broadcast : IPAddress.Parse(sTarget), iPort);
             s.SendTo(data, ep);
             s.Close();
         }

@@ -92,6 +92,12 @@ namespace Quadelix.GUIHelpers
                     {
                         counter.Checked = true;
                     }
+                    else
+                    {
+                        // another player: a target to copy or move the playlist to
+                        CopyList.MenuItems.Add(CreateMenuItem(deviceName, deviceContextClicked));
+                        MoveList.MenuItems.Add(CreateMenuItem(deviceName, deviceContextClicked));
+                    }
                  }
                 catch (Exception ex)
                 {
@@ -131,8 +137,10 @@ namespace Quadelix.GUIHelpers
             System.Windows.Forms.MenuItem contextMove = CreateMenuItem("Move");
             System.Windows.Forms.MenuItem contextCopy = CreateMenuItem("Copy");  
                   
-            CopyList = CreateMenuItem("PlayList to");
-            MoveList = CreateMenuItem("PlayList to");
+            // Filled with the other players now, so the submenus the context menu shows are the
+            // ones that selecting a player refills.
+            CopyList = resetPlaylistCopyMenus(CreateMenuItem("PlayList to"), deviceList, deviceClick);
+            MoveList = resetPlaylistCopyMenus(CreateMenuItem("PlayList to"), deviceList, deviceClick);
             
             contextMove.MenuItems.Add(MoveList);
             contextCopy.MenuItems.Add(CopyList);

@@ -5,15 +5,8 @@ using System.Windows.Forms;
 
 namespace Quadelix.GUIHelpers
 {
-    public class TreeNodeManagement
+    public partial class TreeNodeManagement
     {
-        internal System.Collections.Hashtable TreeNodeTags
-        {
-            get { return _TreeNodeTags; }
-            set { _TreeNodeTags = value; }
-        }
-        private System.Collections.Hashtable _TreeNodeTags = new System.Collections.Hashtable();
-
         /// <summary>
         /// The tag table is cleared on every call, so only the keys from the latest tree are valid.
         /// </summary>

@@ -1,7 +1,17 @@
+using System.Net;
 using Quadelix.Classes;
 
 namespace Quadelix.Classes.Device
 {
+    /// <summary>
+    /// A device on the music network: its name and its address
+    /// </summary>
+    public class Device
+    {
+        public string DeviceName { get; set; }
+        public IPAddress NetworkAddress { get; set; }
+    }
+
     /// <summary>
     /// The general device states (uses to track the current state)
     /// In the current implementation, will only be used to track connections is the 

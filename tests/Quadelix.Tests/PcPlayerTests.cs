@@ -103,7 +103,8 @@ namespace Quadelix.Tests
 				}
 				finally
 				{
-					player.Kill();
+					if (!player.HasExited)
+						player.Kill();
 				}
 			}
 		}

@@ -466,7 +466,8 @@ namespace GalneTo.ADF.Core
 			// The row version is read raw as a byte array; a null value in this column would fail
 			// the cast.
 			_RowVersion = (byte[]) dr.GetValue("RowVersion");
-
+			// A row read from the database is an existing, unchanged object.
+			MarkOld();
 		}
 
 		#endregion

@@ -33,12 +33,19 @@ namespace GalneTo.ADF.Core
         #region Properties
 
 		/// <summary>
-		/// The table name has no setter. It is set only from a database read, so an object made by
-		/// NewObject inserts with an empty name.
+		/// The name of the table whose changes are audited; it is the key.
 		/// </summary>
 		public string TableName
 		{
 			get { return _TableName; }
+			set
+			{
+				if (value != _TableName)
+				{
+					_TableName = value;
+					PropertyHasChanged();
+				}
+			}
 		}
 		
 		public bool AuditInsertIndicator

@@ -467,7 +467,7 @@ namespace GalneTo.ADF.Core
       if (IsNew) return;
 
       // Get the info we need for deletion and delete the info.
-      DataPortal_Delete(new Criteria(_EventID));
+      DataPortal_Delete(new Criteria(_Source));
       
       // mark the object as new
       MarkNew();

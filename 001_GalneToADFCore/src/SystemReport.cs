@@ -591,6 +591,8 @@ namespace GalneTo.ADF.Core
 			// NumberOfRecords comes back on every row from the read procedure. It is kept only as
 			// an internal value and is never written back.
 			_TotalNumberOfRecords = dr.GetInt32("NumberOfRecords");
+			// A row read from the database is an existing, unchanged object.
+			MarkOld();
 		}
 		
         #endregion

@@ -660,6 +660,8 @@ namespace GalneTo.ADF.Core
 			// Read as a raw object and cast, so a null in this column leaves the row version empty
 			// rather than failing here.
 			_RowVersion = (byte[])dr.GetValue("RowVersion");
+			// A row read from the database is an existing, unchanged object.
+			MarkOld();
 		}
 
 		#endregion

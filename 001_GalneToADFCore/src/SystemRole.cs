@@ -353,7 +353,8 @@ namespace GalneTo.ADF.Core
 
 			System.Data.Common.DbCommand dbCommand = db.GetStoredProcCommand("pSystemRoleInsert");
 
-			db.AddInParameter(dbCommand, "@SystemRoleID", System.Data.DbType.Int32, _SystemRoleID);
+			// The database assigns the ID.
+			db.AddOutParameter(dbCommand, "@SystemRoleID", System.Data.DbType.Int32, 4);
 			db.AddInParameter(dbCommand, "@Name", System.Data.DbType.AnsiString, _Name);
 			db.AddInParameter(dbCommand, "@Status", System.Data.DbType.Int16, _Status);
 			db.AddInParameter(dbCommand, "@LdapDescription", System.Data.DbType.AnsiString, _LdapDescription);
@@ -365,6 +366,7 @@ namespace GalneTo.ADF.Core
 			db.AddOutParameter(dbCommand, "@RowVersion", System.Data.DbType.Binary, 8);
 
 			db.ExecuteNonQuery(dbCommand);
+			_SystemRoleID = (int)db.GetParameterValue(dbCommand, "@SystemRoleID");
 			_RowVersion = (byte[])db.GetParameterValue(dbCommand, "@RowVersion");
 		}
 
@@ -437,6 +439,8 @@ namespace GalneTo.ADF.Core
 			_Active = dr.GetBoolean("Active");
 			// Unlike SystemLogControl, loading a role does not call MarkOld or MarkAsChild here.
 			_RowVersion = (byte[])dr.GetValue("RowVersion");
+			// A row read from the database is an existing, unchanged object.
+			MarkOld();
 		}
 		#endregion
 

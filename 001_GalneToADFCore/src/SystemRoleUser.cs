@@ -318,6 +318,8 @@ namespace GalneTo.ADF.Core
             // The row version comes back as a byte array and is kept for concurrency checks on
             // later writes.
             _RowVersion = (byte[])dr.GetValue("RowVersion");
+            // A row read from the database is an existing, unchanged object.
+            MarkOld();
         }
 
         #endregion

@@ -149,7 +149,7 @@ namespace GalneTo.ADF.Core
                     db.AddInParameter(cmd, "@UserName", DbType.String, Csla.ApplicationContext.User.Identity.Name);
                     break;
                 case Criteria.FilterTypes.FilterBySystemRoleID:
-                    cmd = db.GetStoredProcCommand("pSystemRoleUserRead");
+                    cmd = db.GetStoredProcCommand("pSystemRoleUserReadBySystemRoleID");
                     db.AddInParameter(cmd, "@SystemRoleID", DbType.Int32, criteria.SystemRoleID);
                     db.AddInParameter(cmd, "@UserName", DbType.String, Csla.ApplicationContext.User.Identity.Name);
                     break;

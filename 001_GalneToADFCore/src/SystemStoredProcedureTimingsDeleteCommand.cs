@@ -70,7 +70,6 @@ namespace GalneTo.ADF.Core
 			// returned command.
 			cmd = DataPortal.Execute<SystemStoredProcedureTimingsDeleteCommand>(cmd);
 			cmd.AfterServer();
-			// DataPortal_Execute never sets the result, so this returns false even on success.
 			return cmd.Result;
 		}
 
@@ -98,6 +97,9 @@ namespace GalneTo.ADF.Core
             db.AddInParameter(dbCommand, "@UserName", System.Data.DbType.String, Csla.ApplicationContext.User.Identity.Name);
                
             db.ExecuteNonQuery(dbCommand);
+
+            // True once the procedure has run.
+            _Result = true;
 		}
 		#endregion
 	}

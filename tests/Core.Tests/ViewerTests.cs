@@ -39,6 +39,9 @@ namespace GalneTo.ADF.Core.Tests
 		[Fact]
 		public void LogFilesAreListedReadChangedAndDeletedInsideTheRootsOnly()
 		{
+			foreach (string root in new[] { "/tmp/adf/logs/Batch", "/tmp/adf/logs/Web" })
+				if (Directory.Exists(root))
+					Directory.Delete(root, true);
 			foreach (string file in new[] { "/tmp/adf/logs/Batch/Database.log", "/tmp/adf/logs/Web/Database2.log", "/tmp/adf/logs/Web/CSLA.log", "/tmp/adf/logs/Batch/ApplicationException.log" })
 			{
 				Directory.CreateDirectory(Path.GetDirectoryName(file));

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Drawing.Design;
+using System.Web.UI;
 using System.Web.UI.WebControls;
 using Infragistics.WebUI.UltraWebNavigator;
 using Infragistics.WebUI.Shared;

@@ -90,6 +90,8 @@ namespace GalneTo.ADF.UI.Controls
             {
                 html.Append("<thead class=\"ReportHeader\">");
                 html.Append("<tr>");
+                if (_RowHeaderVisible)
+                    html.Append("<th></th>");
                 for (int j = 0; j < Rows[0].Columns.Count; j++)
                 {
                     html.Append("<th>");
@@ -105,13 +107,13 @@ namespace GalneTo.ADF.UI.Controls
             {
                 html.Append("<tr>");
 
+                if (_RowHeaderVisible)
+                {
+                    html.Append(String.Format("<td {0}>{1}</td>", RowHeaderStyle, HttpUtility.HtmlEncode(Rows[i].HeaderText)));
+                }
+
                 for (int j = 0; j < Rows[i].Columns.Count; j++)
                 {
-                    if (_RowHeaderVisible)
-                    {
-                        html.Append(String.Format("<td {0}>{1}</td>", RowHeaderStyle, HttpUtility.HtmlEncode(Rows[i].HeaderText)));
-                    }
-
                     // CellStyle already holds the full style="..." attribute, so no quotes are
                     // added here.
                     html.Append(String.Format("<td {0}>", Rows[i].Columns[j].CellStyle));

@@ -7,7 +7,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using Infragistics.WebUI;
 
 namespace GalneTo.ADF.UI.Controls
 {

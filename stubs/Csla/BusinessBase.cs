@@ -1,5 +1,6 @@
 // Stand-in for CSLA .NET (see DataPortal.cs): the editable and read-only base classes.
 using System;
+using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Csla.Validation;
 
@@ -23,12 +24,17 @@ namespace Csla.Core
 			AddAuthorizationRules();
 		}
 
+		[Browsable(false)]
 		public bool IsNew { get; private set; }
+		[Browsable(false)]
 		public bool IsDirty { get; private set; }
+		[Browsable(false)]
 		public bool IsDeleted { get; private set; }
+		[Browsable(false)]
 		public bool IsChild { get; private set; }
 
 		/// <summary>True when no validation rule is broken.</summary>
+		[Browsable(false)]
 		public virtual bool IsValid
 		{
 			get { return _ValidationRules.IsValid; }

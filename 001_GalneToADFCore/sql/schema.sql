@@ -139,6 +139,18 @@ CREATE TABLE SystemLog (
   LoggedAt DATETIME NOT NULL
 );
 
+-- Each user's column layout of each report grid: its columns in their order.
+CREATE TABLE SystemGridViewColumn (
+  UserName VARCHAR(256) NOT NULL,
+  GridViewName VARCHAR(128) NOT NULL,
+  Ordinal INT NOT NULL,
+  Name VARCHAR(256) NOT NULL,
+  DataField VARCHAR(256) NULL,
+  IsVisible BIT NOT NULL,
+  ColumnWidth VARCHAR(20) NOT NULL,
+  PRIMARY KEY (UserName, GridViewName, Ordinal)
+);
+
 DELIMITER //
 
 -- Logs a call that began at Started when the log controls ask for it.
@@ -681,6 +693,30 @@ BEGIN
   DECLARE Started DATETIME(6) DEFAULT NOW(6);
   SELECT s.name, s.id FROM SystemStoredProcedure s WHERE s.id = ID;
   CALL pSystemLogCall('pSystemStoredProcedureRead', UserName, Started);
+END //
+
+CREATE PROCEDURE pSystemGridViewColumnRead(IN UserName VARCHAR(256), IN GridViewName VARCHAR(128))
+BEGIN
+  DECLARE Started DATETIME(6) DEFAULT NOW(6);
+  SELECT c.Name, c.DataField, c.IsVisible, c.ColumnWidth FROM SystemGridViewColumn c
+  WHERE c.UserName = UserName AND c.GridViewName = GridViewName ORDER BY c.Ordinal;
+  CALL pSystemLogCall('pSystemGridViewColumnRead', UserName, Started);
+END //
+
+CREATE PROCEDURE pSystemGridViewColumnInsert(IN UserName VARCHAR(256), IN GridViewName VARCHAR(128), IN Ordinal INT,
+  IN Name VARCHAR(256), IN DataField VARCHAR(256), IN IsVisible BIT, IN ColumnWidth VARCHAR(20))
+BEGIN
+  DECLARE Started DATETIME(6) DEFAULT NOW(6);
+  INSERT INTO SystemGridViewColumn (UserName, GridViewName, Ordinal, Name, DataField, IsVisible, ColumnWidth)
+  VALUES (UserName, GridViewName, Ordinal, Name, DataField, IsVisible, ColumnWidth);
+  CALL pSystemLogCall('pSystemGridViewColumnInsert', UserName, Started);
+END //
+
+CREATE PROCEDURE pSystemGridViewColumnDelete(IN UserName VARCHAR(256), IN GridViewName VARCHAR(128))
+BEGIN
+  DECLARE Started DATETIME(6) DEFAULT NOW(6);
+  DELETE c FROM SystemGridViewColumn c WHERE c.UserName = UserName AND c.GridViewName = GridViewName;
+  CALL pSystemLogCall('pSystemGridViewColumnDelete', UserName, Started);
 END //
 
 DELIMITER ;

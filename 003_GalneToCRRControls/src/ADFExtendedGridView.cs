@@ -416,7 +416,8 @@ namespace GalneTo.CRR.Controls
             if (RenderEmptyTable)
             {
                 EmptyText = this.EmptyDataText;
-                EmptyDataText = null;
+                // Through the view state, as Mono's setter would ask for another data binding.
+                ViewState["EmptyDataText"] = null;
                 EmptyDataTemplate = null;
             }
 
@@ -434,7 +435,7 @@ namespace GalneTo.CRR.Controls
             RowCountGetTotal(dataSource, backupCount);
             if (RenderEmptyTable)
             {
-                this.EmptyDataText = EmptyText;
+                ViewState["EmptyDataText"] = EmptyText;
                 // With no data, the whole child table is replaced by a header plus one centred
                 // message row, and the count returned is 0.
                 if (resultCount == 0)
@@ -533,6 +534,7 @@ namespace GalneTo.CRR.Controls
             {
                 DynamicColumnsRender();
             }
+            PrepareRowsForRender();
             base.Render(writer);
             if (LockHeader && LockHeaderRequiredRowCount < rowCount)
             {
@@ -547,6 +549,20 @@ namespace GalneTo.CRR.Controls
         /// </summary>
         protected override void RenderContents(HtmlTextWriter writer)
         {
+            PrepareRowsForRender();
+            base.RenderContents(writer);
+        }
+
+        private bool _rowsPrepared;
+
+        /// <summary>
+        /// Mono's GridView renders without calling RenderContents, so Render calls this as well;
+        /// it runs once.
+        /// </summary>
+        private void PrepareRowsForRender()
+        {
+            if (_rowsPrepared) return;
+            _rowsPrepared = true;
             if (HeaderRow != null && SortExpression != string.Empty)
                 DisplaySortOrderImages(HeaderRow);
 
@@ -564,7 +580,6 @@ namespace GalneTo.CRR.Controls
                         element.Attributes.Add("onDblClick", Page.ClientScript.GetPostBackEventReference(this, "rdc" + element.RowIndex.ToString()));
                 }
             }
-            base.RenderContents(writer);
         }
 
         /// <summary>
@@ -763,8 +778,13 @@ namespace GalneTo.CRR.Controls
             tempCell.Controls.Add(new LiteralControl(this.EmptyDataText));
             tempRow.Cells.Add(tempCell);
             pane.Rows.Add(tempRow);
-            this.Controls.Clear();
-            this.Controls.Add(pane);
+            // The rows go into the grid's own table, as Mono renders that one and not its
+            // replacement.
+            Table table = (Table)this.Controls[0];
+            table.Rows.Clear();
+            while (pane.Rows.Count > 0)
+                table.Rows.Add(pane.Rows[0]);
+            _renderedTable = table;
         }
 
         #endregion

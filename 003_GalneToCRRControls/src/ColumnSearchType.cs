@@ -1,4 +1,4 @@
-namespace GalneTo.CRR.Controls
+namespace GalneTo.CRR.Controls.GridViewColumnProvider
 {
     /// <summary>
     /// Determines how a search for a certain item in a collection is performed.

@@ -122,6 +122,9 @@ namespace GalneTo.CRR.Controls
             }
             set
             {
+                // The field's own Visible reads this entry on Mono, where the key is lower case;
+                // written as on .NET, where the two are one, without asking for a new data binding.
+                ViewState["visible"] = value;
                 object current = ViewState["Visible"];
                 if (current == null)
                     this.InitialVisibility = value;

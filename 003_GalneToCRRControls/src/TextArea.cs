@@ -21,6 +21,8 @@ namespace GalneTo.CRR.Controls
         public TextArea()
         {
             lblError.Style["display"] = "none";
+            // Its style is set again on every request; Mono would bring back the last one's.
+            lblError.EnableViewState = false;
             lblError.Style["color"] = "Red";
             lblError.Style["float"] = "left";
 
@@ -86,9 +88,12 @@ namespace GalneTo.CRR.Controls
             if (MaxLength > 0 && TextMode == TextBoxMode.MultiLine)
             {
                 Attributes.Add("maxLength", MaxLength.ToString());
+                lblChars.ID = ID + "lblChars";
+                lblCharsRemaining.ID = ID + "lblCharsRemaining";
 
-                // The counter's client id is derived by swapping this control's ID for "lblChars"
-                // inside its ClientID, which assumes ID appears only once in ClientID.
+                // The counter's client id is derived by swapping this control's ID for the counter's
+                // own (the ID followed by "lblChars") inside its ClientID, which assumes ID appears
+                // only once in ClientID.
                 string lblCharID = this.ClientID.Replace(this.ID, this.lblChars.ID);
 
                 Attributes.Add("onkeypress", "doKeyPress(this);");

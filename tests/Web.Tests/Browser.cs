@@ -76,6 +76,15 @@ namespace WebExample.Tests
 	public class Browser
 	{
 		private readonly CookieContainer _cookies = new CookieContainer();
+		private readonly string _user;
+		private readonly string _userAgent;
+
+		/// <summary>A browser of the given user (as Basic credentials) and user agent, when given.</summary>
+		public Browser(string user = null, string userAgent = null)
+		{
+			_user = user;
+			_userAgent = userAgent;
+		}
 
 		public Page Get(string path)
 		{
@@ -101,6 +110,9 @@ namespace WebExample.Tests
 			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(SiteFixture.Root + path);
 			request.CookieContainer = _cookies;
 			request.AllowAutoRedirect = false;
+			request.UserAgent = _userAgent;
+			if (_user != null)
+				request.Headers["Authorization"] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(_user + ":"));
 			if (form != null)
 			{
 				request.Method = "POST";

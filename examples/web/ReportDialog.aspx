@@ -7,6 +7,8 @@
 </head>
 <body>
     <form id="form" runat="server">
+        <adf:ADFMenu ID="dialogMenu" runat="server" />
+        <adf:ADFToolbar ID="dialogToolbar" runat="server" />
         <p><adf:ADFLabel ID="modeLabel" runat="server" /></p>
         <p>Name <adf:ADFTextBox ID="nameBox" runat="server" /></p>
         <p>Category <adf:ADFTextBox ID="categoryBox" runat="server" /></p>

@@ -7,6 +7,8 @@ namespace WebExample
 	/// <summary>ReportDialog.aspx?Mode=Add|Update[&amp;Key=report id]: adds or changes a report.</summary>
 	public class ReportDialog : ADFModalDialogPage
 	{
+		protected ADFMenu dialogMenu;
+		protected ADFToolbar dialogToolbar;
 		protected ADFLabel modeLabel;
 		protected ADFTextBox nameBox;
 		protected ADFTextBox categoryBox;
@@ -14,6 +16,21 @@ namespace WebExample
 		protected ADFIntegerEdit sortOrderEdit;
 		protected ADFCheckbox activeBox;
 		protected ADFLabel message;
+
+		/// <summary>The dialog's menu and toolbar; their items work in the browser, as the page asks.</summary>
+		protected override void OnInit(EventArgs e)
+		{
+			base.OnInit(e);
+			foreach (ADFMenuBase menu in new ADFMenuBase[] { dialogMenu, dialogToolbar })
+			{
+				menu.SetDefaultMenuStyle();
+				menu.SaveItem.TargetUrl = "javascript:document.getElementById('saveButton').click();";
+				menu.SaveAndCloseItem.TargetUrl = menu.SaveItem.TargetUrl;
+				menu.CloseItem.TargetUrl = "~/Reports.aspx";
+			}
+			dialogMenu.CreateAddDialogMenuItems();
+			dialogToolbar.CreateAddDialogToolBarButtons();
+		}
 
 		protected override void OnLoad(EventArgs e)
 		{

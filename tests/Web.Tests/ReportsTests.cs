@@ -103,6 +103,9 @@ namespace WebExample.Tests
 			Page page = _browser.Get("ReportDialog.aspx?Mode=Update&Key=" + _var);
 			Assert.Equal("Update report " + _var, page.Span("modeLabel"));
 			Assert.Contains("value=\"VaR\"", page.Tag("nameBox"));
+			Assert.Contains("<li><span>File</span><ul>", page.Html);
+			Assert.Contains(">Save and Close</a></li><li><a href=\"/Reports.aspx\">Close</a></li>", page.Html);
+			Assert.Contains("<img src=\"/Images/tlbClose.gif\" alt=\"Close this form without saving\" />Close</a>", page.Html);
 
 			page = _browser.Post("ReportDialog.aspx", page, "nameBox", "VaR daily", "categoryBox", "Risk;Market", "descriptionBox", "", "sortOrderEdit", "4", "saveButton", "Save");
 			Assert.Equal("Saved.", page.Span("message"));

@@ -368,6 +368,9 @@ namespace GalneTo.CRR.Controls
             // The starting sort is captured only on the first request, so later requests can tell
             // whether the user has changed it.
             if (!Page.IsPostBack) _controlStateData.InitialSort = SortExpression + SortDirection.ToString(); ;
+            // Dynamic columns declared in the markup are switched off here already for a browser
+            // that cannot drag them, before a postback rebuilds the rows with the feature row.
+            DynamicColumnOnLoad();
             base.OnInit(e);
         }
 

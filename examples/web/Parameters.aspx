@@ -20,7 +20,7 @@
         <crr:ExtendedCollapsiblePanel ID="detailsExtender" runat="server" TargetControlID="details" ExpandControlID="detailsToggle" RowHeight="20" Rows="2" Collapsed="true" />
         <crr:ADFExtendedGridView ID="grid" runat="server" CssClass="grid" DataSourceID="parameterSource" AutoGenerateColumns="false"
             AllowSorting="true" AllowPaging="true" PageSize="5" ShowRowCount="true" EnableTopTenFilter="true" RenderEmptyTable="true"
-            EmptyDataText="No parameters" MinGridRows="3" ShowFooter="true">
+            EmptyDataText="No parameters" MinGridRows="3" ShowFooter="true" DynamicColumnsEnabled="true">
             <PagerSettings Visible="false" />
             <Columns>
                 <crr:ExtendedBoundField DataField="SystemParameterID" HeaderText="Id" SortExpression="SystemParameterID" DataFormatString="{0:N0}" />

@@ -34,9 +34,6 @@ namespace WebExample
 		protected override void OnInit(EventArgs e)
 		{
 			base.OnInit(e);
-			// Column layouts are kept for Internet Explorer, whose behaviour drags the columns; the
-			// grid must know it before it rebuilds its rows on a postback.
-			grid.DynamicColumnsEnabled = Request.Browser.Browser.ToUpper().IndexOf("IE") > -1 && Request.Browser.MajorVersion > 4;
 			menuPlace.Controls.Add(menu);
 			XmlDocument menuXml = new XmlDocument();
 			menuXml.LoadXml("<menu><application name=\"Settings\"><section name=\"Website\" pageId=\"1\" /><section name=\"Batch\" pageId=\"2\" />"

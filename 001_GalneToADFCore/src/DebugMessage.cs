@@ -56,8 +56,8 @@ namespace GalneTo.ADF.Core
 
         protected override void DataPortal_Execute()
         {
-            // The entry goes to the "Application" category at Information severity; whether it is
-            // written depends on the logging configuration.
+            // The entry goes to the "Application" category at Information severity. It is written
+            // only while Cache.ApplicationLogging is on, and then as the logging configuration says.
             LogEntry log = new LogEntry();
             log.Categories.Add("Application");
             log.EventId = 1;
@@ -66,7 +66,8 @@ namespace GalneTo.ADF.Core
             log.Severity = System.Diagnostics.TraceEventType.Information;
             // Logger.Write runs wherever the data portal executes DataPortal_Execute, so messages
             // land in that process's log.
-            Logger.Write(log);
+            if (Cache.ApplicationLogging)
+                Logger.Write(log);
 
             // Result stays false if Logger.Write throws.
             _Result = true;

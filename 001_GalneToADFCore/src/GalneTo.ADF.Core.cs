@@ -342,7 +342,7 @@ namespace GalneTo.ADF.Core
         static bool? _DatabaseLogging = null;
         static bool? _CSLALogging = null;
 
-        static bool ApplicationLogging
+        internal static bool ApplicationLogging
         {
             get
             {

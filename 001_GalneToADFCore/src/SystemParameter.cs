@@ -183,12 +183,6 @@ namespace GalneTo.ADF.Core
     {
       ValidationRules.AddRule(CommonRules.StringRequired, "Value");
       ValidationRules.AddRule(CommonRules.StringMaxLength, new CommonRules.MaxLengthRuleArgs("Value", 250));
-
-      // Boolean values must MATCH the regular expression for legal values
-      if (_DataType == "Boolean")
-      {
-        ValidationRules.AddInstanceRule(CommonRules.RegExMatch, new CommonRules.RegExRuleArgs("Value", CommonRules.RegExPatterns.Boolean));
-      }
     }
     
     #endregion
@@ -462,6 +456,13 @@ namespace GalneTo.ADF.Core
       _Name = dr.GetString("Name");
       _Value = dr.GetString("Value");
       _DataType = dr.GetString("DataType");
+
+      // Boolean values must MATCH the regular expression for legal values; the data type is only
+      // known once the row is read, so the rule is added here rather than in AddBusinessRules.
+      if (_DataType == "Boolean")
+      {
+        ValidationRules.AddInstanceRule(CommonRules.RegExMatch, new CommonRules.RegExRuleArgs("Value", CommonRules.RegExPatterns.Boolean));
+      }
       _Description = dr.GetString("Description");
       _RowVersion = (byte[])dr.GetValue("RowVersion");
 

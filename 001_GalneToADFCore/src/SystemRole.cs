@@ -437,7 +437,7 @@ namespace GalneTo.ADF.Core
 			_LdapDescription = dr.GetString("LdapDescription");
 			_LdapPath = dr.GetString("LdapPath");
 			_Active = dr.GetBoolean("Active");
-			// Unlike SystemLogControl, loading a role does not call MarkOld or MarkAsChild here.
+			// Unlike SystemLogControl, loading a role does not call MarkAsChild here.
 			_RowVersion = (byte[])dr.GetValue("RowVersion");
 			// A row read from the database is an existing, unchanged object.
 			MarkOld();

@@ -135,7 +135,7 @@ namespace Csla
 			if (IsChild)
 				throw new NotSupportedException("A child object is saved with its parent");
 			if (!IsDeleted && !IsValid)
-				throw new Validation.ValidationException("Object is not valid and can not be saved");
+				throw new Validation.ValidationException("Object is not valid and can not be saved" + Environment.NewLine + ValidationRules.BrokenRules);
 			if (IsDeleted)
 			{
 				if (!IsNew)

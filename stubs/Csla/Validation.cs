@@ -45,6 +45,12 @@ namespace Csla.Validation
 			get { return _Broken.Count == 0; }
 		}
 
+		/// <summary>The broken rules' descriptions, a line each.</summary>
+		internal string BrokenRules
+		{
+			get { return string.Join(Environment.NewLine, new List<string>(_Broken.Values).ToArray()); }
+		}
+
 		public void AddRule(RuleHandler handler, string propertyName)
 		{
 			AddRule(handler, new RuleArgs(propertyName));

@@ -9,28 +9,29 @@ namespace GalneTo.ADF.Core.Tests
 	public class LoggingTests
 	{
 		[Fact]
-		public void DebugMessageReachesTheConsoleListener()
+		public void DebugMessageReachesTheConsoleListenerOnlyWhileApplicationLoggingIsOn()
 		{
 			TextWriter console = Console.Out;
 			StringWriter written = new StringWriter();
 			Console.SetOut(written);
 			try
 			{
+				Assert.True(DebugSettingCommand.Execute(false));
+				Assert.True(DebugMessage.Publish("nightly batch skipped"));
+				Assert.True(DebugSettingCommand.Execute(true));
 				Assert.True(DebugMessage.Publish("nightly batch started"));
 			}
 			finally
 			{
 				Console.SetOut(console);
 			}
+			Assert.DoesNotContain("nightly batch skipped", written.ToString());
 			Assert.Contains("[Application] 1: nightly batch started", written.ToString());
 		}
 
 		[Fact]
-		public void CommandsRunAndTheDatabaseLoggingSwitchTakesEffect()
+		public void TheDatabaseLoggingSwitchTakesEffect()
 		{
-			Assert.True(DebugSettingCommand.Execute(true));
-			Assert.True(CSLALoggingCommand.Execute());
-
 			string log = Path.GetFullPath("logs/Batch/Database.log");
 			File.Delete(log);
 			Db.Scalar("UPDATE SystemParameter SET Value = 'True ' WHERE SystemParameterID = @p0", 1011);

@@ -53,7 +53,7 @@ namespace GalneTo.ADF.Core.Tests
 		}
 
 		[Fact]
-		public void ValueMustBeGivenAndAtMost250Characters()
+		public void ValueMustBeGivenAndAtMost250CharactersAndABooleanTrueOrFalse()
 		{
 			SystemParameter parameter = SystemParameter.GetObject(700);
 			parameter.Value = new string('9', 251);
@@ -61,8 +61,15 @@ namespace GalneTo.ADF.Core.Tests
 			Assert.Throws<ValidationException>(() => parameter.Save());
 			parameter.Value = "";
 			Assert.False(parameter.IsValid);
-			parameter.Value = new string('9', 250);
+			parameter.Value = "maybe" + new string('9', 245);
 			Assert.True(parameter.IsValid);
+
+			SystemParameter boolean = SystemParameter.GetObject(1011);
+			boolean.Value = "maybe";
+			Assert.False(boolean.IsValid);
+			Assert.Contains("Value does not match the required pattern", Assert.Throws<ValidationException>(() => boolean.Save()).Message);
+			boolean.Value = "True";
+			Assert.True(boolean.IsValid);
 		}
 	}
 

@@ -44,7 +44,7 @@ namespace GalneTo.ADF.UI.Controls
                 string text = category.DisplayName;
                 // Categories without reports get no URL, so they serve only as headings for their
                 // children.
-                string targetURL = category.HasReports ? ReportNavigatorPage + "?cat=" + category.Name : string.Empty;
+                string targetURL = category.HasReports ? ReportNavigatorPage + "?cat=" + System.Web.HttpUtility.UrlEncode(category.Name) : string.Empty;
                 if (category.Level == 1)
                 {
                     this.Items.Add(CreateMenuItem(text, targetURL));

@@ -27,6 +27,8 @@ namespace GalneTo.CRR.Controls
             lblError.Style["float"] = "left";
 
             lblChars.ID = "lblChars";
+            // Its text is set again on every request; Mono would bring back the last one's.
+            lblChars.EnableViewState = false;
             lblChars.Style["color"] = _labelColour;
             lblChars.Style["font-style"] = _labelFontStyle;
             lblChars.Style["float"] = "left";

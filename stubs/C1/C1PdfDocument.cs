@@ -113,12 +113,6 @@ namespace C1.C1Pdf
 			_document.AddNamedDestination(name, _document.PageCount, PdfNamedDestinationParameters.CreateVerticalPosition(rectangle.X, PageRectangle.Height - rectangle.Y));
 		}
 
-		public void Save(string fileName)
-		{
-			using (FileStream stream = File.Create(fileName))
-				Save(stream);
-		}
-
 		public void Save(Stream stream)
 		{
 			_graphics.Dispose();

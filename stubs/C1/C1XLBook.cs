@@ -37,12 +37,6 @@ namespace C1.C1Excel
 			return pixels * 15;
 		}
 
-		public void Save(string fileName)
-		{
-			using (FileStream stream = File.Create(fileName))
-				Save(stream);
-		}
-
 		public void Save(Stream stream)
 		{
 			HSSFWorkbook workbook = new HSSFWorkbook();

@@ -1,6 +1,6 @@
 // Stand-in for the Infragistics WebUI grid (no registry serves it): UltraWebGrid binds a list,
-// generating a column per property of its items when DisplayLayout.AutoGenerateColumns is on, and
-// renders the visible columns as an HTML table. The row and cell events that the grid raises from
+// generating a column per value property (text, number, date, boolean) of its items when
+// DisplayLayout.AutoGenerateColumns is on, and renders the visible columns as an HTML table. The row and cell events that the grid raises from
 // its client-side editing are kept as the virtual members that derived grids override.
 using System;
 using System.Collections;
@@ -221,7 +221,7 @@ namespace Infragistics.WebUI.UltraWebGrid
 					PropertyDescriptorCollection properties = TypeDescriptor.GetProperties(item);
 					if (Rows.Count == 0 && DisplayLayout.AutoGenerateColumns)
 						foreach (PropertyDescriptor property in properties)
-							if (!Columns.Exists(property.Name))
+							if (!Columns.Exists(property.Name) && Type.GetTypeCode(Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType) != TypeCode.Object)
 								Columns.Add(property.Name, property.Name);
 					object[] values = new object[Columns.Count];
 					for (int i = 0; i < values.Length; i++)

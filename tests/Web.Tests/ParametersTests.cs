@@ -164,6 +164,9 @@ namespace WebExample.Tests
 			Assert.Equal("'Comment' cannot be greater than 40 characters.", page.Span("message"));
 			Assert.Contains("<span style=\"display:block;color:Red;float:left;\">'Comment' cannot be greater than 40 characters.</span>", WebUtility.HtmlDecode(page.Html));
 			Assert.Contains("<span id=\"noteslblChars\" style=\"color:Gray;font-style:italic;float:left;\">95</span>", page.Html);
+			page = _browser.Post("Parameters.aspx", page, "comment", new string('x', 13), "notes", "");
+			Assert.Contains("<span id=\"commentlblChars\" style=\"color:Gray;font-style:italic;float:left;\">27</span>", page.Html);
+			Assert.Contains("<span id=\"noteslblChars\" style=\"color:Gray;font-style:italic;float:left;\">100</span>", page.Html);
 		}
 	}
 }

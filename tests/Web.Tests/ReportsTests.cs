@@ -19,7 +19,7 @@ namespace WebExample.Tests
 		public ReportsTests()
 		{
 			Dispose();
-			_var = Add("Risk;Market", "VaR", 1);
+			_var = Add("Risk;Ops & Audit", "VaR", 1);
 			Add("Credit", "Ratings", 2);
 		}
 
@@ -42,10 +42,10 @@ namespace WebExample.Tests
 		[Fact]
 		public void MenuAndTablePanelComeFromTheReportCategories()
 		{
-			Page page = _browser.Get("Reports.aspx?cat=Risk;Market");
-			Assert.Equal("Reports in Risk;Market", page.Span("header"));
+			Page page = _browser.Get("Reports.aspx?cat=Risk%3bOps+%26+Audit");
+			Assert.Equal("Reports in Risk;Ops & Audit", page.Span("header"));
 			Assert.Contains("<li><span>Risk</span><ul>", page.Html);
-			Assert.Contains("<li><a href=\"/Reports.aspx?cat=Risk;Market\">Market</a></li>", page.Html);
+			Assert.Contains("<li><a href=\"/Reports.aspx?cat=Risk%3bOps+%26+Audit\">Ops &amp; Audit</a></li>", page.Html);
 			Assert.Contains("<li><a href=\"/Reports.aspx?cat=Credit\">Credit</a></li>", page.Html);
 			Assert.Contains("<thead class=\"ReportHeader\"><tr><th></th><th>Description</th><th></th></tr></thead><tbody><tr>"
 				+ "<td style=\"text-align:center;FONT-WEIGHT: bold; WIDTH: 50%; BACKGROUND-COLOR: #acc0e9\">VaR</td><td style=\"text-align:left;\">VaR report</td>"
@@ -57,7 +57,8 @@ namespace WebExample.Tests
 		{
 			string html = _browser.Get("Reports.aspx").Html;
 			Assert.Contains("<th>SystemReportID</th><th>ReportCategory</th><th>ReportName</th>", html);
-			Assert.Contains("<td>" + _var + "</td><td>Risk;Market</td><td>VaR</td>", html);
+			Assert.Contains("<td>" + _var + "</td><td>Risk;Ops &amp; Audit</td><td>VaR</td>", html);
+			Assert.DoesNotContain("GalneTo.ADF.Core.SystemReportParameters", html);
 			Assert.DoesNotContain("<th>RowVersion</th>", html);
 			Assert.DoesNotContain("<th>IsDirty</th>", html);
 

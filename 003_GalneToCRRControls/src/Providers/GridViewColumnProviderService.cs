@@ -24,14 +24,16 @@ namespace GalneTo.CRR.Providers.GridViewColumnProvider
                 while (dr.Read())
                 {
                     if (definition == null)
-                        definition = new GridViewDefinition { Name = gridViewName };
-                    definition.Columns.Add(new Column
                     {
-                        Name = dr.GetString(dr.GetOrdinal("Name")),
-                        DataField = dr.IsDBNull(dr.GetOrdinal("DataField")) ? null : dr.GetString(dr.GetOrdinal("DataField")),
-                        IsVisible = dr.GetBoolean(dr.GetOrdinal("IsVisible")),
-                        ColumnWidth = dr.GetString(dr.GetOrdinal("ColumnWidth"))
-                    });
+                        definition = new GridViewDefinition();
+                        definition.Name = gridViewName;
+                    }
+                    Column column = new Column();
+                    column.Name = dr.GetString(dr.GetOrdinal("Name"));
+                    column.DataField = dr.IsDBNull(dr.GetOrdinal("DataField")) ? null : dr.GetString(dr.GetOrdinal("DataField"));
+                    column.IsVisible = dr.GetBoolean(dr.GetOrdinal("IsVisible"));
+                    column.ColumnWidth = dr.GetString(dr.GetOrdinal("ColumnWidth"));
+                    definition.Columns.Add(column);
                 }
             }
             return definition;

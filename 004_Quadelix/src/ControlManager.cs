@@ -496,7 +496,7 @@ namespace Quadelix
             m_mGen.Command("Devices", true);
             
             // update the new device
-            this.getDeviceStatus(ref m_mGen, SelectedDevice);
+            this.getDeviceStatus(ref m_mGen, deviceName);
             this.SelectedDevice = deviceName;
             
             m_mGen.sendMessage();

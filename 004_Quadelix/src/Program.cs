@@ -615,6 +615,8 @@ namespace Quadelix
                 newButt.Size = new System.Drawing.Size(18, 17);
                 newButt.Width = 18;
                 newButt.Height = 17;
+                // At 8.25 points the letter does not fit the button under Mono and is not drawn.
+                newButt.Font = new System.Drawing.Font("Microsoft Sans Serif", 8F, System.Drawing.FontStyle.Regular);
                 newButt.Location = new System.Drawing.Point(iXPoint, iYPoint);
                 iXPoint += 17; 
                 newButt.Click += new System.EventHandler(this.btnSearching_Click);

@@ -262,6 +262,7 @@ namespace Quadelix.Tests
 			handheld.Handle("cp_OnDeviceAdding", form);
 			handheld.WaitUntil(() => handheld.Players.MenuItems.Cast<MenuItem>().Any(i => i.Text == "Shed"));
 			Assert.Contains("deviceType=\"PCClient\" deviceName=\"Shed\"", session.Server.Configuration);
+			handheld.WaitUntil(() => Control<TextBox>("txtDeviceName").Text == "Shed" && Control<TextBox>("txtNetworkAddress").Text == "127.0.0.84");
 
 			Select("Shed");
 			handheld.Ui(() => { Control<TextBox>("txtDeviceName").Text = "Barn"; Control<TextBox>("txtNetworkAddress").Text = "127.0.0.85"; });

@@ -182,6 +182,31 @@ namespace Quadelix.Tests
 		}
 
 		[Fact]
+		public void PausedPlayerGivenANewAddressPlaysThereAndATrackEndingOnAMovedQueueStopsQuietly()
+		{
+			string first, second;
+			ExStreamerDevice device = Device("127.0.0.68"), moved = Device("127.0.0.69");
+			using (Server server = new Server(Player("Kitchen", "127.0.0.68") + Player("Garden", "127.0.0.70"), Tracks(out first, out second)))
+			using (FakeController controller = new FakeController("127.0.0.36"))
+			{
+				controller.Announce();
+				controller.Send(Command("QueueAddItem", "FileName", first, "FileDescription", "First", "SearchType", "Tracks") + Command("Play"), "Kitchen");
+				WaitUntil(() => File.Exists(device.AudioFile) && new FileInfo(device.AudioFile).Length > 0);
+				controller.Send(Command("Pause"), "Kitchen");
+				WaitUntil(() => Log(device).EndsWith("c=3\n"));
+
+				controller.Send(Command("UpdateIPAddress", "IPAddress", "127.0.0.69") + Command("Play"), "Kitchen");
+				WaitUntil(() => File.Exists(moved.AudioFile) && new FileInfo(moved.AudioFile).Length > 0);
+
+				controller.Send(Command("MoveCopyQueue", "Action", "Move", "Source", "Kitchen", "Target", "Garden"));
+				WaitUntil(() => Log(moved) == "v=10\nc=1\nc=2\n");
+				Assert.DoesNotContain("NullReferenceException", server.ErrorLog);
+			}
+			device.Stop();
+			moved.Stop();
+		}
+
+		[Fact]
 		public void SettingsGoToTheDeviceAndAreSavedWithNameAndAddress()
 		{
 			ExStreamerDevice device = Device("127.0.0.66"), moved = Device("127.0.0.67");

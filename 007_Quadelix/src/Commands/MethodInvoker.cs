@@ -28,7 +28,7 @@ namespace Quadelix.Commands
             InvokerName = Commands.Attributes.GetNamedItem("item").Value;
             // Of a method's overloads, the one that takes the parameters the route names.
             int parameterCount = Commands.SelectNodes("Parameter").Count;
-            Method = Array.Find(type.GetMethods(), m => m.Name == InvokerName && m.GetParameters().Length == parameterCount);
+            Method = Array.Find(type.GetMethods(), delegate(MethodInfo m) { return m.Name == InvokerName && m.GetParameters().Length == parameterCount; });
             if (Method == null)
             {
                 CommandRouterException cre

@@ -6,8 +6,8 @@ namespace Quadelix.Devices {
 		public ExStreamer(DeviceConfiguration configuration, IStreamTransmitter transmitter)
 			: base(configuration, transmitter) {}
 		protected override void Configure() {
-			// Every finished source runs this handler, which advances the queue and starts the
-			// next track.
+			// Every finished source runs these handlers: the first submits the finished track to
+			// Last.fm, the second advances the queue and starts the next track.
 			StreamManager.OnSourcePlayed += new EventHandler(StreamSource_onSourcePlayed);
 			StreamManager.OnSourcePlayed += new EventHandler(ExStreamer_OnSourcePlayed);
 		}

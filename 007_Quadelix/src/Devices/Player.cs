@@ -195,9 +195,14 @@ namespace Quadelix.Devices
                     // not caught here.
                     IPAddress newAddress = IPAddress.Parse(mMessage.GetAttribute("IPAddress"));
                     this.NetworkAddress = newAddress;
-                    // The transmitter is made again for the new address.
+                    // The transmitter is made again for the new address, with a new source, as
+                    // the new transmitter's reader ids start again at 0. The player is left
+                    // stopped, so the next Play streams the current track to the new address.
                     StreamManager.Close();
+                    PlayerState = DeviceState.Stopped;
                     StreamManager = PlayerFactory.GetTransmitter(DeviceType, IPString);
+                    StreamSource.Close();
+                    StreamSource = SourceFactory.GetProvider(StreamSource.SourceType);
                     Configure();
                     break;
             }
@@ -206,13 +211,13 @@ namespace Quadelix.Devices
         /// <summary>
         /// Runs first when the transmitter has played a track out, while the queue still points at
         /// that track, and submits it to Last.fm when an account is set; the handler after it
-        /// moves the queue on.
+        /// moves the queue on. A queue emptied or moved away meanwhile has no track to submit.
         /// </summary>
         protected void StreamSource_onSourcePlayed(object sender, EventArgs e)
         {
             DeviceConfigurationCollection dcc = DeviceConfigurationCollection.ActiveConfigurationCollection;
 
-            if (MusicQueue.CurrentTrack.QueueType == ItemType.File && dcc["LASTFM_USER"].Length > 0 && dcc["LASTFM_PASSWORD"].Length > 0)               
+            if (MusicQueue.CurrentTrack != null && MusicQueue.CurrentTrack.QueueType == ItemType.File && dcc["LASTFM_USER"].Length > 0 && dcc["LASTFM_PASSWORD"].Length > 0)               
                 Scrobble.Send(dcc["LASTFM_USER"], dcc["LASTFM_PASSWORD"], MusicQueue.CurrentTrack.QueueFile);
         }
 

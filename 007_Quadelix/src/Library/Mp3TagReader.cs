@@ -9,6 +9,11 @@ namespace Quadelix.Library
     public class Mp3TagReader
     {
         private string _FileLocation;
+        private string _Title;
+        private string _Artist;
+        private string _Album;
+        private string _Track;
+        private int _FrameSize;
 
         public Mp3TagReader(string fileLocation)
         {
@@ -20,11 +25,30 @@ namespace Quadelix.Library
             get { return _FileLocation; }
         }
 
-        public string Title { get; private set; }
-        public string Artist { get; private set; }
-        public string Album { get; private set; }
-        public string Track { get; private set; }
-        public int FrameSize { get; private set; }
+        public string Title
+        {
+            get { return _Title; }
+        }
+
+        public string Artist
+        {
+            get { return _Artist; }
+        }
+
+        public string Album
+        {
+            get { return _Album; }
+        }
+
+        public string Track
+        {
+            get { return _Track; }
+        }
+
+        public int FrameSize
+        {
+            get { return _FrameSize; }
+        }
 
         /// <summary>
         /// A file whose tags cannot be parsed reads as untagged.
@@ -35,16 +59,16 @@ namespace Quadelix.Library
             {
                 using (TagLib.File file = TagLib.File.Create(FileLocation, "audio/mpeg", TagLib.ReadStyle.None))
                 {
-                    Title = file.Tag.Title;
-                    Artist = file.Tag.FirstPerformer;
-                    Album = file.Tag.Album;
-                    Track = file.Tag.Track > 0 ? file.Tag.Track.ToString() : "";
-                    FrameSize = (int)file.InvariantStartPosition;
+                    _Title = file.Tag.Title;
+                    _Artist = file.Tag.FirstPerformer;
+                    _Album = file.Tag.Album;
+                    _Track = file.Tag.Track > 0 ? file.Tag.Track.ToString() : "";
+                    _FrameSize = (int)file.InvariantStartPosition;
                 }
             }
             catch (TagLib.CorruptFileException)
             {
-                FrameSize = 0;
+                _FrameSize = 0;
             }
         }
     }

@@ -11,16 +11,31 @@ namespace Quadelix.Library
     [Serializable()]
     public class RadioStation
     {
+        private string _Name;
+        private string _Search;
+        private string _SourceURL;
         private List<Genre> _Genres = new List<Genre>();
 
         [XmlAttribute("Name")]
-        public string Name { get; set; }
+        public string Name
+        {
+            get { return _Name; }
+            set { _Name = value; }
+        }
 
         [XmlAttribute("Search")]
-        public string Search { get; set; }
+        public string Search
+        {
+            get { return _Search; }
+            set { _Search = value; }
+        }
 
         [XmlAttribute("SourceURL")]
-        public string SourceURL { get; set; }
+        public string SourceURL
+        {
+            get { return _SourceURL; }
+            set { _SourceURL = value; }
+        }
 
         [XmlArrayItem("Genre", typeof(Genre))]
         public List<Genre> Genres
@@ -36,11 +51,22 @@ namespace Quadelix.Library
     [Serializable()]
     public class Genre
     {
+        private string _Type;
+        private string _Search;
+
         [XmlAttribute("Type")]
-        public string Type { get; set; }
+        public string Type
+        {
+            get { return _Type; }
+            set { _Type = value; }
+        }
 
         [XmlAttribute("Search")]
-        public string Search { get; set; }
+        public string Search
+        {
+            get { return _Search; }
+            set { _Search = value; }
+        }
     }
 
     /// <summary>

@@ -8,8 +8,20 @@ namespace Quadelix.Classes.Device
     /// </summary>
     public class Device
     {
-        public string DeviceName { get; set; }
-        public IPAddress NetworkAddress { get; set; }
+        private string m_sDeviceName;
+        private IPAddress m_ipNetworkAddress;
+
+        public string DeviceName
+        {
+            get { return m_sDeviceName; }
+            set { m_sDeviceName = value; }
+        }
+
+        public IPAddress NetworkAddress
+        {
+            get { return m_ipNetworkAddress; }
+            set { m_ipNetworkAddress = value; }
+        }
     }
 
     /// <summary>

@@ -8,8 +8,13 @@ namespace Quadelix.Classes.Messages
     public class Message
     {
         private Hashtable m_htAttributes = new Hashtable();
+        private string m_sMessageType;
 
-        public string MessageType { get; set; }
+        public string MessageType
+        {
+            get { return m_sMessageType; }
+            set { m_sMessageType = value; }
+        }
 
         /// <summary>
         /// The value comes first and the name second; a later value of the same name replaces it.

@@ -37,7 +37,7 @@ namespace Quadelix.Devices.Streams
                 return;
             IsStreaming = true;
             int currentThread = ++LatestThread;
-            _PlayingThread = new Thread(() => SendStream(currentThread));
+            _PlayingThread = new Thread(delegate() { SendStream(currentThread); });
             _PlayingThread.IsBackground = true;
             _PlayingThread.Start();
         }

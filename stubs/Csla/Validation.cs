@@ -48,7 +48,7 @@ namespace Csla.Validation
 		/// <summary>The broken rules' descriptions, a line each.</summary>
 		internal string BrokenRules
 		{
-			get { return string.Join(Environment.NewLine, new List<string>(_Broken.Values).ToArray()); }
+			get { return string.Join(Environment.NewLine, _Broken.Values); }
 		}
 
 		public void AddRule(RuleHandler handler, string propertyName)

@@ -33,13 +33,6 @@ namespace Quadelix.Tests
 				return reader.ReadToEnd();
 		}
 
-		static void WaitUntil(Func<bool> condition)
-		{
-			for (DateTime end = DateTime.Now.AddSeconds(20); !condition() && DateTime.Now < end; )
-				Thread.Sleep(50);
-			Assert.True(condition());
-		}
-
 		[Fact]
 		public void AirportExpressPlaysDecodedSamplesWithVolumeStopAndNext()
 		{
@@ -51,7 +44,7 @@ namespace Quadelix.Tests
 				string pcm = Path.Combine(output, "127.0.0.71.raop.pcm"), log = Path.Combine(output, "127.0.0.71.raop.log");
 				controller.Announce();
 				controller.Send(Queue(folder) + FakeController.Command("Play"), "Lounge");
-				WaitUntil(() => File.Exists(log) && Read(log).StartsWith("connect"));
+				Wait.Until(() => File.Exists(log) && Read(log).StartsWith("connect"));
 				controller.Send(FakeController.Command("ModifyConfig", "ItemName", "Volume", "ItemValue", "10"), "Lounge");
 
 				// The first track's samples, every one of them decoded, then the queue moves on.
@@ -61,7 +54,7 @@ namespace Quadelix.Tests
 				Assert.Contains("volume -72", Read(log));
 
 				controller.Send(FakeController.Command("Stop"), "Lounge");
-				WaitUntil(() => Read(log).EndsWith("flush" + Environment.NewLine));
+				Wait.Until(() => Read(log).EndsWith("flush" + Environment.NewLine));
 				Thread.Sleep(300);
 				long stopped = new FileInfo(pcm).Length;
 				Thread.Sleep(500);
@@ -70,7 +63,7 @@ namespace Quadelix.Tests
 				controller.Clear();
 				controller.Send(FakeController.Command("Next"), "Lounge");
 				controller.WaitFor(m => m.Contains("Action=\"Status\""));
-				WaitUntil(() => new FileInfo(pcm).Length > stopped);
+				Wait.Until(() => new FileInfo(pcm).Length > stopped);
 			}
 		}
 
@@ -88,7 +81,7 @@ namespace Quadelix.Tests
 				controller.Send(Queue(folder) + FakeController.Command("Play"), "Lounge");
 
 				string scrobbles = Path.Combine(output, "scrobbles.log");
-				WaitUntil(() => File.Exists(scrobbles) && Read(scrobbles).Split('\n').Length > 2);
+				Wait.Until(() => File.Exists(scrobbles) && Read(scrobbles).Split('\n').Length > 2);
 				string[] lines = Read(scrobbles).Split('\n');
 				Assert.Equal(new[] { "listener", "Band", "Album", "First" }, lines[0].Split('\t').Take(4));
 				Assert.Equal("Second", lines[1].Split('\t')[3]);

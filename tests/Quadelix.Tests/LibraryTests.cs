@@ -32,13 +32,6 @@ namespace Quadelix.Tests
 			return controller.WaitFor(m => m.Contains("Action=\"Search\""));
 		}
 
-		static void WaitUntil(Func<bool> condition)
-		{
-			for (DateTime end = DateTime.Now.AddSeconds(20); !condition() && DateTime.Now < end; )
-				Thread.Sleep(100);
-			Assert.True(condition());
-		}
-
 		[Fact]
 		public void LibraryIsBuiltFromTheTagsSavedAndLoadedAtTheNextStart()
 		{
@@ -94,7 +87,7 @@ namespace Quadelix.Tests
 				Mp3Files.WriteTagged(Path.Combine(folder, "Rock", "Delta Dawn.mp3"), "Delta Dawn", "Delta Crew", "Dusk", 1);
 				File.Delete(Path.Combine(folder, "Blue Sky.mp3"));
 
-				WaitUntil(() => SavedLibrary().SelectSingleNode("//Artist[@Name='Delta Crew']/Album[@Name='Dusk']/Track[@Name='Delta Dawn']") != null);
+				Wait.Until(() => SavedLibrary().SelectSingleNode("//Artist[@Name='Delta Crew']/Album[@Name='Dusk']/Track[@Name='Delta Dawn']") != null);
 				Assert.Null(SavedLibrary().SelectSingleNode("//Artist[@Name='Beta Group']"));
 				Assert.Equal(3, SavedLibrary().SelectNodes("//Track").Count);
 			}
@@ -108,7 +101,7 @@ namespace Quadelix.Tests
 			{
 				string folder = MusicFolder();
 				controller.Send(FakeController.Command("UpdateMusicServer", "MusicFolder", folder, "MinBitRate", "100", "MinListeners", "10"));
-				WaitUntil(() => File.Exists(Server.AppPath + "musiclibrary.xml") && SavedLibrary().SelectNodes("//Track").Count == 3);
+				Wait.Until(() => File.Exists(Server.AppPath + "musiclibrary.xml") && SavedLibrary().SelectNodes("//Track").Count == 3);
 				XmlElement configuration = ManagerTests.Load(server.Configuration).DocumentElement;
 				Assert.Equal(folder, configuration.GetAttribute("MusicLibrary"));
 				Assert.Equal("100", configuration.GetAttribute("MinBitRate"));
@@ -116,12 +109,12 @@ namespace Quadelix.Tests
 
 				// The new folder is the one watched.
 				Mp3Files.WriteTagged(Path.Combine(folder, "Delta Dawn.mp3"), "Delta Dawn", "Delta Crew", "Dusk", 1);
-				WaitUntil(() => SavedLibrary().SelectSingleNode("//Track[@Name='Delta Dawn']") != null);
+				Wait.Until(() => SavedLibrary().SelectSingleNode("//Track[@Name='Delta Dawn']") != null);
 
 				// A changed tag is not a created or deleted file; RebuildLibrary reads the folder again.
 				Mp3Files.WriteTagged(Path.Combine(folder, "Blue Sky.mp3"), "Blue Moon", "Beta Group", "Autumn Days", 1);
 				controller.Send(FakeController.Command("RebuildLibrary"));
-				WaitUntil(() => SavedLibrary().SelectSingleNode("//Track[@Name='Blue Moon']") != null);
+				Wait.Until(() => SavedLibrary().SelectSingleNode("//Track[@Name='Blue Moon']") != null);
 			}
 		}
 	}

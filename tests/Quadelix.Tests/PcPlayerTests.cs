@@ -28,13 +28,6 @@ namespace Quadelix.Tests
 				return reader.ReadToEnd().Replace(Environment.NewLine, "|");
 		}
 
-		static void WaitUntil(Func<bool> condition)
-		{
-			for (DateTime end = DateTime.Now.AddSeconds(30); !condition() && DateTime.Now < end; )
-				Thread.Sleep(50);
-			Assert.True(condition());
-		}
-
 		static Process StartPlayer(string output)
 		{
 			string folder = AppDomain.CurrentDomain.BaseDirectory;
@@ -78,28 +71,28 @@ namespace Quadelix.Tests
 				Process player = StartPlayer(output);
 				try
 				{
-					WaitUntil(() => server.Configuration.Contains("<Player ipAddress=\"127.0.0.3\" deviceType=\"PCClient\""));
+					Wait.Until(() => server.Configuration.Contains("<Player ipAddress=\"127.0.0.3\" deviceType=\"PCClient\""), 30);
 
 					controller.Send(FakeController.Command("QueueAddItem", "FileName", first, "FileDescription", "First", "SearchType", "Tracks") +
 						FakeController.Command("QueueAddItem", "FileName", second, "FileDescription", "Second", "SearchType", "Tracks") +
 						FakeController.Command("Play"), "127.0.0.3");
-					WaitUntil(() => Sounded(Path.Combine(output, "waveout.pcm")));
+					Wait.Until(() => Sounded(Path.Combine(output, "waveout.pcm")), 30);
 
 					// The first track plays out, the player asks for the next, and it arrives.
 					controller.WaitFor(m => m.Contains("ActiveTrack=\"1\""));
-					WaitUntil(() => (After(log, 0, "stopped|") ?? "").Contains("play 10|"));
+					Wait.Until(() => (After(log, 0, "stopped|") ?? "").Contains("play 10|"), 30);
 
 					// Text messages and tracks come on their own connections, in either order.
 					int mark = Read(log).Length;
 					controller.Send(FakeController.Command("ModifyConfig", "ItemName", "Volume", "ItemValue", "5"), "127.0.0.3");
-					WaitUntil(() => After(log, mark, "volume 5|") != null);
+					Wait.Until(() => After(log, mark, "volume 5|") != null, 30);
 					controller.Send(FakeController.Command("Pause"), "127.0.0.3");
-					WaitUntil(() => After(log, mark, "stop|") != null);
+					Wait.Until(() => After(log, mark, "stop|") != null, 30);
 					controller.Send(FakeController.Command("Previous"), "127.0.0.3");
-					WaitUntil(() => (After(log, mark, "stop|") ?? "").Contains("play 5|"));
+					Wait.Until(() => (After(log, mark, "stop|") ?? "").Contains("play 5|"), 30);
 					mark = Read(log).Length;
 					controller.Send(FakeController.Command("Stop"), "127.0.0.3");
-					WaitUntil(() => After(log, mark, "stop|") != null);
+					Wait.Until(() => After(log, mark, "stop|") != null, 30);
 				}
 				finally
 				{
@@ -118,7 +111,7 @@ namespace Quadelix.Tests
 
 			MP3Player player = new MP3Player(new FileInfo(file));
 			player.Play(7);
-			WaitUntil(() => player.Player.Stopped);
+			Wait.Until(() => player.Player.Stopped, 30);
 			player.Stop();
 
 			Assert.Equal("play 0|volume 7|stopped|", Read(Path.Combine(output, "waveout.log")));

@@ -68,13 +68,6 @@ namespace Quadelix.Tests
 			return File.Exists(device.CommandLog) ? File.ReadAllText(device.CommandLog) : "";
 		}
 
-		static void WaitUntil(Func<bool> condition)
-		{
-			for (DateTime end = DateTime.Now.AddSeconds(20); !condition() && DateTime.Now < end; )
-				Thread.Sleep(50);
-			Assert.True(condition());
-		}
-
 		[Fact]
 		public void AnnouncedPlayersAreSavedRestoredAndDeleted()
 		{
@@ -168,7 +161,7 @@ namespace Quadelix.Tests
 				controller.Send(Command("Pause"), "Kitchen");
 				controller.Send(Command("Resume"), "Kitchen");
 				controller.Send(Command("Stop"), "Kitchen");
-				WaitUntil(() => Log(device).EndsWith("c=3\nc=1\nc=2\n"));
+				Wait.Until(() => Log(device).EndsWith("c=3\nc=1\nc=2\n"));
 				Assert.Equal("4", ((XmlElement)Status(controller, "Kitchen").FirstChild).GetAttribute("DeviceState"));
 
 				controller.Clear();
@@ -191,15 +184,15 @@ namespace Quadelix.Tests
 			{
 				controller.Announce();
 				controller.Send(Command("QueueAddItem", "FileName", first, "FileDescription", "First", "SearchType", "Tracks") + Command("Play"), "Kitchen");
-				WaitUntil(() => File.Exists(device.AudioFile) && new FileInfo(device.AudioFile).Length > 0);
+				Wait.Until(() => File.Exists(device.AudioFile) && new FileInfo(device.AudioFile).Length > 0);
 				controller.Send(Command("Pause"), "Kitchen");
-				WaitUntil(() => Log(device).EndsWith("c=3\n"));
+				Wait.Until(() => Log(device).EndsWith("c=3\n"));
 
 				controller.Send(Command("UpdateIPAddress", "IPAddress", "127.0.0.69") + Command("Play"), "Kitchen");
-				WaitUntil(() => File.Exists(moved.AudioFile) && new FileInfo(moved.AudioFile).Length > 0);
+				Wait.Until(() => File.Exists(moved.AudioFile) && new FileInfo(moved.AudioFile).Length > 0);
 
 				controller.Send(Command("MoveCopyQueue", "Action", "Move", "Source", "Kitchen", "Target", "Garden"));
-				WaitUntil(() => Log(moved) == "v=10\nc=1\nc=2\n");
+				Wait.Until(() => Log(moved) == "v=10\nc=1\nc=2\n");
 				Assert.DoesNotContain("NullReferenceException", server.ErrorLog);
 			}
 			device.Stop();
@@ -216,11 +209,11 @@ namespace Quadelix.Tests
 				controller.Announce();
 				controller.Send(Command("ModifyConfig", "ItemName", "Volume", "ItemValue", "7") + Command("ModifyConfig", "ItemName", "Balance", "ItemValue", "-3") +
 					Command("ModifyConfig", "ItemName", "Bass", "ItemValue", "4") + Command("ModifyConfig", "ItemName", "Treble", "ItemValue", "2"), "Kitchen");
-				WaitUntil(() => Log(device) == "v=07\nb=L3\nB=4\nt=2\n");
+				Wait.Until(() => Log(device) == "v=07\nb=L3\nB=4\nt=2\n");
 
 				controller.Send(Command("UpdateIPAddress", "IPAddress", "127.0.0.67") + Command("ChangeName", "NewDeviceName", "Pantry"), "Kitchen");
 				controller.Send(Command("ModifyConfig", "ItemName", "Volume", "ItemValue", "9"), "Pantry");
-				WaitUntil(() => Log(moved) == "v=09\n");
+				Wait.Until(() => Log(moved) == "v=09\n");
 
 				server.Restart();
 				controller.Announce();

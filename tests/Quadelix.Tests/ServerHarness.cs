@@ -18,6 +18,17 @@ namespace Quadelix.Tests
 	{
 	}
 
+	public static class Wait
+	{
+		/// <summary>Polls the condition until it holds, failing the test when it still does not after the seconds given.</summary>
+		public static void Until(Func<bool> condition, int seconds = 20)
+		{
+			for (DateTime end = DateTime.Now.AddSeconds(seconds); !condition() && DateTime.Now < end; )
+				Thread.Sleep(50);
+			Assert.True(condition());
+		}
+	}
+
 	/// <summary>
 	/// Runs the real Manager on 127.0.0.1 from the test folder (its Applocator.AppPath), starting
 	/// from the Configuration.xml that the test gives, with the station stand-in on 18111.

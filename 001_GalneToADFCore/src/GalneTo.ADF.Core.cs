@@ -129,36 +129,43 @@ namespace GalneTo.ADF.Core
         {
             // MailMessage parses both addresses here. A malformed sender or recipient throws
             // FormatException before anything is logged or sent.
-            MailMessage mailMessage = new MailMessage(sender, recipient);
-            // A null or empty collection means no attachments. It is not an error.
-            if ((sarAttachmentFilenames != null) && (sarAttachmentFilenames.Count > 0))
+            // The attachments' collection is disposed as well, since Mono's MailMessage leaves
+            // the attachment files open.
+            using (MailMessage mailMessage = new MailMessage(sender, recipient))
+            using (mailMessage.Attachments)
             {
-                foreach (string sAttachmentFilename in sarAttachmentFilenames)
+                // A null or empty collection means no attachments. It is not an error.
+                if ((sarAttachmentFilenames != null) && (sarAttachmentFilenames.Count > 0))
                 {
-                    // Only attach attachments which are not null or empty strings
-                    if ((sAttachmentFilename != null) && (sAttachmentFilename.Length > 0))
+                    foreach (string sAttachmentFilename in sarAttachmentFilenames)
                     {
-                        // The Attachment constructor opens the file, so a path that does not exist
-                        // throws here and no mail is sent.
-                        Attachment attachment = new Attachment(sAttachmentFilename);
-                        mailMessage.Attachments.Add(attachment);
+                        // Only attach attachments which are not null or empty strings
+                        if ((sAttachmentFilename != null) && (sAttachmentFilename.Length > 0))
+                        {
+                            // The Attachment constructor opens the file, so a path that does not exist
+                            // throws here and no mail is sent.
+                            Attachment attachment = new Attachment(sAttachmentFilename);
+                            mailMessage.Attachments.Add(attachment);
+                        }
                     }
                 }
+                DebugMessage.Publish("    Subject:      " + subject);
+                DebugMessage.Publish("    Sender:       " + sender);
+                DebugMessage.Publish("    Recipeint:    " + recipient);
+                // The first call to SmtpServer() may hit the database. Later calls, including the one
+                // for the client below, return the cached value.
+                DebugMessage.Publish("    EMail Server: " + SmtpServer());
+                mailMessage.Subject = subject;
+                mailMessage.Body = body;
+                mailMessage.IsBodyHtml = html;
+                using (SmtpClient client = new SmtpClient(SmtpServer()))
+                {
+                    // Authenticates to the server as the account the process runs under, not with stored
+                    // credentials.
+                    client.Credentials = CredentialCache.DefaultNetworkCredentials;
+                    client.Send(mailMessage);
+                }
             }
-            DebugMessage.Publish("    Subject:      " + subject);
-            DebugMessage.Publish("    Sender:       " + sender);
-            DebugMessage.Publish("    Recipeint:    " + recipient);
-            // The first call to SmtpServer() may hit the database. Later calls, including the one
-            // for the client below, return the cached value.
-            DebugMessage.Publish("    EMail Server: " + SmtpServer());
-            mailMessage.Subject = subject;
-            mailMessage.Body = body;
-            mailMessage.IsBodyHtml = html;
-            SmtpClient client = new SmtpClient(SmtpServer());
-            // Authenticates to the server as the account the process runs under, not with stored
-            // credentials.
-            client.Credentials = CredentialCache.DefaultNetworkCredentials;
-            client.Send(mailMessage);
             DebugMessage.Publish("EMail sent");
         }
 

@@ -484,7 +484,7 @@ namespace GalneTo.ADF.Core
     {
       _EventID = eventLogEntry.InstanceId;
       _Date = eventLogEntry.TimeWritten.ToString("dd-MMM-yyyy");
-      _Time = eventLogEntry.TimeWritten.ToString("hh:mm:ss");
+      _Time = eventLogEntry.TimeWritten.ToString("HH:mm:ss");
       _Source = eventLogEntry.Source;
       _Message = eventLogEntry.Message;
     }

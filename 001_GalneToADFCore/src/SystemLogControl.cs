@@ -233,6 +233,9 @@ namespace GalneTo.ADF.Core
 		internal SystemLogControl(SafeDataReader dr)
 		{
 			PopulateProperties(dr);
+			// Loaded rows of the parent list are children, so Save on them goes through the
+			// parent collection.
+			MarkAsChild();
 		}
 
 		/// <summary>
@@ -355,10 +358,7 @@ namespace GalneTo.ADF.Core
 			_StoredProcedureName = dr.GetString("StoredProcedureName");
 			_UserName = dr.GetString("UserName");
 			_RowVersion = (byte[])dr.GetValue("RowVersion");
-			// Loaded rows count as existing children, so Save on them goes through the parent
-			// collection.
 			MarkOld();
-			MarkAsChild();
 		}
 		#endregion
 

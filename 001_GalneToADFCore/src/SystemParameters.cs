@@ -165,17 +165,19 @@ namespace GalneTo.ADF.Core
 			Database database = DatabaseFactory.CreateDatabase(GlobalConfigurationSettings.SystemDatabase);
 
 			System.Data.Common.DbCommand command = null;
+			// Without an application user the process's user name is sent instead.
+			string userName = ApplicationContext.User != null ? ApplicationContext.User.Identity.Name : Environment.UserName;
 
 			switch (criteria.FilterType)
 			{
 				case Criteria.FilterTypes.NoFilter:
 		            command = database.GetStoredProcCommand("pSystemParameterReadAll");    
-                    database.AddInParameter(command, "@UserName", DbType.String, ApplicationContext.User.Identity.Name);
+                    database.AddInParameter(command, "@UserName", DbType.String, userName);
 		            break;
 				case Criteria.FilterTypes.FilterBySystemParameterID:
 		            command = database.GetStoredProcCommand("pSystemParameterRead");
 		            database.AddInParameter(command, "@SystemParameterID", DbType.Int32, criteria.SystemParameterID);
-                    database.AddInParameter(command, "@UserName", DbType.String, ApplicationContext.User.Identity.Name);
+                    database.AddInParameter(command, "@UserName", DbType.String, userName);
                     break;
 				default:
 					throw new NotImplementedException("");	

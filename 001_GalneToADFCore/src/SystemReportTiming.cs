@@ -118,10 +118,9 @@ namespace GalneTo.ADF.Core
 
             using (SafeDataReader dr = new SafeDataReader(db.ExecuteReader(cmd)))
             {
-                // The result of Read is not checked, so a report with no timing row throws on the
-                // column reads.
-                dr.Read();
-                PopulateProperties(dr);
+                // A report with no timing row keeps its empty values.
+                if (dr.Read())
+                    PopulateProperties(dr);
             }
         }
 

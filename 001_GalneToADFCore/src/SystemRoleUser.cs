@@ -43,11 +43,11 @@ namespace GalneTo.ADF.Core
         }
 
         /// <summary>
-        /// Identity is the role alone, so two members of the same role share an id value.
+        /// Identity is the role and the staff member together.
         /// </summary>
         public override object GetIdValue()
         {
-            return _SystemRoleID;
+            return string.Format("{0}:{1}", _SystemRoleID, _GlobalStaffID);
         }
 
         public override string ToString()

@@ -138,8 +138,8 @@ namespace GalneTo.ADF.Core
         }
 
         /// <summary>
-        /// Expects one row back. If the procedure returns no rows, Read() returns false and
-        /// PopulateProperties still runs against the empty reader.
+        /// Expects one row back. If the procedure returns no rows, the object keeps its empty
+        /// values.
         /// </summary>
         private void DataPortal_Fetch(Criteria criteria)
         {
@@ -152,9 +152,8 @@ namespace GalneTo.ADF.Core
             database.AddInParameter(cm, "@UserName", DbType.String, ApplicationContext.User.Identity.Name);
             using (SafeDataReader reader = new SafeDataReader(database.ExecuteReader(cm)))
             {
-                reader.Read();
-
-                PopulateProperties(reader);
+                if (reader.Read())
+                    PopulateProperties(reader);
             }
         }
 

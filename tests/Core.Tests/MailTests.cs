@@ -83,6 +83,7 @@ namespace GalneTo.ADF.Core.Tests
 			Assert.Contains("plain body", mails[0]);
 			Assert.Contains("text/html", mails[1]);
 			Assert.Contains(Path.GetFileName(attachment), mails[2]);
+			File.WriteAllText(attachment, "next report");
 			Assert.Contains("MAIL FROM:<someone@localhost>", mails[3]);
 			Assert.Equal("<A href=\"x.aspx\">Report</A>", Email.MakeHyperlink("Report", "x.aspx"));
 		}

@@ -80,7 +80,9 @@ namespace GalneTo.ADF.Core.Tests
 			control.StoredProcedureName = "pSystemParameterRead";
 			control.UserName = "SelectAll";
 			control.Save();
-			Assert.Equal("All Users", SystemLogControl.GetObject("pSystemParameterRead", "All Users").UserName);
+			SystemLogControl fetched = SystemLogControl.GetObject("pSystemParameterRead", "All Users");
+			Assert.Equal("All Users", fetched.UserName);
+			fetched.Save();
 			Assert.Single(SystemLogControls.GetList("pSystemParameterRead", "SelectAll"));
 
 			SystemLogControl.DeleteObject("pSystemParameterRead", "All Users");

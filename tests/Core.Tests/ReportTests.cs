@@ -53,6 +53,8 @@ namespace GalneTo.ADF.Core.Tests
 
 			report = SystemReport.GetObject(report.SystemReportID);
 			Assert.Equal("AsOfDate", report.SystemReportParameters.Single().ParameterName);
+			report.SystemReportParameters.Save();
+			Assert.Single(SystemReportParameters.GetList(report.SystemReportID));
 			report.ReportName = "Exposure by country";
 			report.Save();
 			Assert.Equal("Exposure by country", SystemReport.GetObject(report.SystemReportID).ReportName);

@@ -53,6 +53,11 @@ namespace GalneTo.ADF.Core.Tests
 			list.Save();
 			Assert.Empty(SystemRoleUsers.GetList(readers.SystemRoleID));
 			Assert.Single(SystemRoleUsers.GetList());
+
+			SystemRoles roles = SystemRoles.GetList();
+			roles.Remove(roles.Single(r => r.Name == "Readers"));
+			roles.Save();
+			Assert.Equal(new[] { "Administrators" }, SystemRoles.GetList().Select(r => r.Name).ToArray());
 		}
 
 		[Fact]

@@ -25,9 +25,11 @@ namespace GalneTo.ADF.Core.Tests
 			EventLog.WriteEntry("ADFWebsite", "page failed", EventLogEntryType.Error, 7003);
 
 			Assert.Equal(new[] { "batch ran", "page failed" }, SystemEventLogs.GetList().Select(e => e.Message).ToArray());
+			File.SetLastWriteTime(Path.Combine(store, "ADFWeb", "1.log"), new DateTime(2026, 12, 14, 15, 30, 0));
 			SystemEventLog entry = SystemEventLog.GetObject(7003);
 			Assert.Equal("ADFWebsite", entry.Source);
 			Assert.Equal("page failed", entry.Message);
+			Assert.Equal("15:30:00", entry.Time);
 
 			SystemEventLog.DeleteObject("ADFWebsite");
 			Assert.False(EventLog.Exists("ADFWeb", "."));

@@ -102,8 +102,9 @@ namespace GalneTo.ADF.UI.Controls
             // Clicking anywhere in the table forwards to the hidden input; the id suffix "Input"
             // must match the id written for the input below.
             output.Append(" onclick=\"raiseADFButtonSubmitEvent('" + this.ClientID + "Input');\"");
-            output.Append(" onmouseover=\"raiseADFButtonMouseOverEvent(this);\"");
-            output.Append(" onmouseout=\"raiseADFButtonMouseOutEvent(this);\"");
+            // Each button hands its own images to the shared hover and mouse-out functions.
+            output.Append(" onmouseover=\"raiseADFButtonMouseOverEvent(this, '" + this.HoverImage + "');\"");
+            output.Append(" onmouseout=\"raiseADFButtonMouseOutEvent(this, '" + this.Image + "');\"");
             output.Append(" onload=\"raiseADFButtonLoadEvent(this);\"");
             output.Append(">");
             output.AppendLine("<tr>");
@@ -149,9 +150,8 @@ namespace GalneTo.ADF.UI.Controls
         }
 
         /// <summary>
-        /// The hover and mouse-out functions embed this button's HoverImage and Image, and since
-        /// the block is emitted once per page, every button shares the image URLs of the first
-        /// button rendered.
+        /// The block is emitted once per page; the hover and mouse-out functions take the image of
+        /// the button that calls them.
         /// </summary>
         private string createADFButtonJavascripts()
         {
@@ -174,17 +174,17 @@ namespace GalneTo.ADF.UI.Controls
             output.Append("  }" + System.Environment.NewLine);
             output.Append("}" + System.Environment.NewLine);
             // mouseover event
-            output.Append("function raiseADFButtonMouseOverEvent(btnContainer) {" + System.Environment.NewLine);
+            output.Append("function raiseADFButtonMouseOverEvent(btnContainer, image) {" + System.Environment.NewLine);
             output.Append("  try {" + System.Environment.NewLine);
-            output.Append("    btnContainer.style.background = \"url('" + this.HoverImage + "')\";" + System.Environment.NewLine);
+            output.Append("    btnContainer.style.background = \"url('\" + image + \"')\";" + System.Environment.NewLine);
             output.Append("  } catch(exception) {" + System.Environment.NewLine);
             output.Append("    ProcessError(\"" + this.ClientID + "\", \"raiseADFButtonMouseOverEvent(btnContainer)\", exception);" + System.Environment.NewLine);
             output.Append("  }" + System.Environment.NewLine);
             output.Append("}" + System.Environment.NewLine);
             // mouseout event
-            output.Append("function raiseADFButtonMouseOutEvent(btnContainer) {" + System.Environment.NewLine);
+            output.Append("function raiseADFButtonMouseOutEvent(btnContainer, image) {" + System.Environment.NewLine);
             output.Append("  try {" + System.Environment.NewLine);
-            output.Append("    btnContainer.style.background = \"url('" + this.Image + "')\";" + System.Environment.NewLine);
+            output.Append("    btnContainer.style.background = \"url('\" + image + \"')\";" + System.Environment.NewLine);
             output.Append("  } catch(exception) {" + System.Environment.NewLine);
             output.Append("    ProcessError(\"" + this.ClientID + "\", \"raiseADFButtonMouseOutEvent(btnContainer)\", exception);" + System.Environment.NewLine);
             output.Append("  }" + System.Environment.NewLine);

@@ -90,8 +90,11 @@ namespace GalneTo.ADF.UI.Controls
                         break;
                     }
                 }
-                // If no item matched this segment, item is still null or holds the previous
-                // level's match, and this line depends on that.
+                // If no item matched this segment, item holds the previous level's match (an empty
+                // segment is skipped, as in the category's level); with no match at all there is
+                // no parent.
+                if (item == null)
+                    return null;
                 items = item.Items;
                 len = idx + 1;
                 idx = name.IndexOf(SystemReportCategoryReadOnly.CATEGORY_SEPARATOR, len);

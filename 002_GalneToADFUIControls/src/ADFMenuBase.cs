@@ -315,9 +315,7 @@ namespace GalneTo.ADF.UI.Controls
             this._System = new Item("System", ADFMenuTags.System.ToString(), "", "", "");
             this._SystemMonitoring = new Item("Monitor", ADFMenuTags.SystemMonitoring.ToString(), "", "", "");
             this._SystemSettings = new Item("Settings", ADFMenuTags.SystemSettings.ToString(), "", "", "");
-            // Security is given the SystemSettings tag, so by tag it cannot be told apart from the
-            // Settings item.
-            this._SystemSecurity = new Item("Security", ADFMenuTags.SystemSettings.ToString(), "", "", "");
+            this._SystemSecurity = new Item("Security", ADFMenuTags.SystemSecurity.ToString(), "", "", "");
         }
 
         /// <summary>

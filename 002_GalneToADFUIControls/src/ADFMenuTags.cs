@@ -32,6 +32,7 @@ namespace GalneTo.ADF.UI.Controls
 		ExportToPDFTag,
 		System,
 		SystemSettings,
-		SystemMonitoring
+		SystemMonitoring,
+		SystemSecurity
 	}
 }

@@ -125,6 +125,9 @@ namespace GalneTo.ADF.UI.Controls
                         PropertyInfo[] propInfoColl = entity.GetProperties();
                         foreach (PropertyInfo propInfo in propInfoColl)
                         {
+                            // A column that an earlier bind added is not added again.
+                            if (this.Columns.FromKey(propInfo.Name) != null)
+                                continue;
                             object[] attributes = propInfo.GetCustomAttributes(typeof(BrowsableAttribute), true);
                             // Properties without a Browsable attribute count as browsable. Only
                             // [Browsable(false)] properties are left out.

@@ -11,7 +11,7 @@
         <p>Parameter <adf:ADFDropDownList ID="parameterList" runat="server" AddSelectAll="true" DataTextField="Value" DataValueField="Key" />
            Optional <adf:ADFDropDownList ID="optionalList" runat="server" AddNoSelection="true" DataTextField="Value" DataValueField="Key" /></p>
         <adf:ADFButton ID="submitButton" runat="server" Text="Submit" Image="Images/tlbSave.gif" OnClick="SubmitClicked" />
-        <adf:ADFButton ID="clearButton" runat="server" Text="Clear" OnClick="ClearClicked" />
+        <adf:ADFButton ID="clearButton" runat="server" Text="Clear" Image="Images/tlbDelete.gif" OnClick="ClearClicked" />
         <p><adf:ADFLabel ID="result" runat="server" /></p>
         <adf:ADFTabContainer ID="tabs" runat="server">
             <adf:ADFTabPanel ID="amountsTab" runat="server" HeaderText="Amounts">

@@ -25,6 +25,8 @@ namespace WebExample.Tests
 			Page page = _browser.Get("Controls.aspx");
 			Assert.Contains("type=\"submit\"", page.Tag("submitButtonInput"));
 			Assert.Contains("name=\"submitButton\"", page.Tag("submitButtonInput"));
+			Assert.Contains("raiseADFButtonMouseOutEvent(this, 'Images/tlbSave.gif')", page.Tag("submitButtonTable"));
+			Assert.Contains("raiseADFButtonMouseOutEvent(this, 'Images/tlbDelete.gif')", page.Tag("clearButtonTable"));
 
 			page = _browser.Post("Controls.aspx", page, "nameBox", "Ann", "parameterList", "1070", "optionalList", "NoSelection", "submitButton", "Submit");
 			Assert.Equal("Submitted Ann, parameter 1070, no option", page.Span("result"));

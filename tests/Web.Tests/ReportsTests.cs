@@ -63,8 +63,9 @@ namespace WebExample.Tests
 			Assert.DoesNotContain("<th>IsDirty</th>", html);
 
 			Dispose();
-			html = _browser.Get("Reports.aspx").Html;
+			html = _browser.Post("Reports.aspx", _browser.Get("Reports.aspx"), "__EVENTTARGET", "toolbar", "__EVENTARGUMENT", "7").Html;
 			Assert.Contains("<th>SystemReportID</th><th>ReportCategory</th><th>ReportName</th>", html);
+			Assert.Equal(html.IndexOf("<th>SystemReportID</th>"), html.LastIndexOf("<th>SystemReportID</th>"));
 			Assert.DoesNotContain("<th>RowVersion</th>", html);
 			Assert.DoesNotContain("<td>", html.Substring(html.IndexOf("id=\"grid\"")));
 		}

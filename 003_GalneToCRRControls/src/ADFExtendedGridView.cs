@@ -126,12 +126,14 @@ namespace GalneTo.CRR.Controls
             {
                 missingRows = MinGridRows - Rows.Count;
 
-                DataControlField[] fields = new DataControlField[Columns.Count];
+                // The fields the rows were built with, the generated ones included.
+                ICollection columns = base.CreateColumns(null, false);
+                DataControlField[] fields = new DataControlField[columns.Count];
                 // Padding needs the table built in CreateChildTable. If no table exists yet, no
                 // rows are added, but the missing count is still returned.
                 if (RenderedTable != null)
                 {
-                    Columns.CopyTo(fields, 0);
+                    columns.CopyTo(fields, 0);
 
                     for (int i = 0; i < missingRows; i++)
                     {
@@ -434,8 +436,8 @@ namespace GalneTo.CRR.Controls
             }
 
             // Row counting runs on every rebuild, not only on binding, so the footer row is added
-            // back each time.
-            RowCountGetTotal(dataSource, backupCount);
+            // back each time; a rebuild from view state keeps the stored total.
+            RowCountGetTotal(dataSource, dataBinding ? backupCount : TotalRowCount);
             if (RenderEmptyTable)
             {
                 ViewState["EmptyDataText"] = EmptyText;
@@ -1304,6 +1306,14 @@ namespace GalneTo.CRR.Controls
                         }
                     }
                     else colPos = i;
+                    // A layout whose positions no longer fit the columns (one was removed from or
+                    // added to the markup) is deleted too, and the declared order is kept.
+                    if (colPos >= gvd.Columns.Count || colPos >= dynamicColumns.Count || dynamicColumns[colPos] != null)
+                    {
+                        GridViewColumnProviderService.DeleteColumns(System.Web.HttpContext.Current.User.Identity.Name, this.ID);
+                        returnedAllRequiredColumns = false;
+                        break;
+                    }
                     // A saved width is applied at the column's position in the saved list.
                     if (!string.IsNullOrEmpty(gvd.Columns[colPos].ColumnWidth))
                         item.HeaderStyle.Width = new Unit(gvd.Columns[colPos].ColumnWidth);
@@ -1538,20 +1548,23 @@ namespace GalneTo.CRR.Controls
         }
 
         /// <summary>
-        /// Shows or hides the column named by ColumnChange, and applies posted widths by position.
-        /// For example, widths ["100px", "", "50px"] set columns 0 and 2 and leave column 1 as it
-        /// is.
+        /// Shows or hides the column named by ColumnChange, and applies posted widths by position
+        /// among the draggable columns that were visible, as GetColumnWidths lists them. For
+        /// example, widths ["100px", "", "50px"] set the first and third of them and leave the
+        /// second as it is.
         /// </summary>
         private ICollection ModifyColumnListing(ICollection columns)
         {
             int index = -1;
 
             int i = 0;
+            int widthIndex = 0;
             if (ColumnChange != null)
                 index = GetColumnOrdinal(ColumnChange.Column);
 
             foreach (DataControlField column in columns)
             {
+                bool widthPosted = IsColumnDraggable(column) && column.Visible;
 
                 if (i == index)
                 {
@@ -1560,8 +1573,10 @@ namespace GalneTo.CRR.Controls
 
                 }
 
-                if (ColumnWidthList != null && i < ColumnWidthList.Length && !string.IsNullOrEmpty(ColumnWidthList[i]))
-                    column.HeaderStyle.Width = new Unit(ColumnWidthList[i]);
+                if (widthPosted && ColumnWidthList != null && widthIndex < ColumnWidthList.Length && !string.IsNullOrEmpty(ColumnWidthList[widthIndex]))
+                    column.HeaderStyle.Width = new Unit(ColumnWidthList[widthIndex]);
+                if (widthPosted)
+                    widthIndex++;
                 i++;
             }
 
@@ -1868,14 +1883,15 @@ namespace GalneTo.CRR.Controls
             table.Width = this.Width;
             parentDiv.Controls.Add(table);
             HeaderRow.MergeStyle(HeaderStyle);
-            int visColCount = 0;
+            // The header row holds a cell for every column, hidden ones included.
+            int colCount = 0;
             foreach (DataControlField item in Columns)
             {
                 if (item.Visible)
                 {
-                    HeaderRow.Cells[visColCount].MergeStyle(item.HeaderStyle);
-                    visColCount++;
+                    HeaderRow.Cells[colCount].MergeStyle(item.HeaderStyle);
                 }
+                colCount++;
             }
 
             table.Rows.Add(HeaderRow);
@@ -1894,11 +1910,11 @@ namespace GalneTo.CRR.Controls
             // is reduced by 18 pixels. For example, a 500px grid becomes 482px, and a 120px last
             // column becomes 102px.
             DataControlField lastVisibleColumn = GetLastVisibleColumn(this.Columns, Columns.Count - 1);
-            if (lastVisibleColumn != null && lastVisibleColumn.ItemStyle != null && lastVisibleColumn.ItemStyle.Width.Value > 0)
+            if (lastVisibleColumn != null && lastVisibleColumn.ItemStyle != null && lastVisibleColumn.ItemStyle.Width.Type == UnitType.Pixel && lastVisibleColumn.ItemStyle.Width.Value > 0)
                 lastVisibleColumn.ItemStyle.Width = new Unit(Convert.ToString(lastVisibleColumn.ItemStyle.Width.Value - 18) + "px");
             else
                 writer.WriteLine("<H1>Please set width in pixels on all your columns or the LockHeader feature won't work!</H1>");
-            if (this.Width.Value > 0)
+            if (this.Width.Type == UnitType.Pixel && this.Width.Value > 0)
                 this.Width = new Unit(Convert.ToString(this.Width.Value - 18) + "px");
             else
                 writer.WriteLine("<H1>Please set width in pixels on your table or the LockHeader feature won't work!</H1>");

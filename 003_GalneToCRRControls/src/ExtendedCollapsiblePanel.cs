@@ -11,7 +11,7 @@ namespace GalneTo.CRR.Controls
     public class ExtendedCollapsiblePanel : AjaxControlToolkit.CollapsiblePanelExtender
     {
         private int _rows;
-        private int _rowHeight;
+        private int _rowHeight = 25;
         private int _defaultExtendedSize;
         [DefaultValue(0)]
         public int Rows
@@ -30,8 +30,7 @@ namespace GalneTo.CRR.Controls
         }
 
         /// <summary>
-        /// The DefaultValue is only designer metadata. The field actually starts at 0, so an unset
-        /// RowHeight makes ExpandedSize 0.
+        /// Starts at its declared default, which the designer leaves out of the markup.
         /// </summary>
         [DefaultValue(25)]
         public int RowHeight

@@ -130,9 +130,8 @@ namespace GalneTo.CRR.Controls
 
                 _newCell.Controls.Add(_newLink);
                 _newRw.Cells.Add(_newCell);
-                // The trailing "..." is added after a full block even when no pages follow,
-                // because it checks only the link count and not the remaining pages.
-                if (_a >= _pagerPages)
+                // The trailing "..." is added after a full block when more pages follow.
+                if (_a >= _pagerPages && _i < _pageCount)
                 {
                     _newCell = new TableCell();
                     _newLink = new HyperLink();

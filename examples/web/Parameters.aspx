@@ -17,7 +17,7 @@
         <p><asp:Label ID="message" runat="server" /></p>
         <p><a id="detailsToggle" runat="server" href="#">Details</a></p>
         <asp:Panel ID="details" runat="server">The parameters of the SystemDatabase: click a row to pick it, double-click to open it.</asp:Panel>
-        <crr:ExtendedCollapsiblePanel ID="detailsExtender" runat="server" TargetControlID="details" ExpandControlID="detailsToggle" RowHeight="20" Rows="2" Collapsed="true" />
+        <crr:ExtendedCollapsiblePanel ID="detailsExtender" runat="server" TargetControlID="details" ExpandControlID="detailsToggle" Rows="2" Collapsed="true" />
         <crr:ADFExtendedGridView ID="grid" runat="server" CssClass="grid" DataSourceID="parameterSource" AutoGenerateColumns="false"
             AllowSorting="true" AllowPaging="true" PageSize="5" ShowRowCount="true" EnableTopTenFilter="true" RenderEmptyTable="true"
             EmptyDataText="No parameters" MinGridRows="3" ShowFooter="true" DynamicColumnsEnabled="true">

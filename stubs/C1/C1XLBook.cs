@@ -230,7 +230,7 @@ namespace C1.C1Excel
 		public Color ForeColor { get; set; }
 		public Font Font { get; set; }
 
-		/// <summary>The number format, in Excel's terms or as a .NET standard format such as "N2".</summary>
+		/// <summary>The number format, in Excel's terms.</summary>
 		public string Format { get; set; }
 
 		/// <summary>An Excel number format as a .NET one: "General" is none, the rest reads alike.</summary>
@@ -240,7 +240,7 @@ namespace C1.C1Excel
 		}
 
 		/// <summary>A .NET standard number format (N, F, P, C with digits) as an Excel one.</summary>
-		private static string FormatDotNetToXL(string format)
+		public static string FormatDotNetToXL(string format)
 		{
 			Match standard = Regex.Match(format, "^([NnFfPpCc])([0-9]*)$");
 			if (!standard.Success)
@@ -289,7 +289,7 @@ namespace C1.C1Excel
 				style.SetFont(font);
 			}
 			if (!string.IsNullOrEmpty(Format))
-				style.DataFormat = workbook.CreateDataFormat().GetFormat(FormatDotNetToXL(Format));
+				style.DataFormat = workbook.CreateDataFormat().GetFormat(Format);
 			return style;
 		}
 

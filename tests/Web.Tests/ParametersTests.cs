@@ -73,6 +73,13 @@ namespace WebExample.Tests
 			page = _browser.Post("Parameters.aspx", page, "__EVENTTARGET", "grid$ctl01$topAll$1", "grid$ctl01$topAll", "All");
 			Assert.Contains("Total Records: " + all.Length, page.Html);
 			Assert.Contains(">... (" + (all.Length + 4) / 5 + " pages)</a>", page.Html);
+
+			// Six pages in blocks of three: the last block has no link past its end.
+			Db.Scalar("INSERT INTO SystemParameter (SystemParameterID, Component, Name, Value, DataType, Description, RowVersion) "
+				+ "SELECT 5000 + seq, 'Archive', CONCAT('Archived', seq), seq, 'Integer', '', RANDOM_BYTES(8) FROM seq_1_to_30 WHERE seq <= @p0", 30 - all.Length);
+			page = _browser.Post("Parameters.aspx", page, "__EVENTTARGET", "pager", "__EVENTARGUMENT", "4");
+			Assert.Contains(">6</a>", page.Html);
+			Assert.DoesNotContain("pages)</a>", page.Html);
 		}
 
 		[Fact]
@@ -133,8 +140,14 @@ namespace WebExample.Tests
 			Assert.Equal(new[] { "Id", "Name", "Value", "Description" }, Headers(new Browser("ann", InternetExplorer).Get("Parameters.aspx")));
 			Assert.Equal(new[] { "Id", "Component", "Name", "Value" }, Headers(new Browser("bob", InternetExplorer).Get("Parameters.aspx")));
 			Assert.Equal(new[] { "Id", "Component", "Name", "Value" }, Headers(new Browser("ann").Get("Parameters.aspx")));
+			Db.Scalar("UPDATE SystemGridViewColumn SET Ordinal = Ordinal + 1 WHERE UserName = 'ann' ORDER BY Ordinal DESC");
+			Db.Scalar("INSERT INTO SystemGridViewColumn VALUES ('ann', 'grid', 0, 'Owner', 'Owner', 1, '')");
+			Assert.Equal(200, new Browser("ann", InternetExplorer).Get("Parameters.aspx").Status);
+			Assert.Equal(0L, Db.Scalar("SELECT COUNT(*) FROM SystemGridViewColumn WHERE UserName = 'ann'"));
 
 			Browser cy = new Browser("cy", InternetExplorer);
+			page = cy.Post("Parameters.aspx", cy.Get("Parameters.aspx"), "__COLUMNWIDTH_grid", "100px,200px,300px");
+			Assert.Matches("<th scope=\"col\" style=\"width:100px;\">(<a[^>]*>)?Component<", page.Html);
 			page = cy.Post("Parameters.aspx", cy.Get("Parameters.aspx"), "__COLUMNORDER_grid", "Id,Value,Name,Component");
 			Assert.Equal(new[] { "Id", "Value", "Name", "Component" }, Headers(page));
 
@@ -152,7 +165,7 @@ namespace WebExample.Tests
 			Assert.Contains("<span id=\"noteslblChars\" style=\"color:Gray;font-style:italic;float:left;\">100</span>", page.Html);
 			Assert.Contains("onclick=\"ShowMessage(&#39;Fetching the parameters...&#39;,&#39;System parameters&#39;);\"", page.Html);
 			Assert.Contains("<img src=\"/Images/searching.gif\"", page.Html);
-			Assert.Contains("document.getElementById('detailsToggle').onclick = function () { togglePanel('details', 40); return false; };", page.Html);
+			Assert.Contains("document.getElementById('detailsToggle').onclick = function () { togglePanel('details', 50); return false; };", page.Html);
 			Assert.Contains("document.getElementById('details').style.height = '0px';", page.Html);
 			Assert.Contains("onchange=\"showFilterMessage()\"", page.Html);
 			string[] scripts = Regex.Matches(page.Html, "<script src=\"/(WebResource.axd[^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value.Replace("&amp;", "&")).ToArray();

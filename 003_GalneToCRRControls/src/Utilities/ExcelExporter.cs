@@ -385,9 +385,9 @@ namespace GalneTo.CRR.Controls.Utilities
                                     }
 
                                     // Turns a .NET format string into an Excel format. For
-                                    // example, "{0:N2}" becomes "N2", and "{0:#,##0.}" becomes
-                                    // "#,##0".
-                                    xlCell.Style.Format = dataFormatString.Replace("{0:", "").Replace(".}", "").Replace("}", "");
+                                    // example, "{0:N2}" becomes "#,##0.00", and "{0:#,##0.}"
+                                    // becomes "#,##0".
+                                    xlCell.Style.Format = XLStyle.FormatDotNetToXL(dataFormatString.Replace("{0:", "").Replace(".}", "").Replace("}", ""));
                             }
 
                             cur_col_count++;
@@ -535,7 +535,7 @@ namespace GalneTo.CRR.Controls.Utilities
                                 xlCell.Value = resultDouble;
                             }
 
-                            xlCell.Style.Format = dataFormatString.Replace("{0:", "").Replace(".}", "").Replace("}", "");
+                            xlCell.Style.Format = XLStyle.FormatDotNetToXL(dataFormatString.Replace("{0:", "").Replace(".}", "").Replace("}", ""));
                         }
 
                         cur_col_count++;

@@ -232,16 +232,14 @@ namespace GalneTo.CRR.Controls.Utilities
                         pdfDoc.DrawString(ParseText(cell.Text), hdrFont, Brushes.Black, rcCol, sf);
                     }
                     rcCol.Offset(rcCol.Width, 0);
-                    if (grid.Columns[i].Visible)
+                    // The cells are counted in visible columns, as the widths are.
+                    if (cell.ColumnSpan <= 1)
                     {
-                        if (cell.ColumnSpan <= 1)
-                        {
-                            visIndex++;
-                        }
-                        else
-                        {
-                            visIndex += cell.ColumnSpan;
-                        }
+                        visIndex++;
+                    }
+                    else
+                    {
+                        visIndex += cell.ColumnSpan;
                     }
                 }
                 rc.Offset(0, rcCol.Height);

@@ -105,7 +105,9 @@ namespace Quadelix.Mp3Player
 
         public void Stop()
         {
-            if (MP3Source != null)
+            // A source that has played out is released; one stopped early stays open, so Play
+            // goes on from where it stopped.
+            if (MP3Source != null && MP3Source.EndOfStream)
                 MP3Source.Close();
 
             if (Player != null)

@@ -111,13 +111,18 @@ namespace Quadelix.Tests
 
 			MP3Player player = new MP3Player(new FileInfo(file));
 			player.Play(7);
+			Thread.Sleep(300);
+			player.Stop();
+			Thread.Sleep(300);
+			player.Play(7);
 			Wait.Until(() => player.Player.Stopped, 30);
 			player.Stop();
 
-			Assert.Equal("play 0|volume 7|stopped|", Read(Path.Combine(output, "waveout.log")));
+			Assert.Equal("play 0|volume 7|stop|play 7|volume 7|stopped|", Read(Path.Combine(output, "waveout.log")));
 			byte[] pcm = File.ReadAllBytes(Path.Combine(output, "waveout.pcm"));
-			Assert.InRange(pcm.Length, 44100 * 4, 44100 * 4 * 3);
-			Assert.Contains(pcm, b => b != 0);
+			Assert.InRange(pcm.Length, 44100 * 4, 44100 * 4 * 4);
+			// The second Play goes on with the rest of the one-second tone.
+			Assert.True(pcm.Count(b => b != 0) > 44100 * 3);
 		}
 	}
 }

@@ -78,13 +78,16 @@ namespace Quadelix.PDAInstaller
 
 			//if we have a local copy of ActiveSync installed, then run it.
 			RegistryKey cereg = Registry.LocalMachine.OpenSubKey(CEAPPMGR_PATH);
-			// The key's default value holds the application manager's full path.
-			String ceAppMgr = (String)cereg.GetValue(null);
-			cereg.Close();
+			if (cereg != null)
+			{
+				// The key's default value holds the application manager's full path.
+				String ceAppMgr = (String)cereg.GetValue(null);
+				cereg.Close();
 
-			// Runs only after the copy, because the manager reads Setup.ini from this folder. The
-			// path is quoted in case it contains spaces.
-			Process.Start(ceAppMgr,"\"" + Path.Combine(mydocsPath,CEAPPMGR_INI_FILE) + "\"");
+				// Runs only after the copy, because the manager reads Setup.ini from this folder. The
+				// path is quoted in case it contains spaces.
+				Process.Start(ceAppMgr,"\"" + Path.Combine(mydocsPath,CEAPPMGR_INI_FILE) + "\"");
+			}
 
 		}
 

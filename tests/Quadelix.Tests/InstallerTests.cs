@@ -78,9 +78,20 @@ namespace Quadelix.Tests
 			Assert.Equal("install done\n", Run("InstallHost.exe", "install"));
 
 			Assert.Equal("cab", Read(Path.Combine(installed, "Quadelix.cab")));
-			for (DateTime end = DateTime.Now.AddSeconds(20); !File.Exists(log) && DateTime.Now < end; )
+			// Another test's application manager, started before this test, may still write to the log.
+			string started = Path.Combine(installed, "Setup.ini") + "\n[CEAppManager]\nComponent = Quadelix\n\n";
+			for (DateTime end = DateTime.Now.AddSeconds(20); !(File.Exists(log) && File.ReadAllText(log).Contains(started)) && DateTime.Now < end; )
 				System.Threading.Thread.Sleep(100);
-			Assert.Equal(Path.Combine(installed, "Setup.ini") + "\n[CEAppManager]\nComponent = Quadelix\n\n", File.ReadAllText(log));
+			Assert.Contains(started, File.ReadAllText(log));
+		}
+
+		[Fact]
+		public void InstallWithoutTheApplicationManagerCopiesTheFilesOnly()
+		{
+			Run("CeAppMgr.exe", "--register " + Path.Combine(folder, "sync"));
+			Directory.Delete(Path.Combine(folder, "registry", "LocalMachine", "software", "microsoft", "windows", "currentversion", "app paths", "ceappmgr.exe"), true);
+			Assert.Equal("install done\n", Run("InstallHost.exe", "install"));
+			Assert.Equal("cab", Read(Path.Combine(installed, "Quadelix.cab")));
 		}
 
 		[Fact]

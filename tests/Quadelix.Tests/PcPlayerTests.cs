@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.Threading;
 using Quadelix.Mp3Player;
 using Xunit;
@@ -64,11 +65,13 @@ namespace Quadelix.Tests
 			string first = Mp3Files.WriteTagged(Path.Combine(music, "first.mp3"), "First", "Band", "Album", 1, audio: Mp3Files.Tone());
 			string second = Mp3Files.WriteTagged(Path.Combine(music, "second.mp3"), "Second", "Band", "Album", 2, audio: Mp3Files.Tone());
 			string log = Path.Combine(output, "waveout.log");
+			// The player keeps announcing itself until a server starts.
+			Process player = StartPlayer(output);
+			Thread.Sleep(2000);
 			using (Server server = new Server(musicFolder: music))
 			using (FakeController controller = new FakeController("127.0.0.38"))
 			{
 				controller.Announce();
-				Process player = StartPlayer(output);
 				try
 				{
 					Wait.Until(() => server.Configuration.Contains("<Player ipAddress=\"127.0.0.3\" deviceType=\"PCClient\""), 30);
@@ -99,6 +102,38 @@ namespace Quadelix.Tests
 					if (!player.HasExited)
 						player.Kill();
 				}
+			}
+		}
+
+		[Fact]
+		public void PcPlayerPlaysAStreamThatComesBeforeAnyCommand()
+		{
+			string output = Output();
+			byte[] tone = Mp3Files.Tone();
+			Process player = StartPlayer(output);
+			try
+			{
+				Wait.Until(delegate
+				{
+					try
+					{
+						using (TcpClient client = new TcpClient("127.0.0.3", 2024))
+							client.GetStream().Write(tone, 0, tone.Length);
+						return true;
+					}
+					catch (SocketException)
+					{
+						return false;
+					}
+				}, 30);
+				Wait.Until(() => Read(Path.Combine(output, "waveout.log")).Contains("stopped|"), 30);
+				Thread.Sleep(1000);
+				Assert.False(player.HasExited);
+			}
+			finally
+			{
+				if (!player.HasExited)
+					player.Kill();
 			}
 		}
 

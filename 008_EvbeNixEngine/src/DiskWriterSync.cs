@@ -125,10 +125,14 @@ namespace EvbeNix.Engine
       if (metadata.Trim().Length == 0)
         return;
 
-    // Without splitting, the first title opens a file named "station" in the station folder.
+    // Without splitting, the first title opens a file named "station" in the station folder,
+    // which keeps the later titles too.
     if (!splitFiles && prevTitle == null)
       {
         Trace.WriteLine(DateTime.Now.ToLongTimeString() + " DW\tNewFile: " + destination + Utils.SanitizeFileName(stationName) + ".mp3\t" + DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        // The audio before the first title stays in temp.mp3.
+        if (fs != null)
+          fs.Close();
         fs = CreateFile("station");
         // Seeking to the end appends to an existing file of the same name instead of overwriting
         // it.
@@ -136,7 +140,7 @@ namespace EvbeNix.Engine
         OnStreamEvent(new StreamEventArgs(StreamOperationType.FileChange, stationName));
         prevTitle = stationName;
       }
-      else if (prevTitle != metadata)
+      else if (splitFiles && prevTitle != metadata)
       {
         // A case-sensitive substring match; an excluded title leaves the current file open and
         // prevTitle unchanged, so its audio goes into the previous file.

@@ -183,10 +183,12 @@ namespace EvbeNix.Engine
 				OnStreamEvent(new StreamEventArgs(StreamOperationType.Streaming, ""));
 				// A redirect or non-200 reply has already cleared IsValid, so this loop never
 				// starts in that case. Otherwise it runs until a consumer clears IsValid or a
-				// SocketException occurs.
+				// SocketException occurs, a server that closes the stream among them.
 				while(b.IsValid)
 				{
 					int bytesReceived = socket.Receive(workSet, 0, workSet.Length, SocketFlags.None);
+					if(bytesReceived == 0)
+						throw new SocketException((int)SocketError.ConnectionReset);
 					// Copies only the bytes received, so each packet owns its data while workSet
 					// is reused.
 					byte[] newArray = new byte[bytesReceived];

@@ -103,18 +103,61 @@ namespace EvbeNix.Engine.Tests
 		}
 
 		[Fact]
-		public void WriterSplitsTheStreamByTitleWithoutMetadata()
+		public void ReceiverEndsWhenTheServerClosesTheStream()
 		{
-			string destination = Path.Combine(folder, "rec") + Path.DirectorySeparatorChar;
-			Directory.CreateDirectory(destination);
+			TcpListener closing = new TcpListener(IPAddress.Loopback, 0);
+			closing.Start();
 			SyncBucket bucket = new SyncBucket();
+			Thread receiving = Receive(new NetworkReceiverSync("http://127.0.0.1:" + ((IPEndPoint)closing.LocalEndpoint).Port + "/stream", "Quadelix", bucket, null));
+			using (TcpClient client = closing.AcceptTcpClient())
+			{
+				client.GetStream().Read(new byte[1024], 0, 1024);
+				byte[] reply = Encoding.ASCII.GetBytes("ICY 200 OK\r\nicy-name:Short\r\n\r\n");
+				client.GetStream().Write(reply, 0, reply.Length);
+				client.GetStream().Write(Mp3Files.SilentFrames(4), 0, Mp3Files.FrameLength * 4);
+			}
+			closing.Stop();
+			Assert.True(receiving.Join(5000));
+			Assert.False(bucket.IsValid);
+			Assert.Contains(events, e => e.Type == StreamOperationType.StreamError);
+		}
+
+		/// <summary>Records the station into the folder rec, as the stream recorder does.</summary>
+		Thread Record(SyncBucket bucket, bool splitFiles, out string destination)
+		{
+			destination = Path.Combine(folder, "rec") + Path.DirectorySeparatorChar;
+			Directory.CreateDirectory(destination);
 			NetworkReceiverSync receiver = new NetworkReceiverSync(StreamUrl, "Quadelix", bucket, null);
-			DiskWriterSync writer = new DiskWriterSync(destination, bucket, true, null);
+			DiskWriterSync writer = new DiskWriterSync(destination, bucket, splitFiles, null);
 			receiver.StreamEvent += (sender, e) => { if (e.Type == StreamOperationType.StationName) writer.StationName = e.Message; };
 			writer.StreamEvent += (sender, e) => { lock (events) events.Add(e); };
 			Thread disk = new Thread(writer.ProcessData) { IsBackground = true };
 			disk.Start();
 			Receive(receiver);
+			return disk;
+		}
+
+		[Fact]
+		public void WriterWithoutSplittingKeepsOneFileForTheStation()
+		{
+			SyncBucket bucket = new SyncBucket();
+			string destination;
+			Thread disk = Record(bucket, false, out destination);
+			WaitFor(() => bucket.TotalReceived > 50000);
+			bucket.IsValid = false;
+			Assert.True(disk.Join(5000));
+
+			lock (events)
+				Assert.Single(events, e => e.Type == StreamOperationType.FileChange);
+			Assert.Equal(new[] { "station.mp3" }, Directory.GetFiles(Path.Combine(destination, "Fast Test")).Select(Path.GetFileName).ToArray());
+		}
+
+		[Fact]
+		public void WriterSplitsTheStreamByTitleWithoutMetadata()
+		{
+			SyncBucket bucket = new SyncBucket();
+			string destination;
+			Thread disk = Record(bucket, true, out destination);
 
 			WaitFor(() => { lock (events) return events.Count(e => e.Type == StreamOperationType.FileChange) >= 3; });
 			bucket.IsValid = false;

@@ -324,10 +324,13 @@ namespace Quadelix
         public void Close()
         {
             DeviceConfigurationCollection.ActiveConfigurationCollection.SaveConfiguration();
-            Players.Close();
+            // A start that failed part-way may have made no players or music server yet.
+            if (Players != null)
+                Players.Close();
             TcpCatcher.StopListening();
             UdpCatcher.StopListening();
-            musicServer.Close();
+            if (musicServer != null)
+                musicServer.Close();
         }
 
         private void musicServer_onRequestDeviceInformation(object sender, EventArgs e)

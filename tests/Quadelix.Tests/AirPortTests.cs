@@ -22,7 +22,7 @@ namespace Quadelix.Tests
 		static string Queue(string folder)
 		{
 			string first = Mp3Files.WriteTagged(Path.Combine(folder, "first.mp3"), "First", "Band", "Album", 1, 40);
-			string second = Mp3Files.WriteTagged(Path.Combine(folder, "second.mp3"), "Second", "Band", "Album", 2, 40);
+			string second = Mp3Files.WriteTagged(Path.Combine(folder, "second.mp3"), "Second", "Band", "Album", 2, audio: Mp3Files.Tone());
 			return FakeController.Command("QueueAddItem", "FileName", first, "FileDescription", "First", "SearchType", "Tracks") +
 				FakeController.Command("QueueAddItem", "FileName", second, "FileDescription", "Second", "SearchType", "Tracks");
 		}
@@ -51,6 +51,9 @@ namespace Quadelix.Tests
 				controller.WaitFor(m => m.Contains("ActiveTrack=\"1\""));
 				Assert.True(new FileInfo(pcm).Length >= TrackPcm);
 				Assert.All(File.ReadAllBytes(pcm).Take(TrackPcm), b => Assert.Equal(0, b));
+				// The second track's sound follows right after, with nothing of the first after its end.
+				Wait.Until(() => new FileInfo(pcm).Length >= TrackPcm + 16384);
+				Assert.Contains(File.ReadAllBytes(pcm).Skip(TrackPcm).Take(12288), b => b != 0);
 				Assert.Contains("volume -72", Read(log));
 
 				controller.Send(FakeController.Command("Stop"), "Lounge");

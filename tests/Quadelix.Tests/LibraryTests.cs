@@ -36,18 +36,21 @@ namespace Quadelix.Tests
 		public void LibraryIsBuiltFromTheTagsSavedAndLoadedAtTheNextStart()
 		{
 			string folder = MusicFolder();
+			// The next artist has an album of the same name.
+			Mp3Files.WriteTagged(Path.Combine(folder, "Live.mp3"), "Arrival Live", "Beta Group", "Arrival", 1);
 			using (Server server = new Server(musicFolder: folder))
 			{
 				XmlDocument library = SavedLibrary();
 				XmlElement track = (XmlElement)library.SelectSingleNode("/Artists/Artist[@Name='Aardvark Band']/Album[@Name='Arrival']/Track[@Name='Another Way']");
 				Assert.Equal(Path.Combine(folder, "Rock", "Arrival", "02.mp3"), track.GetAttribute("SourceURL"));
 				Assert.Equal("2", track.GetAttribute("Id"));
-				Assert.Equal(3, library.SelectNodes("//Track").Count);
+				Assert.Equal(4, library.SelectNodes("//Track").Count);
+				Assert.Equal(new[] { "Arrival Live", "Blue Sky" }, library.SelectNodes("/Artists/Artist[@Name='Beta Group']//Track/@Name").Cast<XmlNode>().Select(n => n.Value).ToArray());
 
 				// Loaded from the saved file, not the folder: a file gone meanwhile is still listed.
 				File.Delete(Path.Combine(folder, "Blue Sky.mp3"));
 				server.Restart();
-				Assert.Equal(3, SavedLibrary().SelectNodes("//Track").Count);
+				Assert.Equal(4, SavedLibrary().SelectNodes("//Track").Count);
 			}
 		}
 
@@ -65,7 +68,7 @@ namespace Quadelix.Tests
 					artists.SelectNodes("/*/Command/Artist[@Name='Aardvark Band']/Album[@Name='Arrival']/Track/@Name").Cast<XmlNode>().Select(n => n.Value).ToArray());
 				Assert.NotEmpty(artists.SelectSingleNode("//Track/@SourceURL").Value);
 
-				XmlDocument albums = ManagerTests.Load(Search(controller, "A", "Album"));
+				XmlDocument albums = ManagerTests.Load(Search(controller, "a", "Album"));
 				Assert.Equal(new[] { "Arrival", "Autumn Days" }, albums.SelectNodes("/*/Command/Album/@Name").Cast<XmlNode>().Select(n => n.Value).ToArray());
 
 				XmlDocument tracks = ManagerTests.Load(Search(controller, "B", "Track"));

@@ -75,9 +75,11 @@ namespace Quadelix.Tests
 			using (FakeController controller = new FakeController("127.0.0.31"))
 			{
 				controller.Announce();
-				foreach (string[] player in new[] { new[] { "Kitchen", "127.0.0.61", "ExStreamer" }, new[] { "Study", "127.0.0.62", "PCClient" }, new[] { "Lounge", "127.0.0.63", "AirportExpress" } })
+				foreach (string[] player in new[] { new[] { "Kitchen", "127.0.0.61", "ExStreamer" }, new[] { "Shed", "127.0.0.300", "PCClient" }, new[] { "Study", "127.0.0.62", "PCClient" }, new[] { "Lounge", "127.0.0.63", "AirportExpress" } })
 					controller.Send(Command("AnnounceClient", "DeviceName", player[0], "IPAddress", player[1], "DeviceFamily", "Player", "DeviceType", player[2]));
 				Assert.Equal(new[] { "Kitchen", "Study", "Lounge" }, Devices(controller));
+				Assert.Contains("unable to create player", server.ErrorLog);
+				Assert.DoesNotContain("Object reference not set", server.ErrorLog);
 				Assert.Contains("<Player ipAddress=\"127.0.0.62\" deviceType=\"PCClient\" deviceName=\"Study\"", server.Configuration);
 
 				server.Restart();
@@ -114,7 +116,7 @@ namespace Quadelix.Tests
 		[Fact]
 		public void QueueIsEditedAndCopiedOrMovedToAnotherPlayer()
 		{
-			using (new Server(Player("Kitchen", "127.0.0.61") + Player("Garden", "127.0.0.64")))
+			using (Server server = new Server(Player("Kitchen", "127.0.0.61") + Player("Garden", "127.0.0.64")))
 			using (FakeController controller = new FakeController("127.0.0.33"))
 			{
 				controller.Announce();
@@ -135,6 +137,9 @@ namespace Quadelix.Tests
 
 				controller.Send(Command("EmptyQueue"), "Garden");
 				Assert.Empty(Queue(Status(controller, "Garden")));
+				controller.Send(Command("MoveCopyQueue", "Action", "Copy", "Source", "Shed", "Target", "Garden"));
+				Assert.Empty(Queue(Status(controller, "Garden")));
+				Assert.DoesNotContain("Object reference not set", server.ErrorLog);
 			}
 		}
 
@@ -193,7 +198,7 @@ namespace Quadelix.Tests
 
 				controller.Send(Command("MoveCopyQueue", "Action", "Move", "Source", "Kitchen", "Target", "Garden"));
 				Wait.Until(() => Log(moved) == "v=10\nc=1\nc=2\n");
-				Assert.DoesNotContain("NullReferenceException", server.ErrorLog);
+				Assert.DoesNotContain("Object reference not set", server.ErrorLog);
 			}
 			device.Stop();
 			moved.Stop();

@@ -84,6 +84,15 @@ namespace Quadelix.Tests
 				int offset = Mp3Files.FrameLength - Array.IndexOf(audio, (byte)0xFF);
 				for (int i = 0; i < audio.Length; i++)
 					Assert.Equal(frame[(i + offset) % Mp3Files.FrameLength], audio[i]);
+
+				// Each Play fetches the station's playlist again.
+				for (int play = 0; play < 2; play++)
+				{
+					long played = new FileInfo(device.AudioFile).Length;
+					controller.Send(FakeController.Command("Play"), "Kitchen");
+					Wait.Until(() => new FileInfo(device.AudioFile).Length > played + 10000);
+					controller.Send(FakeController.Command("Stop"), "Kitchen");
+				}
 			}
 			device.Stop();
 		}

@@ -47,7 +47,8 @@ namespace Quadelix.Commands
             {
                 try
                 {
-                    XmlNode n = Commands.SelectSingleNode("//Parameter[@methodParameter='" + p.Name + "']");
+                    // The parameter is looked up among this command's own.
+                    XmlNode n = Commands.SelectSingleNode("Parameter[@methodParameter='" + p.Name + "']");
                     object o = GetParamValue(n.Attributes.GetNamedItem("type").Value,
                         n.Attributes.GetNamedItem("name").Value, message, sourceIPAddress, target);
                     values[p.Position] = Convert.ChangeType(o, p.ParameterType);

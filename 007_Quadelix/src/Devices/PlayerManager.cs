@@ -56,8 +56,12 @@ namespace Quadelix.Devices
             if (!DeviceExists(ipAddress, DeviceSearchCriteria.IpAddress))
             {
                 Player p = PlayerFactory.CreatePlayer(ipAddress, deviceName, deviceType,deviceFamily);
-                p.OnPlayNextTrack += OnTrackFinished;
-                DeviceList.Add(p);
+                // The factory has logged why it made no player.
+                if (p != null)
+                {
+                    p.OnPlayNextTrack += OnTrackFinished;
+                    DeviceList.Add(p);
+                }
             }
         }
 
@@ -71,6 +75,9 @@ namespace Quadelix.Devices
         {
             Player sourcePlayer = this[source, DeviceSearchCriteria.DeviceName];
             Player targetPlayer = this[target, DeviceSearchCriteria.DeviceName];
+            // A name that matches no player leaves the queues as they are.
+            if (sourcePlayer == null || targetPlayer == null)
+                return;
             foreach (QueueItem q in sourcePlayer.MusicQueue.Items)
             {
                 QueueItem i = new QueueItem(q.QueueType, q.QueueName, q.QueueFile);

@@ -119,6 +119,8 @@ namespace Quadelix.Library
       }
       else
       {
+        // A scan starts from no tracks, so a loader that scans again lists each once.
+        _Tracks.Tracks.Clear();
         if (!string.IsNullOrEmpty(FileLibraryLocation))
           FindMusic(GetMusicFolder());
 
@@ -161,8 +163,9 @@ namespace Quadelix.Library
       if (dataview.Count > 0)
         dataview.Sort = "Artist ASC, Album ASC";
             
-      string artist = "";
-      string album = "";
+      // Null matches no row, so the first row opens its artist and album nodes.
+      string artist = null;
+      string album = null;
 
       foreach (DataRowView row in dataview)
       {
@@ -179,6 +182,8 @@ namespace Quadelix.Library
           artistNode.Attributes.Append(CreateAttribute(document.CreateAttribute("SortText"), Loader.Clean(row["Artist"].ToString().ToUpper())));                              
           document.DocumentElement.AppendChild(artistNode);
           artist = currentText;
+          // A new artist opens its own album node, even for an album name the last artist had.
+          album = null;
         }
         if (currentAlbum != album)
         {

@@ -68,9 +68,9 @@ namespace Quadelix.Library
     internal string Search(string searchVariable, string searchType)
     {
       ILibrary library = FindAppropriateLibrary(searchType);
-      // The query is reduced to the numeric code of its first character, the same form stored in
-      // Search attributes.
-      searchVariable = Loader.ConvertCharToAscii(searchVariable);
+      // The query is reduced to the numeric code of its upper-cased first character, the same
+      // form stored in Search attributes.
+      searchVariable = Loader.ConvertCharToAscii(searchVariable.ToUpper());
       return library.Search(searchVariable, searchType);      
     }
 

@@ -145,8 +145,13 @@ namespace Quadelix.Library
       }
       catch(Exception)
       {
-        File.Delete(file.FullName);
-        GetLibrary(true);
+        // The rebuild is tried once and its document returned; a schema that cannot be read
+        // fails again, and the rebuilt document is kept without it.
+        if (!rebuild)
+        {
+          File.Delete(file.FullName);
+          return GetLibrary(true);
+        }
       }           
       return radioData;
     }

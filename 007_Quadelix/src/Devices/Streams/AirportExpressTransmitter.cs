@@ -65,7 +65,15 @@ namespace Quadelix.Devices.Streams
                     if (BinarySender == null || BinarySender.IsClosed)
                         BinarySender = new AirPortExpressBinarySender(TargetIPAddress);
 
-                    BinarySender.Send(buffer);
+                    // Only the bytes read are sent; a short read at a track's end leaves older
+                    // bytes after them in the buffer.
+                    byte[] chunk = buffer;
+                    if (x < buffer.Length)
+                    {
+                        chunk = new byte[x];
+                        Array.Copy(buffer, chunk, x);
+                    }
+                    BinarySender.Send(chunk);
 
                     x = mp3Stream.Read(buffer, 0, plannedSource.PumpSize);
 

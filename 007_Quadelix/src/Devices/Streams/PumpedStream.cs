@@ -83,7 +83,7 @@ namespace Quadelix.Devices.Streams
             i = _StreamSource.Invoke(PumpSize, _CurrentThread);
             while (_StreamCache.Count == 0 || (i != null && i.Length > 0))
             {
-                if (i.Length > 0) { Write(i, 0, i.Length); }
+                if (i != null && i.Length > 0) { Write(i, 0, i.Length); }
 
                 if (_StreamCache.Count == 0 && (i != null && i.Length > 0))
                 { i = _StreamSource.Invoke(PumpSize, _CurrentThread); }

@@ -37,8 +37,9 @@ namespace Quadelix.Devices.Streams
     {
       QueueItem resultantItem = null;
       int position = GetTrackPosition(item);
+      // The item after the one given.
       if(position > -1)
-        resultantItem = GetSpecific(position);
+        resultantItem = GetSpecific(position + 1);
 
       return resultantItem;
     }

@@ -14,9 +14,10 @@ namespace Quadelix.Devices.Streams
     /// </summary>
     public class ShoutcastSource : IStreamProvider, IDisposable
     {
-        byte[] _WorkingBuffer = new byte[2048];
         public byte[] GetData(int byteLength, int currentThreadId)
         {
+            // Each call has its own buffer, as an old and a new consumer may call at once.
+            byte[] workingBuffer;
             // Thread ids only ever move up, so the newest consumer takes over and older ones are
             // shut out.
             if (CurrentConsumingThread < currentThreadId) CurrentConsumingThread = currentThreadId;
@@ -29,16 +30,16 @@ namespace Quadelix.Devices.Streams
                     Packet pack = _Bucket.PourBucket();
                     // Metadata is stripped from the packet, which can leave nothing; an empty
                     // result is retried recursively rather than returned as silence.
-                    _WorkingBuffer = ShoutcastMetaDataCleaner.CleanData(pack);
-                    if (_WorkingBuffer.Length == 0)
-                        _WorkingBuffer = GetData(byteLength, currentThreadId); // keep calling it until we get something back other than silence
+                    workingBuffer = ShoutcastMetaDataCleaner.CleanData(pack);
+                    if (workingBuffer.Length == 0)
+                        workingBuffer = GetData(byteLength, currentThreadId); // keep calling it until we get something back other than silence
                 }
                 else
                 {
-                    _WorkingBuffer = new byte[0]; // this is pretty much useless, it won't transmit... silence, because we never let smaller thread numbers come through
+                    workingBuffer = new byte[0]; // this is pretty much useless, it won't transmit... silence, because we never let smaller thread numbers come through
                 }
 
-            return _WorkingBuffer;
+            return workingBuffer;
         }
 
         int _CurrentConsumingThread;
@@ -68,6 +69,9 @@ namespace Quadelix.Devices.Streams
                 }
                 else url = "";
             }
+            // The playlist's connection is released, or later loads wait for a free one.
+            playlistStreamReader.Close();
+            playlistResponse.Close();
 
             if (url.Length > 0)
             {

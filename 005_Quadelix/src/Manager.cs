@@ -227,13 +227,16 @@ namespace Quadelix
 
 		public void Close()
 		{
-			// cleanly close all connections to players/devices
-			Players.Close();
+			// cleanly close all connections to players/devices; a start that failed part-way may
+			// have made no players or music server yet
+			if (Players != null)
+				Players.Close();
 			// stop listening to udp and tcp ports
 			TcpCatcher.StopListening();
 			UdpCatcher.StopListening();
 			// close the top level device
-			musicServer.Close();
+			if (musicServer != null)
+				musicServer.Close();
 			
 			DeviceConfigurationCollection.ActiveConfigurationCollection.SaveConfiguration();
 		}

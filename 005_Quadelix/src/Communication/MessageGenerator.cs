@@ -144,8 +144,12 @@ namespace Quadelix.Communication
 
 			file.Read(bStream,0,(int)file.Length);
 
+			// The sender is closed once the file is sent, so its connection does not stay open.
 			if (sender != null)
+			{
 				sender.Send(bStream);
+				sender.Close();
+			}
 
 			file.Close();
 		}

@@ -92,6 +92,8 @@ namespace Quadelix.Communication
                     // While still listening, a socket error is logged and listening restarts with
                     // a new socket.
                     Errors.ErrorLog.WriteToLog(se);
+                    // The old socket is closed first, so the new one can bind the port.
+                    sock.Close();
                     //Start listening again...
 					this.StartListening(null);
                 }

@@ -98,6 +98,8 @@ namespace Quadelix.Devices
                     Quadelix.Devices.ExStreamerHardware.SendHWCommand("Stop", "", _ExStreamerAddress);
                     _NetworkStream.Close();
                     _TcpClient.Close();
+                    // The next read of Stream connects again.
+                    _NetworkStream = null;
                 }
             }
             catch

@@ -16,22 +16,25 @@ namespace Quadelix.Errors
 		/// <param name="e">The exception to be written to the logfile</param>
 		public static void WriteToLog(Exception e)
 		{
-			try
+			// An IOException, such as the file being held by another writer, is retried every
+			// 50 ms for up to a second; a lasting one, such as a missing folder, drops the entry.
+			for (int attempt = 0; attempt < 20; attempt++)
 			{
-				// Appends to err.log in the application path, creating it if missing. Each
-				// exception is written between Start and End lines.
-				StreamWriter writer = new StreamWriter(Applocator.AppPath + "err.log",true);
-				WriteToLog(writer,"Start of Error");
-				processException(e,writer);
-				WriteToLog(writer,"End of Error");
-				writer.Close();
-			}
-			catch(IOException)
-			{
-				// An IOException, such as the file being held by another writer, is retried every
-				// 50 ms until the write succeeds.
-				Thread.Sleep(50);
-				WriteToLog(e);
+				try
+				{
+					// Appends to err.log in the application path, creating it if missing. Each
+					// exception is written between Start and End lines.
+					StreamWriter writer = new StreamWriter(Applocator.AppPath + "err.log",true);
+					WriteToLog(writer,"Start of Error");
+					processException(e,writer);
+					WriteToLog(writer,"End of Error");
+					writer.Close();
+					return;
+				}
+				catch(IOException)
+				{
+					Thread.Sleep(50);
+				}
 			}
 		}
 

@@ -66,8 +66,9 @@ namespace Quadelix.Library
 			{
 				string workingChar = s.Substring(i, 1);
 				int aschiiValue = GetAsciiInt(workingChar);
+				// Keeps codes 32..57 ('9' included) and 65 upward.
 				if (aschiiValue > 31 &&
-					(aschiiValue < 57 || aschiiValue > 64))
+					(aschiiValue < 58 || aschiiValue > 64))
 					workingS += workingChar;
 			}
 			return workingS;
@@ -191,7 +192,8 @@ namespace Quadelix.Library
 					FindMusic(GetMusicFolder());
 
 				XmlSerializer serializer = new XmlSerializer(typeof(TrackCollection));
-				FileInfo tempFile = new FileInfo(@"c:\xmlFile.xml");
+				// The sorting file goes beside the program, where the library is saved too.
+				FileInfo tempFile = new FileInfo(Applocator.AppPath + "xmlFile.xml");
 				if (tempFile.Exists) tempFile.Delete();
 				FileStream fs = tempFile.Create();
 				serializer.Serialize(fs, _Tracks);
@@ -220,8 +222,9 @@ namespace Quadelix.Library
             DataView view = new DataView(ds.Tables["Track"]);
             if (view.Count > 0) view.Sort = "Artist ASC, Album ASC";
 
-            string oldArtist = "";
-            string oldAlbum = "";
+            // Null matches no row, so the first row opens its artist and album nodes.
+            string oldArtist = null;
+            string oldAlbum = null;
             foreach (DataRowView row in view)
             {
                 string artist = Clean(row["Artist"].ToString());
@@ -237,6 +240,9 @@ namespace Quadelix.Library
 
                     reOrganisedDocument.DocumentElement.AppendChild(artistNode);
                     oldArtist = artist;
+                    // A new artist opens its own album node, even for an album name the last
+                    // artist had.
+                    oldAlbum = null;
                 }
 
                 // has album changed

@@ -138,9 +138,13 @@ namespace Quadelix.Library
 			catch (Exception)
 			{
 				// A schema that cannot be loaded is treated as an outdated library and triggers a
-				// full rebuild.
-				File.Delete(fi.FullName);
-				GetLibrary(true);
+				// full rebuild, once, whose document is returned; a schema that fails again leaves
+				// the rebuilt document without it.
+				if (!rebuild)
+				{
+					File.Delete(fi.FullName);
+					return GetLibrary(true);
+				}
 			}
 
 			return xmlDoc;

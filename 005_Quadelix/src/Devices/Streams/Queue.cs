@@ -32,8 +32,9 @@ namespace Quadelix.Devices.Streams
         {
             QueueItem queue = null;
             int position = GetTrackPosition(item);
+            // The item after the one given.
             if (position > -1)
-                queue = GetSpecific(position);
+                queue = GetSpecific(position + 1);
             return queue;
         }
 

@@ -151,7 +151,8 @@ namespace Quadelix
             sFileNames[0] = sFileName;
             sFileTitles[0] = sFileTitle;
 
-            this.addAllToQueue(sFileNames, sFileTitles, searchType);
+            // addAllToQueue takes the titles first.
+            this.addAllToQueue(sFileTitles, sFileNames, searchType);
         }
 
         public void SetLastFMDetails(string userName, string password)

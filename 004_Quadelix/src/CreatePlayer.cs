@@ -54,8 +54,9 @@ namespace Quadelix.Forms
 
         private void btnSave_Click(object sender, EventArgs e)
         {
-            // create the device and return to the previous form
-            if (DeviceAdding != null)
+            // create the device and return to the previous form; no device is made until a
+            // player type is chosen
+            if (DeviceAdding != null && cbPlayerTypes.SelectedItem != null)
             {
                 List<string> DeviceDetails = new List<string>();
                 DeviceParams.Add(txtDeviceName.Text);

@@ -748,14 +748,14 @@ namespace Quadelix
             foreach (System.Xml.XmlNode xN in Controller.DeviceState.getElement.ChildNodes)
             {
                 lVI = new System.Windows.Forms.ListViewItem(xN.Attributes.GetNamedItem("QueueName").Value);
-                // Marks the active track while filling; the later selection indexes ActiveTrack
-                // directly and throws if it is past the list end.
+                // Marks the active track while filling; the later selection is made only for an
+                // active track within the list.
                 if (iLVIndex == Controller.ActiveTrack)
                     lVI.Selected = true;
                 lvMusicQ.Items.Add(lVI);
                 iLVIndex++;
             }
-            if (iLVIndex > 0)
+            if (Controller.ActiveTrack >= 0 && Controller.ActiveTrack < iLVIndex)
                 lvMusicQ.Items[Controller.ActiveTrack].Selected = true;
         }
 
@@ -1003,8 +1003,9 @@ namespace Quadelix
         }
         private void cmPlayNow_Click(object sender, System.EventArgs e)
         {
-            // Throws when nothing in the playlist is selected.
-            Controller.playSelectedTrack(lvMusicQ.SelectedIndices[0]);
+            // Plays the first selected track; with none selected there is nothing to play.
+            if (lvMusicQ.SelectedIndices.Count > 0)
+                Controller.playSelectedTrack(lvMusicQ.SelectedIndices[0]);
         }
         #endregion
         #region Combo Box

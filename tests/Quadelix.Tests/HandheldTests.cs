@@ -214,6 +214,7 @@ namespace Quadelix.Tests
 			QueueArtist();
 			handheld.WaitUntil(() => Playlist().SequenceEqual(new[] { "Alpha Song", "Another Way" }));
 
+			handheld.Handle("cmPlayNow_Click", null, () => Control<ListView>("lvMusicQ").SelectedItems.Clear());
 			handheld.Handle("cmPlayNow_Click", null, () => Control<ListView>("lvMusicQ").Items[1].Selected = true);
 			for (DateTime end = DateTime.Now.AddSeconds(20); DateTime.Now < end && !File.Exists(session.Kitchen.AudioFile); )
 				Thread.Sleep(100);
@@ -258,6 +259,11 @@ namespace Quadelix.Tests
 		public void AddsAPlayerThenSavesItsNameAndAddress()
 		{
 			Quadelix.Forms.CreatePlayer form = handheld.Ui(() => new Quadelix.Forms.CreatePlayer());
+			// Save with no player type chosen adds nothing.
+			bool adding = false;
+			typeof(Quadelix.Forms.CreatePlayer).GetField("DeviceAdding", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, (EventHandler)delegate { adding = true; });
+			handheld.Ui(() => typeof(Quadelix.Forms.CreatePlayer).GetMethod("btnSave_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty }));
+			Assert.False(adding);
 			form.DeviceParams.AddRange(new[] { "Shed", "127.0.0.84", "PCClient" });
 			handheld.Handle("cp_OnDeviceAdding", form);
 			handheld.WaitUntil(() => handheld.Players.MenuItems.Cast<MenuItem>().Any(i => i.Text == "Shed"));

@@ -96,18 +96,28 @@ namespace Quadelix.Classes
                 {
                     TcpClient tcpClient = tcpListener.AcceptTcpClient();
                     StreamReader streamReader = new StreamReader(tcpClient.GetStream());
-                    // ReadToEnd returns only when the sender closes its side, so one message is
-                    // everything sent on one connection.
-                    string sMessage = streamReader.ReadToEnd();
+                    string sMessage = null;
+                    try
+                    {
+                        // ReadToEnd returns only when the sender closes its side, so one message
+                        // is everything sent on one connection.
+                        sMessage = streamReader.ReadToEnd();
+                    }
+                    catch (IOException)
+                    {
+                        // A connection reset part-way loses its message; listening goes on.
+                    }
+                    finally
+                    {
+                        streamReader.Close();
 
+                        tcpClient.Close();
+                    }
 
-                    streamReader.Close();
-
-                    tcpClient.Close();
-
-                    // The handler is called on the listener thread and not the UI thread. It is
-                    // null when no one has subscribed, and calling it then throws.
-                    messageReceivedHandler(sMessage);
+                    // The handler is called on the listener thread and not the UI thread, when
+                    // someone has subscribed.
+                    if (sMessage != null && messageReceivedHandler != null)
+                        messageReceivedHandler(sMessage);
                 }
                 Application.DoEvents();
                 // Sleeping 200 ms between checks keeps CPU use low, but each new connection can
@@ -124,6 +134,9 @@ namespace Quadelix.Classes
         public void StartListening()
         {
             isPolling = true;//set polling to be true
+            // A listener stopped by StopListening is started again (a started one is left as
+            // it is).
+            tcpListener.Start();
 
             // A new thread is made on every call. Calling this twice without stopping starts two
             // loops on the same listener.

@@ -67,20 +67,35 @@ namespace Quadelix.Classes
 
         private void startListening()
         {
-            mSock = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
-            IPEndPoint tmpiep = new IPEndPoint(IPAddress.Any, m_iPort);
-            EndPoint ep = (EndPoint)tmpiep;
-
-            mSock.Bind((EndPoint)tmpiep);
-            byte[] data = new byte[1000];
-            int recv = mSock.ReceiveFrom(data, ref ep);
-            if (bActive)
+            // One datagram a pass, in a loop rather than a call a message, so a long session does
+            // not deepen the stack.
+            while (bActive)
             {
+                mSock = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+                IPEndPoint tmpiep = new IPEndPoint(IPAddress.Any, m_iPort);
+                EndPoint ep = (EndPoint)tmpiep;
 
-                string stringData = Encoding.ASCII.GetString(data, 0, recv);
-                mSock.Close();
-                m_mrOnMessageReceived(stringData);
-                startListening();
+                mSock.Bind((EndPoint)tmpiep);
+                byte[] data = new byte[1000];
+                int recv;
+                try
+                {
+                    recv = mSock.ReceiveFrom(data, ref ep);
+                }
+                catch (SocketException)
+                {
+                    // stopListening closes the socket under the waiting receive.
+                    if (bActive)
+                        throw;
+                    return;
+                }
+                if (bActive)
+                {
+
+                    string stringData = Encoding.ASCII.GetString(data, 0, recv);
+                    mSock.Close();
+                    m_mrOnMessageReceived(stringData);
+                }
             }
         }
 
@@ -94,6 +109,10 @@ namespace Quadelix.Classes
             catch
             {
             }
+            // An unconnected socket refuses Shutdown; closing it ends the waiting receive and
+            // frees the port.
+            if (mSock != null)
+                mSock.Close();
         }
     }
 }

@@ -56,9 +56,10 @@ namespace Quadelix.Classes
         /// <param name="xmlE">element reference</param>
         public xmlWorker(XmlElement xmlE)
         {
-            // Only the document is kept. The cursor stays null, so createDocument must be called
-            // before adding elements.
+            // The element's document is worked on, with the element as the cursor.
             m_oDoc = xmlE.OwnerDocument;
+            xmlCurrE = xmlE;
+            xmlNode = xmlE;
         }
 
         /// <summary>
@@ -173,6 +174,8 @@ namespace Quadelix.Classes
         public void loadXmlNode(XmlNode xlNode)
         {
             xmlNode = xlNode;
+            // getAttribute reads the cursor, so the loaded node becomes the cursor.
+            xmlCurrE = (XmlElement)xlNode;
         }
 
         /// <summary>
@@ -182,7 +185,7 @@ namespace Quadelix.Classes
         /// <returns>returns the attribute value</returns>
         public string getAttribute(string sAttribute)
         {
-            // The attribute is read from the cursor, not from a node set by loadXmlNode. A missing
+            // The attribute is read from the cursor, which loadXmlNode moves too. A missing
             // attribute gives null, so reading Value throws.
             xmlNode = xmlCurrE;
             //returns e.g. getAttribute("id"); <item id="40">hello</item> returns "40"

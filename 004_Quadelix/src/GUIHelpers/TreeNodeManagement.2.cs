@@ -22,7 +22,7 @@ namespace Quadelix.GUIHelpers
             string prefix)
         {
             // There is one slot for each XML child. Children that fail, such as those with no Name
-            // attribute, leave null slots at the end.
+            // attribute, are left out, and the unused slots at the end are cut off.
             System.Windows.Forms.TreeNode[] TReturnNodes =
                new System.Windows.Forms.TreeNode[node.ChildNodes.Count];
 
@@ -57,7 +57,7 @@ namespace Quadelix.GUIHelpers
                     TReturnNodes[TempChildNodeCount].Text = ChildNode.Attributes.GetNamedItem("Name").Value;
 
                     // ref
-                    TReturnNodes[TempChildNodeCount].Tag = TreeNodeTags;
+                    TReturnNodes[TempChildNodeCount].Tag = TempReferenceKey;
                     if (TempChildNodes != null)
                         TReturnNodes[TempChildNodeCount].Nodes.AddRange(TempChildNodes);
 
@@ -78,7 +78,7 @@ namespace Quadelix.GUIHelpers
                 }
             }
 
-
+            Array.Resize(ref TReturnNodes, TempChildNodeCount);
 
             return TReturnNodes;
 

@@ -155,7 +155,7 @@ namespace Quadelix.Devices.Streams
 
                     try
                     {
-                        Array.Copy(_ReadBuffer, _ReaderStartingPosition, buffer, i, length);
+                        Array.Copy(_ReadBuffer, _ReaderStartingPosition, buffer, offset + i, length);
                         _ReaderStartingPosition += length;
                         i = length + i;
                         _BytePosition += i;
@@ -172,9 +172,10 @@ namespace Quadelix.Devices.Streams
                     //request
                     if (_BytePosition < BUFFERSIZE)
                     {
-                        for (int j = 0; j < count; j++)
+                        // Only the rest of the request is padded, after what was copied.
+                        for (int j = i; j < count; j++)
                         {
-                            buffer[j] = 0;
+                            buffer[offset + j] = 0;
                             i++;
                         }
                         _BytePosition += i;

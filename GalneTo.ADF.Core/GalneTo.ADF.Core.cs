@@ -176,8 +176,7 @@ namespace GalneTo.ADF.Core
         /// </summary>
         public static string MakeHyperlink(string message, string link)
         {
-            string strLink = "<A href=\"" + link + "\">" + message + "</A>";
-            return strLink;
+            return "<A href=\"" + link + "\">" + message + "</A>";
         }
     }
 }

@@ -346,11 +346,11 @@ namespace GalneTo.ADF.Core
       {
         oeventLog1.Log = logName1;
         oeventLog1.MachineName = serverName1;
-        foreach (EventLogEntry ol in oeventLog1.Entries)
+        foreach (EventLogEntry eventLogEntry in oeventLog1.Entries)
         {
-          if ((ol.Source == source1) && (ol.InstanceId == _EventID))
+          if ((eventLogEntry.Source == source1) && (eventLogEntry.InstanceId == _EventID))
           { 
-            PopulateProperties(ol);
+            PopulateProperties(eventLogEntry);
           }
         }
       }
@@ -360,11 +360,11 @@ namespace GalneTo.ADF.Core
       {
         oeventLog2.Log = logName2;
         oeventLog2.MachineName = serverName2;
-        foreach (EventLogEntry ol in oeventLog2.Entries)
+        foreach (EventLogEntry eventLogEntry in oeventLog2.Entries)
         {
-          if ((ol.Source == source2) && (ol.InstanceId == _EventID))
+          if ((eventLogEntry.Source == source2) && (eventLogEntry.InstanceId == _EventID))
           { 
-            PopulateProperties(ol);
+            PopulateProperties(eventLogEntry);
           }
         }
       }

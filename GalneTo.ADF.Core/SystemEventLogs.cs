@@ -133,16 +133,16 @@ namespace GalneTo.ADF.Core
             String sEventViewerLogSourceForGenParams = string.Empty;
             EventLog objEventLogEntriesForGenParams = new EventLog();
 
-            // Machine, log and source names for the first log come from system parameters 1060,
-            // 1070 and 1080; the second log uses 610, 620 and 630.
-            sEventViewerLogMachineName = SystemParameterNameValueList.GetList().Value(1060);
+            // Machine, log and source names for the first log come from the batch parameters; the
+            // second log uses the website's.
+            sEventViewerLogMachineName = SystemParameterNameValueList.GetList().Value(SystemParameterPropertiesMetadata.ParameterName.ADFBatchServer);
 
-            sEventViewerLogName = SystemParameterNameValueList.GetList().Value(1070);
-            sEventViewerLogSource = SystemParameterNameValueList.GetList().Value(1080);
+            sEventViewerLogName = SystemParameterNameValueList.GetList().Value(SystemParameterPropertiesMetadata.ParameterName.ADFBatchEventLogName);
+            sEventViewerLogSource = SystemParameterNameValueList.GetList().Value(SystemParameterPropertiesMetadata.ParameterName.ADFBatchEventSource);
 
-            sEventViewerLogMachineNameForGenParams = SystemParameterNameValueList.GetList().Value(610);
-            sEventViewerLogNameForGenParams = SystemParameterNameValueList.GetList().Value(620);
-            sEventViewerLogSourceForGenParams = SystemParameterNameValueList.GetList().Value(630);
+            sEventViewerLogMachineNameForGenParams = SystemParameterNameValueList.GetList().Value(SystemParameterPropertiesMetadata.ParameterName.ADFWebsiteServer);
+            sEventViewerLogNameForGenParams = SystemParameterNameValueList.GetList().Value(SystemParameterPropertiesMetadata.ParameterName.ADFWebsiteEventLogName);
+            sEventViewerLogSourceForGenParams = SystemParameterNameValueList.GetList().Value(SystemParameterPropertiesMetadata.ParameterName.ADFWebsiteEventSource);
 
             // Checking Exists first keeps a missing log from throwing when Entries is enumerated.
             if (EventLog.Exists(sEventViewerLogName, sEventViewerLogMachineName))

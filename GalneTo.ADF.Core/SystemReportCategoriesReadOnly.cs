@@ -114,10 +114,10 @@ namespace GalneTo.ADF.Core
         {
             // The sort only happens when the inner store is a List; otherwise the order stays as
             // loaded.
-            List<SystemReportCategoryReadOnly> Items = this.Items as List<SystemReportCategoryReadOnly>;
-            if (Items != null)
+            List<SystemReportCategoryReadOnly> items = this.Items as List<SystemReportCategoryReadOnly>;
+            if (items != null)
             {
-                Items.Sort(Compare);
+                items.Sort(Compare);
             }
         }
 
@@ -130,8 +130,7 @@ namespace GalneTo.ADF.Core
             int result;
 
             //first we compare the level
-            int x_level = x.Level;
-            result = x_level.CompareTo(y.Level);
+            result = x.Level.CompareTo(y.Level);
             if (result == 0)
             {
                 //now we have to compare sortings

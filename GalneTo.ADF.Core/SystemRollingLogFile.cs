@@ -375,30 +375,30 @@ namespace GalneTo.ADF.Core
     protected override void DataPortal_Update()
     {
       CheckLogFilePath(_FullName);
-      string webLogRootDirectory = string.Empty;
+      string tempLogFile = string.Empty;
       if (_ApplicationComponent == "Batch")
       {
-        webLogRootDirectory = SystemParameterNameValueList.GetList().Value(SystemParameterPropertiesMetadata.ParameterName.LogRootDirectory);
+        tempLogFile = SystemParameterNameValueList.GetList().Value(SystemParameterPropertiesMetadata.ParameterName.LogRootDirectory);
       }
       else
       {
-        webLogRootDirectory = SystemParameterNameValueList.GetList().Value(SystemParameterPropertiesMetadata.ParameterName.WebLogRootDirectory);
+        tempLogFile = SystemParameterNameValueList.GetList().Value(SystemParameterPropertiesMetadata.ParameterName.WebLogRootDirectory);
       }
 
-      if (!webLogRootDirectory.EndsWith("\\"))
-        webLogRootDirectory += "\\";
+      if (!tempLogFile.EndsWith("\\"))
+        tempLogFile += "\\";
 
-      webLogRootDirectory += "TempLogFile.log";
+      tempLogFile += "TempLogFile.log";
 
-      if (File.Exists(webLogRootDirectory))
-        File.Delete(webLogRootDirectory);
+      if (File.Exists(tempLogFile))
+        File.Delete(tempLogFile);
 
       StreamWriter writer;
-      writer = System.IO.File.CreateText(webLogRootDirectory);
+      writer = System.IO.File.CreateText(tempLogFile);
       writer.Write(_Data); 
       writer.Flush(); 
       writer.Close();
-      File.Copy(webLogRootDirectory, _FullName, true);
+      File.Copy(tempLogFile, _FullName, true);
     }
     
     /// <summary>

@@ -293,24 +293,24 @@ namespace GalneTo.ADF.UI.Controls
             // Each item's second argument is its tag string, which is how a clicked item can be
             // identified in event handlers.
             this._File = new Item("File", ADFMenuTags.FileTag.ToString(), "", "", "");
-            this._Save = new Item("Save", ADFMenuTags.SaveTag.ToString(), "tlbSave.gif", "", "");
-            this._SaveAndClose = new Item("Save and Close", ADFMenuTags.SaveAndCloseTag.ToString(), "tlbSave.gif", "", "");
-            this._Close = new Item("Close", ADFMenuTags.CloseTag.ToString(), "tlbClose.gif", "", "");
+            this._Save = new Item("Save", ADFMenuTags.SaveTag.ToString(), ADFMenuConstants.SAVEIMAGE, "", "");
+            this._SaveAndClose = new Item("Save and Close", ADFMenuTags.SaveAndCloseTag.ToString(), ADFMenuConstants.SAVEIMAGE, "", "");
+            this._Close = new Item("Close", ADFMenuTags.CloseTag.ToString(), ADFMenuConstants.CLOSEIMAGE, "", "");
             this._Help = new Item("Help", ADFMenuTags.HelpTag.ToString(), "", "", "");
             this._About = new Item("About ...", ADFMenuTags.AboutTag.ToString(), "", "", "");
 
             this._UserHelp = new Item("Help", ADFMenuTags.UserHelpTag.ToString(), "", "", "");
             this._Contact = new Item("Useful Contacts", ADFMenuTags.ContactTag.ToString(), "", "", "");
 
-            this._Home = new Item("Home", ADFMenuTags.HomeTag.ToString(), "tlbHome.gif", "", "");
-            this._Add = new Item("Add", ADFMenuTags.AddTag.ToString(), "tlbAdd.gif", "", "");
-            this._Open = new Item("Open", ADFMenuTags.OpenTag.ToString(), "tlbOpen.gif", "", "");
-            this._Update = new Item("Update", ADFMenuTags.UpdateTag.ToString(), "tlbProperties.gif", "", "");
-            this._Delete = new Item("Delete", ADFMenuTags.DeleteTag.ToString(), "tlbDelete.gif", "", "");
-            this._Refresh = new Item("Refresh", ADFMenuTags.RefreshTag.ToString(), "tlbRefresh.gif", "", "");
-            this._Print = new Item("Print", ADFMenuTags.PrintTag.ToString(), "tlbPrint.gif", "", "");
-            this._ExportToExcel = new Item("Export to Excel", ADFMenuTags.ExportToExcelTag.ToString(), "tlbExcel.gif", "", "");
-            this._ExportToPDF = new Item("Export to PDF", ADFMenuTags.ExportToPDFTag.ToString(), "tlbExportToPDF.gif", "", "");
+            this._Home = new Item("Home", ADFMenuTags.HomeTag.ToString(), ADFMenuConstants.HOMEIMAGE, "", "");
+            this._Add = new Item("Add", ADFMenuTags.AddTag.ToString(), ADFMenuConstants.ADDIMAGE, "", "");
+            this._Open = new Item("Open", ADFMenuTags.OpenTag.ToString(), ADFMenuConstants.OPENIMAGE, "", "");
+            this._Update = new Item("Update", ADFMenuTags.UpdateTag.ToString(), ADFMenuConstants.UPDATEIMAGE, "", "");
+            this._Delete = new Item("Delete", ADFMenuTags.DeleteTag.ToString(), ADFMenuConstants.DELETEIMAGE, "", "");
+            this._Refresh = new Item("Refresh", ADFMenuTags.RefreshTag.ToString(), ADFMenuConstants.REFRESHIMAGE, "", "");
+            this._Print = new Item("Print", ADFMenuTags.PrintTag.ToString(), ADFMenuConstants.PRINTIMAGE, "", "");
+            this._ExportToExcel = new Item("Export to Excel", ADFMenuTags.ExportToExcelTag.ToString(), ADFMenuConstants.EXCELIMAGE, "", "");
+            this._ExportToPDF = new Item("Export to PDF", ADFMenuTags.ExportToPDFTag.ToString(), ADFMenuConstants.PDFIMAGE, "", "");
 
             this._System = new Item("System", ADFMenuTags.System.ToString(), "", "", "");
             this._SystemMonitoring = new Item("Monitor", ADFMenuTags.SystemMonitoring.ToString(), "", "", "");

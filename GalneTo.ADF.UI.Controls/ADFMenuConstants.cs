@@ -21,11 +21,7 @@ namespace GalneTo.ADF.UI.Controls
 		public const string ADDDISABLEIMAGE = "tlbAdddisabled.gif";
 
 		public const string OPENIMAGE = "tlbOpen.gif";
-		/// <summary>
-		/// The constant name is spelled OPENISABLEIMAGE. Code that refers to it by this name has to
-		/// keep that spelling.
-		/// </summary>
-		public const string OPENISABLEIMAGE = "tlbOpenDisabled.gif";
+		public const string OPENDISABLEIMAGE = "tlbOpenDisabled.gif";
 
 		public const string UPDATEIMAGE = "tlbProperties.gif";
 		public const string UPDATEDISABLEIMAGE = "tlbPropertiesDisabled.gif";

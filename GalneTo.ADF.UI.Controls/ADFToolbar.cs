@@ -24,7 +24,7 @@ namespace GalneTo.ADF.UI.Controls
             if (!contentPage.CanHome)
             {
                 HomeItem.Enabled = false;
-                HomeItem.ImageUrl = "tlbHomeDisabled.gif";
+                HomeItem.ImageUrl = ADFMenuConstants.HOMEDISABLEIMAGE;
                 HomeItem.ToolTip = "";
             }
             Items.Add(HomeItem);
@@ -34,7 +34,7 @@ namespace GalneTo.ADF.UI.Controls
             if (!contentPage.CanAdd)
             {
                 AddItem.Enabled = false;
-                AddItem.ImageUrl = "tlbAdddisabled.gif";
+                AddItem.ImageUrl = ADFMenuConstants.ADDDISABLEIMAGE;
                 AddItem.ToolTip = "";
             }
             Items.Add(AddItem);
@@ -44,7 +44,7 @@ namespace GalneTo.ADF.UI.Controls
             if (!contentPage.CanOpen)
             {
                 OpenItem.Enabled = false;
-                OpenItem.ImageUrl = "tlbOpenDisabled.gif";
+                OpenItem.ImageUrl = ADFMenuConstants.OPENDISABLEIMAGE;
                 OpenItem.ToolTip = "";
             }
             Items.Add(OpenItem);
@@ -54,7 +54,7 @@ namespace GalneTo.ADF.UI.Controls
             if (!contentPage.CanUpdate)
             {
                 UpdateItem.Enabled = false;
-                UpdateItem.ImageUrl = "tlbPropertiesDisabled.gif";
+                UpdateItem.ImageUrl = ADFMenuConstants.UPDATEDISABLEIMAGE;
                 UpdateItem.ToolTip = "";
             }
             Items.Add(UpdateItem);
@@ -64,7 +64,7 @@ namespace GalneTo.ADF.UI.Controls
             if (!contentPage.CanDelete)
             {
                 DeleteItem.Enabled = false;
-                DeleteItem.ImageUrl = "tlbDeleteDisabled.gif";
+                DeleteItem.ImageUrl = ADFMenuConstants.DELETEDISABLEIMAGE;
                 DeleteItem.ToolTip = "";
             }
             Items.Add(DeleteItem);
@@ -74,7 +74,7 @@ namespace GalneTo.ADF.UI.Controls
             if (!contentPage.CanSave)
             {
                 SaveItem.Enabled = false;
-                SaveItem.ImageUrl = "tlbSaveDisabled.gif";
+                SaveItem.ImageUrl = ADFMenuConstants.SAVEDISABLEIMAGE;
                 SaveItem.ToolTip = "";
             }
             Items.Add(SaveItem);
@@ -84,7 +84,7 @@ namespace GalneTo.ADF.UI.Controls
             if (!contentPage.CanClose)
             {
                 CloseItem.Enabled = false;
-                CloseItem.ImageUrl = "tlbCloseDisabled.gif";
+                CloseItem.ImageUrl = ADFMenuConstants.CLOSEDISABLEIMAGE;
                 CloseItem.ToolTip = "";
             }
             Items.Add(CloseItem);
@@ -94,7 +94,7 @@ namespace GalneTo.ADF.UI.Controls
             if (!contentPage.CanRefresh)
             {
                 RefreshItem.Enabled = false;
-                RefreshItem.ImageUrl = "tlbRefreshDisabled.gif";
+                RefreshItem.ImageUrl = ADFMenuConstants.REFRESHDISABLEIMAGE;
                 RefreshItem.ToolTip = "";
             }
             Items.Add(RefreshItem);
@@ -104,7 +104,7 @@ namespace GalneTo.ADF.UI.Controls
             if (!contentPage.CanPrint)
             {
                 PrintItem.Enabled = false;
-                PrintItem.ImageUrl = "tlbPrintDisabled.gif";
+                PrintItem.ImageUrl = ADFMenuConstants.PRINTDISABLEIMAGE;
                 PrintItem.ToolTip = "";
             }
             Items.Add(PrintItem);
@@ -114,7 +114,7 @@ namespace GalneTo.ADF.UI.Controls
             if (!contentPage.CanExportToExcel)
             {
                 ExportToExcelItem.Enabled = false;
-                ExportToExcelItem.ImageUrl = "tlbExcelDisabled.gif";
+                ExportToExcelItem.ImageUrl = ADFMenuConstants.EXCELDISABLEIMAGE;
                 ExportToExcelItem.ToolTip = "";
             }
             Items.Add(ExportToExcelItem);
@@ -124,7 +124,7 @@ namespace GalneTo.ADF.UI.Controls
             if (!contentPage.CanExportToPDF)
             {
                 ExportToPDFItem.Enabled = false;
-                ExportToPDFItem.ImageUrl = "tlbExportToPDFDisabled.gif";
+                ExportToPDFItem.ImageUrl = ADFMenuConstants.PDFDISABLEIMAGE;
                 ExportToPDFItem.ToolTip = "";
             }
             Items.Add(ExportToPDFItem);

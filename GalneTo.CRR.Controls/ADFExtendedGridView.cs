@@ -29,7 +29,7 @@ namespace GalneTo.CRR.Controls
         /// RaisePostBackEvent. The two with a trailing colon are prefixes; the column header text
         /// follows the colon.
         /// </summary>
-        protected const string DYMANIC_COLS_SAVE_LAYOUT = "savecolumnlayout";
+        protected const string DYNAMIC_COLS_SAVE_LAYOUT = "savecolumnlayout";
         protected const string DYNAMIC_COLS_DELETE_LAYOUT = "deletecolumnlayout";
         protected const string DYNAMIC_COLS_ADD_COLUMN = "addcolumn:";
         protected const string DYNAMIC_COLS_REMOVE_COLUMN = "removecolumn:";
@@ -177,7 +177,7 @@ namespace GalneTo.CRR.Controls
         {
             get
             {
-                string result = _defaultSortExpression as string;
+                string result = _defaultSortExpression;
                 if (!string.IsNullOrEmpty(base.SortExpression)) result = base.SortExpression;
                 return result;
             }
@@ -625,7 +625,7 @@ namespace GalneTo.CRR.Controls
                 ModifyColumnListing();
 
             }
-            else if (eventArgument == DYMANIC_COLS_SAVE_LAYOUT)
+            else if (eventArgument == DYNAMIC_COLS_SAVE_LAYOUT)
             {
                 // Save only marks the layout as changed and requests a rebind. The write to the
                 // provider happens in SaveCurrentColumnConfiguration during column creation.
@@ -650,7 +650,7 @@ namespace GalneTo.CRR.Controls
 
         #endregion
 
-        #region RCLICK & RDblClenry
+        #region Row Click & Row Double Click
 
         private EventHandler _onRowClicked;
         private EventHandler _onRowDoubleClicked;
@@ -1034,12 +1034,11 @@ namespace GalneTo.CRR.Controls
         /// <param name="column"></param>
         public int GetColumnOrdinal(System.Web.UI.WebControls.DataControlField column)
         {
-            ColumnIdentifiers stuff = GetColumnIdentifiers(column);
+            ColumnIdentifiers identifiers = GetColumnIdentifiers(column);
 
-            string searchParameter = (stuff.DataField != null ? stuff.DataField : stuff.ColumnName);
+            string searchParameter = (identifiers.DataField != null ? identifiers.DataField : identifiers.ColumnName);
 
-            int result = GetColumnOrdinal(searchParameter);
-            return result;
+            return GetColumnOrdinal(searchParameter);
         }
 
         /// <summary>
@@ -1095,8 +1094,8 @@ namespace GalneTo.CRR.Controls
 
 
 
-                ColumnIdentifiers stuff = GetColumnIdentifiers(column);
-                if (stuff.ConfirmColumn(searchString, searchType))
+                ColumnIdentifiers identifiers = GetColumnIdentifiers(column);
+                if (identifiers.ConfirmColumn(searchString, searchType))
                 {
                     result = i;
                     break;
@@ -1282,12 +1281,12 @@ namespace GalneTo.CRR.Controls
 
                         }
 
-                        GalneTo.CRR.Controls.GridViewColumnProvider.ColumnFinder searchString
+                        GalneTo.CRR.Controls.GridViewColumnProvider.ColumnFinder columnFinder
                             = new GalneTo.CRR.Controls.GridViewColumnProvider.ColumnFinder(
                                 searchParameter, DynamicColumnIdentification);
-                        Predicate<GalneTo.CRR.Providers.GridViewColumnProvider.Column> column =
-                            new Predicate<GalneTo.CRR.Providers.GridViewColumnProvider.Column>(searchString.Find);
-                        colPos = gvd.Columns.FindIndex(column);
+                        Predicate<GalneTo.CRR.Providers.GridViewColumnProvider.Column> matchesColumn =
+                            new Predicate<GalneTo.CRR.Providers.GridViewColumnProvider.Column>(columnFinder.Find);
+                        colPos = gvd.Columns.FindIndex(matchesColumn);
 
                         // If a column is missing from the saved layout, that layout is deleted and
                         // the declared order is kept. The loop stops at this column.
@@ -1341,8 +1340,7 @@ namespace GalneTo.CRR.Controls
         /// </summary>
         private ICollection GetPostBackColumnCollection(string postbackColumns, ICollection columns, ArrayList dynamicColumns)
         {
-            string postCols = postbackColumns;
-            List<string> indexes = new List<string>(postCols.Split(','));
+            List<string> indexes = new List<string>(postbackColumns.Split(','));
 
             Queue<DataControlField> missingColumns = new Queue<DataControlField>();
 
@@ -1390,9 +1388,7 @@ namespace GalneTo.CRR.Controls
         private bool IsColumnDraggable(DataControlField column)
         {
             IExtendedField cField = column as IExtendedField;
-            bool result = false;
-            if (!(cField == null ? true : !cField.Draggable)) result = true;
-            return result;
+            return cField != null && cField.Draggable;
         }
 
         /// <summary>
@@ -1631,7 +1627,7 @@ namespace GalneTo.CRR.Controls
                     {
                         ColumnList addList = new ColumnList("Add Columns");
                         ColumnList removeList = new ColumnList("Remove Columns");
-                        ColumnList save = new ColumnList("Save Layout", Page.ClientScript.GetPostBackClientHyperlink(this, DYMANIC_COLS_SAVE_LAYOUT));
+                        ColumnList save = new ColumnList("Save Layout", Page.ClientScript.GetPostBackClientHyperlink(this, DYNAMIC_COLS_SAVE_LAYOUT));
 
                         ColumnList reset = new ColumnList("Reset Layout", Page.ClientScript.GetPostBackClientHyperlink(this, DYNAMIC_COLS_DELETE_LAYOUT));
 
@@ -1760,15 +1756,15 @@ namespace GalneTo.CRR.Controls
                     if (item.Visible)
                     {
                         PropertyInfo propertyInfo = item.GetType().GetProperty("DataField");
-                        GalneTo.CRR.Providers.GridViewColumnProvider.Column temp = new GalneTo.CRR.Providers.GridViewColumnProvider.Column();
+                        GalneTo.CRR.Providers.GridViewColumnProvider.Column customColumn = new GalneTo.CRR.Providers.GridViewColumnProvider.Column();
                         if (propertyInfo != null)
-                            temp.DataField = propertyInfo.GetValue(item, null) as string;
+                            customColumn.DataField = propertyInfo.GetValue(item, null) as string;
 
-                        temp.Name = item.HeaderText;
-                        temp.IsVisible = item.Visible;
+                        customColumn.Name = item.HeaderText;
+                        customColumn.IsVisible = item.Visible;
                         if (item.HeaderStyle != null)
-                            temp.ColumnWidth = item.HeaderStyle.Width.ToString();
-                        customColumns.Columns.Add(temp);
+                            customColumn.ColumnWidth = item.HeaderStyle.Width.ToString();
+                        customColumns.Columns.Add(customColumn);
                     }
                 }
             }

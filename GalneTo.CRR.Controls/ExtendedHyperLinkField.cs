@@ -77,11 +77,11 @@ namespace GalneTo.CRR.Controls
         /// </summary>
         private void ExtendedHyperLinkField_DataBinding(object sender, EventArgs e)
         {
-            HyperLink cell = (sender as HyperLink);
+            HyperLink link = (sender as HyperLink);
 
-            if (cell != null && this.OnValidate != null)
+            if (link != null && this.OnValidate != null)
             {
-                System.Web.UI.Control namingContainer = cell.NamingContainer;
+                System.Web.UI.Control namingContainer = link.NamingContainer;
 
                 object dataItem = null;
 
@@ -98,10 +98,10 @@ namespace GalneTo.CRR.Controls
 
                 // With several handlers attached, only the return value of the last one decides
                 // the outcome.
-                if (!this.OnValidate(cell, new ExtendedHyperLinkEventArgs(dataItem)))
+                if (!this.OnValidate(link, new ExtendedHyperLinkEventArgs(dataItem)))
                 {
-                    cell.NavigateUrl = "javascript:void(0)";
-                    cell.ForeColor = Color.Black;
+                    link.NavigateUrl = "javascript:void(0)";
+                    link.ForeColor = Color.Black;
 
                 }
             }

@@ -54,8 +54,7 @@ namespace GalneTo.CRR.Controls
             {
                 int _currentPages = PagerPages;
                 int _currentPage = CurrentPage;
-                int _currentMin = _currentPages * ((_currentPage - 1) / _currentPages) + 1;
-                return _currentMin;
+                return _currentPages * ((_currentPage - 1) / _currentPages) + 1;
             }
         }
         /// <summary>

@@ -38,12 +38,12 @@ namespace GalneTo.CRR.Controls.GridViewColumnProvider
         /// </summary>
         public bool ConfirmColumn(string searchText, ColumnSearchType searchType)
         {
-            bool _confirmed = false;
+            bool confirmed = false;
             if (searchType == ColumnSearchType.ColumnDataField)
-                _confirmed = (!string.IsNullOrEmpty(DataField) && DataField.ToLower() == searchText.ToLower());
+                confirmed = (!string.IsNullOrEmpty(DataField) && DataField.ToLower() == searchText.ToLower());
             else
-                _confirmed = (!string.IsNullOrEmpty(ColumnName) && ColumnName.ToLower() == searchText.ToLower());
-            return _confirmed;
+                confirmed = (!string.IsNullOrEmpty(ColumnName) && ColumnName.ToLower() == searchText.ToLower());
+            return confirmed;
         }
     }
 }

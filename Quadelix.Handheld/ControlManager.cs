@@ -54,7 +54,7 @@ namespace Quadelix
 
         public ControlManager()
         {
-            tcpReceiver = new TCPReceiver(2023);
+            tcpReceiver = new TCPReceiver((int)DevicePort.PCClient);
             tcpReceiver.onMessageReceived += new messageReceived(tcpReceiver_onMessageReceived);
             tcpReceiver.StartListening();
             m_mGen = new messageGenerator(msMusic.IPString);
@@ -131,7 +131,7 @@ namespace Quadelix
         /// <param name="sTargetDevice"></param>
         public void ManageQueue(string sAction, string sSourceDevice, string sTargetDevice)
         {
-            m_mGen.newMessage(msMusic.NetworkAddress,2021, SelectedDevice);
+            m_mGen.newMessage(msMusic.NetworkAddress,(int)DevicePort.Server, SelectedDevice);
             m_mGen.Command("MoveCopyQueue");
             m_mGen.CommandData("Action", sAction);
             m_mGen.CommandData("Source", sSourceDevice);
@@ -157,7 +157,7 @@ namespace Quadelix
 
         public void SetLastFMDetails(string userName, string password)
         {
-            m_mGen.newMessage(msMusic.NetworkAddress, 2021);
+            m_mGen.newMessage(msMusic.NetworkAddress, (int)DevicePort.Server);
             m_mGen.Command("LastFM");
             m_mGen.CommandData("UserName", userName);
             m_mGen.CommandData("Password", password);
@@ -172,7 +172,7 @@ namespace Quadelix
         public void addAllToQueue(string[] sFileTitles, string[] sFileNames, string searchType)
         {
             // set the message address and port
-            m_mGen.newMessage(msMusic.NetworkAddress, 2021, SelectedDevice);
+            m_mGen.newMessage(msMusic.NetworkAddress, (int)DevicePort.Server, SelectedDevice);
 
             // add each song to the message
             for (int i = 0; i < sFileNames.Length; i++)
@@ -196,7 +196,7 @@ namespace Quadelix
         public void removeFromQueue(string sPosition)
         {
             // set the message address and port
-            m_mGen.newMessage(msMusic.NetworkAddress, 2021, SelectedDevice);
+            m_mGen.newMessage(msMusic.NetworkAddress, (int)DevicePort.Server, SelectedDevice);
             
              m_mGen.Command("QueueRemoveItem");
              m_mGen.CommandData("QueuePosition", sPosition);
@@ -209,7 +209,7 @@ namespace Quadelix
 
         public void ModifyConfig(string sItemName, string sItemValue)
         {
-            m_mGen.newMessage(msMusic.NetworkAddress, 2021, SelectedDevice);
+            m_mGen.newMessage(msMusic.NetworkAddress, (int)DevicePort.Server, SelectedDevice);
             m_mGen.Command("ModifyConfig");
             m_mGen.CommandData("ItemName", sItemName);
             m_mGen.CommandData("ItemValue", sItemValue);
@@ -222,7 +222,7 @@ namespace Quadelix
         public void removeAllFromQueue()
         {
             // set the message address and port
-            m_mGen.newMessage(msMusic.NetworkAddress, 2021, SelectedDevice);
+            m_mGen.newMessage(msMusic.NetworkAddress, (int)DevicePort.Server, SelectedDevice);
 
             m_mGen.Command("EmptyQueue");
             // include the current state in the command
@@ -237,7 +237,7 @@ namespace Quadelix
         /// </summary>
         public void getDeviceStatus()
         {
-            m_mGen.newMessage(msMusic.NetworkAddress,2021, SelectedDevice);
+            m_mGen.newMessage(msMusic.NetworkAddress,(int)DevicePort.Server, SelectedDevice);
             getDeviceStatus(ref m_mGen);
             m_mGen.sendMessage();
         }
@@ -263,7 +263,7 @@ namespace Quadelix
         /// <param name="iTrackNo"></param>
         public void playSelectedTrack(int iTrackNo)
         {
-            m_mGen.newMessage(msMusic.NetworkAddress, 2021, SelectedDevice);
+            m_mGen.newMessage(msMusic.NetworkAddress, (int)DevicePort.Server, SelectedDevice);
             m_mGen.Command("Stop");
 
             m_mGen.Command("MoveToTrack", true);
@@ -289,7 +289,7 @@ namespace Quadelix
         /// <param name="sCommand">The command to be sent to the device - from the command list!</param>
         public void sendMessage(string sCommand)
         {
-            m_mGen.newMessage(msMusic.NetworkAddress, 2021, SelectedDevice);
+            m_mGen.newMessage(msMusic.NetworkAddress, (int)DevicePort.Server, SelectedDevice);
             m_mGen.Command(sCommand);
             getDeviceStatus(ref m_mGen);
             m_mGen.sendMessage();
@@ -302,7 +302,7 @@ namespace Quadelix
         /// <param name="sSortType">the order of the results e.g. Track, Album</param>
         public void musicSearch(string sSearch, string sSortType)
         {
-            m_mGen.newMessage(msMusic.NetworkAddress, 2021);
+            m_mGen.newMessage(msMusic.NetworkAddress, (int)DevicePort.Server);
             m_mGen.Command("Search");
             m_mGen.CommandData("Query", sSearch);
             m_mGen.CommandData("SortType", sSortType);
@@ -313,7 +313,7 @@ namespace Quadelix
         /// <param name="networkAddress"></param>
         public void updateDeviceStatus(string sDeviceName, string networkAddress)
         {
-            m_mGen.newMessage(msMusic.NetworkAddress, 2021, SelectedDevice);
+            m_mGen.newMessage(msMusic.NetworkAddress, (int)DevicePort.Server, SelectedDevice);
             
             m_mGen.Command("UpdateIPAddress");
                 m_mGen.CommandData("IPAddress", networkAddress);            
@@ -338,7 +338,7 @@ namespace Quadelix
         /// <param name="minListeners"></param>
         public void updateServerStatus(string sMusicFolder, string minBitRate, string minListeners)
         {
-            m_mGen.newMessage(msMusic.NetworkAddress, 2021, SelectedDevice);
+            m_mGen.newMessage(msMusic.NetworkAddress, (int)DevicePort.Server, SelectedDevice);
             m_mGen.Command("UpdateMusicServer");
                 m_mGen.CommandData("MusicFolder", sMusicFolder);
                 m_mGen.CommandData("MinBitRate", minBitRate);
@@ -470,7 +470,7 @@ namespace Quadelix
 
         internal void DeleteDevice()
         {
-            m_mGen.newMessage(msMusic.NetworkAddress, 2021, SelectedDevice);
+            m_mGen.newMessage(msMusic.NetworkAddress, (int)DevicePort.Server, SelectedDevice);
             m_mGen.Command("Delete");
             m_mGen.CommandData("DeviceName", SelectedDevice);
 
@@ -484,7 +484,7 @@ namespace Quadelix
 
         internal void AddDevice(string deviceName, string networkAddress, string deviceType)
         {
-            m_mGen.newMessage(msMusic.NetworkAddress, 2021, SelectedDevice);
+            m_mGen.newMessage(msMusic.NetworkAddress, (int)DevicePort.Server, SelectedDevice);
             
             // announce the client on the network
             m_mGen.Command("AnnounceClient");

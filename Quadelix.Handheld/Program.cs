@@ -582,7 +582,7 @@ namespace Quadelix
             Quadelix.Forms.CreatePlayer sd = sender as Quadelix.Forms.CreatePlayer;
             string DeviceName = sd.DeviceParams[0];
             string DeviceAddress = sd.DeviceParams[1];
-            string MacAddress = sd.DeviceParams[2];
+            string DeviceType = sd.DeviceParams[2];
             this.Activate();
             this.Visible = true;
             this.Focus();
@@ -590,7 +590,7 @@ namespace Quadelix
             // The parameters are read before Close, so the device is added from values already
             // copied out of the form.
             if (sd != null)
-                Controller.AddDevice(DeviceName, DeviceAddress, MacAddress);
+                Controller.AddDevice(DeviceName, DeviceAddress, DeviceType);
         }
 
         public void makeSearchButtons()
@@ -602,8 +602,8 @@ namespace Quadelix
             for (int iString = 65; iString < 91; iString++)
             {
                 Button newButt = new Button();
-                char lossChar = (char)iString;
-                newButt.Text = lossChar.ToString();
+                char letter = (char)iString;
+                newButt.Text = letter.ToString();
                 // Wraps at "N", so A to M sit on the first row and N to Z on the second, each row
                 // 13 buttons 17 pixels apart.
                 if (newButt.Text == "N")
@@ -700,10 +700,10 @@ namespace Quadelix
                         new System.EventHandler(btnActionClick)));
                     mmDevices.MenuItems.Add(Quadelix.GUIHelpers.MenuManagement.CreateMenuItem(
                         "--",
-                        new System.EventHandler(this.tbVolumne_DecrementValue)));
+                        new System.EventHandler(this.tbVolume_DecrementValue)));
                     mmDevices.MenuItems.Add(Quadelix.GUIHelpers.MenuManagement.CreateMenuItem(
                         "+",
-                        new System.EventHandler(this.tbVolumne_IncrementValue)));
+                        new System.EventHandler(this.tbVolume_IncrementValue)));
                     lockUnlock(true);
                     break;
                 case "Searching":
@@ -1102,14 +1102,14 @@ namespace Quadelix
         /// <summary>
         /// Changing Value raises ValueChanged, whose handler sends the new volume.
         /// </summary>
-        private void tbVolumne_DecrementValue(object sender, System.EventArgs e)
+        private void tbVolume_DecrementValue(object sender, System.EventArgs e)
         {
             if (tbVolume.Value > tbVolume.Minimum)
             {
                 tbVolume.Value -= 1;
             }
         }
-        private void tbVolumne_IncrementValue(object sender, System.EventArgs e)
+        private void tbVolume_IncrementValue(object sender, System.EventArgs e)
         {
             if (tbVolume.Value < tbVolume.Maximum)
             {
@@ -1121,8 +1121,8 @@ namespace Quadelix
         {
             if (!ProcessingMessage)
             {
-                System.Windows.Forms.TrackBar sender1 = (System.Windows.Forms.TrackBar)sender;
-                Controller.ModifyConfig("Volume", sender1.Value.ToString());
+                System.Windows.Forms.TrackBar trackBar = (System.Windows.Forms.TrackBar)sender;
+                Controller.ModifyConfig("Volume", trackBar.Value.ToString());
             }
         }
 
@@ -1130,16 +1130,16 @@ namespace Quadelix
         {
             if (!ProcessingMessage)
             {
-                System.Windows.Forms.TrackBar sender1 = (System.Windows.Forms.TrackBar)sender;
-                Controller.ModifyConfig("Balance", sender1.Value.ToString());
+                System.Windows.Forms.TrackBar trackBar = (System.Windows.Forms.TrackBar)sender;
+                Controller.ModifyConfig("Balance", trackBar.Value.ToString());
             }
         }
         private void tbBass_ValueChanged(object sender, System.EventArgs e)
         {
             if (!ProcessingMessage)
             {
-                System.Windows.Forms.TrackBar sender1 = (System.Windows.Forms.TrackBar)sender;
-                Controller.ModifyConfig("Bass", sender1.Value.ToString());
+                System.Windows.Forms.TrackBar trackBar = (System.Windows.Forms.TrackBar)sender;
+                Controller.ModifyConfig("Bass", trackBar.Value.ToString());
             }
         }
 
@@ -1147,8 +1147,8 @@ namespace Quadelix
         {
             if (!ProcessingMessage)
             {
-                System.Windows.Forms.TrackBar sender1 = (System.Windows.Forms.TrackBar)sender;
-                Controller.ModifyConfig("Treble", sender1.Value.ToString());
+                System.Windows.Forms.TrackBar trackBar = (System.Windows.Forms.TrackBar)sender;
+                Controller.ModifyConfig("Treble", trackBar.Value.ToString());
             }
         }
         #region Unloading Events

@@ -31,8 +31,7 @@ namespace Quadelix.Classes
             // method returns null.
             foreach (IPAddress ipaddress in iphostentry.AddressList)
             {
-                string s3 = ipaddress.ToString();
-                string[] sIps = s3.Split('.');
+                string[] sIps = ipaddress.ToString().Split('.');
 
                 // The third octet is compared with "55" to skip those addresses. For an address
                 // without dots, such as IPv6, Split gives one part and the length check skips it.

@@ -73,9 +73,9 @@ namespace Quadelix.Classes
             {
                 mSock = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
                 IPEndPoint tmpiep = new IPEndPoint(IPAddress.Any, m_iPort);
-                EndPoint ep = (EndPoint)tmpiep;
+                EndPoint ep = tmpiep;
 
-                mSock.Bind((EndPoint)tmpiep);
+                mSock.Bind(tmpiep);
                 byte[] data = new byte[1000];
                 int recv;
                 try

@@ -58,7 +58,6 @@ namespace Quadelix.Forms
             // player type is chosen
             if (DeviceAdding != null && cbPlayerTypes.SelectedItem != null)
             {
-                List<string> DeviceDetails = new List<string>();
                 DeviceParams.Add(txtDeviceName.Text);
                 DeviceParams.Add(txtNetworkAddress.Text);
                 DeviceParams.Add(cbPlayerTypes.SelectedItem.ToString());

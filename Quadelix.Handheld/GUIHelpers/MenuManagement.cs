@@ -39,7 +39,7 @@ namespace Quadelix.GUIHelpers
 
         private bool MenuItemExists(System.Windows.Forms.MenuItem m, string sMenuItemName)
         {
-            return Location(m, sMenuItemName) > -1 ? true : false;
+            return Location(m, sMenuItemName) > -1;
 
         }
 
@@ -82,15 +82,15 @@ namespace Quadelix.GUIHelpers
             if (!MenuItemExists(DeviceList, deviceName))
             {
                 // create a new MenuItem
-                System.Windows.Forms.MenuItem counter = CreateMenuItem(deviceName, deviceClicked);
+                System.Windows.Forms.MenuItem deviceItem = CreateMenuItem(deviceName, deviceClicked);
                 try
                 {
-                    DeviceList.MenuItems.Add(counter);
+                    DeviceList.MenuItems.Add(deviceItem);
 
                     // select the first device
                     if (selectedDevice == 0)
                     {
-                        counter.Checked = true;
+                        deviceItem.Checked = true;
                     }
                     else
                     {

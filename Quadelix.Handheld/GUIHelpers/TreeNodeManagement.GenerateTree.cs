@@ -46,7 +46,7 @@ namespace Quadelix.GUIHelpers
                         TempChildNodes = GenerateTreeWorker(ChildNode, TempReferenceKey);
                     }
 
-                    XmlNode TempNode = ChildNode.Attributes.GetNamedItem("SourceURL");
+                    XmlNode SourceURLAttribute = ChildNode.Attributes.GetNamedItem("SourceURL");
 
                     // Get the label from the modifiers name attribute
                     TReturnNodes[TempChildNodeCount] = new System.Windows.Forms.TreeNode();
@@ -63,11 +63,11 @@ namespace Quadelix.GUIHelpers
 
                     TempChildNodeCount++;
 
-                    if (TempNode != null)
+                    if (SourceURLAttribute != null)
                     {
                         // Add throws on a duplicate key, which can only happen if this method is
                         // called directly without the clear.
-                        TreeNodeTags.Add(TempReferenceKey, TempNode.Value);
+                        TreeNodeTags.Add(TempReferenceKey, SourceURLAttribute.Value);
                     }
 
 

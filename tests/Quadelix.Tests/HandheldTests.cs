@@ -245,7 +245,7 @@ namespace Quadelix.Tests
 			MenuItem actions = handheld.Ui(() => Control<MainMenu>("mmDevices").MenuItems.Cast<MenuItem>().First(i => i.Text == "Actions"));
 			handheld.Handle("btnActionClick", handheld.Ui(() => actions.MenuItems.Cast<MenuItem>().First(i => i.Text == "Play")));
 			handheld.Handle("btnActionClick", handheld.Ui(() => actions.MenuItems.Cast<MenuItem>().First(i => i.Text == "Pause")));
-			handheld.Handle("tbVolumne_IncrementValue", null);
+			handheld.Handle("tbVolume_IncrementValue", null);
 			handheld.Ui(() => Control<TrackBar>("tbBass").Value = 4);
 			handheld.Ui(() => Control<TrackBar>("tbBalance").Value = -3);
 			handheld.Ui(() => Control<TrackBar>("tbTreble").Value = 2);

@@ -35,7 +35,7 @@ namespace Quadelix.Classes.Device
             try
             {
                 Quadelix.Classes.Messages.messageGenerator mGen = new messageGenerator(IPString);
-                mGen.newMessage(System.Net.IPAddress.Broadcast, 9000);
+                mGen.newMessage(System.Net.IPAddress.Broadcast, (int)DevicePort.UDP);
                 mGen.Command("Announce");
                 mGen.CommandData("DeviceName", "Controller");
                 mGen.CommandData("IPAddress", IPString);

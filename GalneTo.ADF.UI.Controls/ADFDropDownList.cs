@@ -75,7 +75,7 @@ namespace GalneTo.ADF.UI.Controls
         {
             // True when nothing is selected, or when the selected item is the inserted
             // "NoSelection" entry. Choosing "SelectAll" does not count as no selection.
-            get{ return(this.SelectedIndex==-1 || this.SelectedItem==null || (AddNoSelection==true && this.SelectedItem.Value=="NoSelection"))? true:false;}
+            get{ return this.SelectedIndex==-1 || this.SelectedItem==null || (AddNoSelection==true && this.SelectedItem.Value=="NoSelection");}
         }
         #endregion
 

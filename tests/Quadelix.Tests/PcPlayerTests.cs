@@ -36,7 +36,7 @@ namespace Quadelix.Tests
 				folder = Path.GetDirectoryName(folder);
 			ProcessStartInfo start = new ProcessStartInfo("mono", "Quadelix.Player.exe")
 			{
-				WorkingDirectory = Path.Combine(folder, "006_Quadelix", "bin", "Debug", "net48"),
+				WorkingDirectory = Path.Combine(folder, "Quadelix.Player", "bin", "Debug", "net48"),
 				UseShellExecute = false
 			};
 			start.EnvironmentVariables["WAVEOUT_OUTPUT"] = output;

@@ -248,10 +248,10 @@ namespace Quadelix
 
 		public bool NodeExists(string sXpath)
 		{
-			XmlNodeList oXmlNldAllDBFiles = m_oDoc.DocumentElement.SelectNodes(sXpath);
+			XmlNodeList oXmlNldMatches = m_oDoc.DocumentElement.SelectNodes(sXpath);
 
 			//Return true if the the Node Count is greater than 0!
-			return oXmlNldAllDBFiles.Count > 0;
+			return oXmlNldMatches.Count > 0;
 		}
 
 		public XmlNode RetrieveNode(string sXpath)

@@ -71,7 +71,7 @@ namespace Quadelix
             TCPBinaryReceiver.OnBinaryMessageReceived += new BinaryMessageReceivedEventHandler(TCPReceiver_onBinaryMessageReceived);
             TCPBinaryReceiver.Listen();
 
-            TCPAsciiReceiver = new TcpAsciiReceiver(DevicePort.ClientPort);
+            TCPAsciiReceiver = new TcpAsciiReceiver(DevicePort.PCClient);
             TCPAsciiReceiver.OnMessageReceived += new MessageReceivedEventHandler(TCPAsciiReceiver_onMessageReceived);
             TCPAsciiReceiver.Listen();
 
@@ -157,7 +157,7 @@ namespace Quadelix
             if (_SourceIPAddress == null)
                 return;
             MessageGenerator messageGen = new MessageGenerator();
-            messageGen.NewMessage(IPAddress.Parse(_SourceIPAddress), DevicePort.ServerPort, Applocator.LocalNetworkAddress);
+            messageGen.NewMessage(IPAddress.Parse(_SourceIPAddress), DevicePort.Server, Applocator.LocalNetworkAddress);
             messageGen.Command("Next");
             messageGen.SendMessage();
         }

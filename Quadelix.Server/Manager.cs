@@ -127,8 +127,8 @@ namespace Quadelix
         #endregion Public Properties
 
         #region Private Fields
-        private TcpAsciiReceiver _TcpReceiver = new TcpAsciiReceiver(DevicePort.MessageOut);
-        private UdpReceiver _UdpReceiver = new UdpReceiver(DevicePort.AnnouncePort);
+        private TcpAsciiReceiver _TcpReceiver = new TcpAsciiReceiver(DevicePort.Server);
+        private UdpReceiver _UdpReceiver = new UdpReceiver(DevicePort.Udp);
         #endregion
 
         #region Constructor
@@ -276,7 +276,7 @@ namespace Quadelix
                 {
                     MessageGenerator mg = MessageGenerator.Sender;
                     mg.NewMessage(Controllers[i].NetworkAddress,
-                                  DevicePort.MessageIn,
+                                  DevicePort.PCClient,
                                   musicServer.IPString,
                                   SERVER);
                     mg.Command("Status", "true");
@@ -346,7 +346,7 @@ namespace Quadelix
             for (int i = 0; i < Controllers.DeviceCount; i++)
             {
                 MessageGenerator mg = MessageGenerator.Sender;
-                mg.NewMessage(Controllers[i].NetworkAddress, DevicePort.MessageIn, musicServer.IPString,SERVER);
+                mg.NewMessage(Controllers[i].NetworkAddress, DevicePort.PCClient, musicServer.IPString,SERVER);
                 mg.Command("Clean");
                 Players.GetXmlDeviceList(ref mg);
                 mg.SendMessage();

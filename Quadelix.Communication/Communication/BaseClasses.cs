@@ -20,23 +20,8 @@ namespace Quadelix.Communication
         AirPortExpress = 5000,
         AirportExpressBinary = 5001,
 
-        // Messages to the server, and its listener
-        MessageOut = Server,
-        ServerPort = Server,
-        // Announcements
-        AnnouncePort = Udp,
-        Music_Server = Udp,
-        // Messages to controllers, and the PC player's commands
-        MessageIn = PCClient,
-        ControlPort = PCClient,
-        MediaConnectPort = PCClient,
-        ClientPort = PCClient,
-        AirPort = AirPortExpress,
     };
-    /// <summary>
-    /// Asynchronous messages go by UDP.
-    /// </summary>
-    public enum MessageType { Tcp, Udp, Asynchronous = Udp };
+    public enum MessageType { Tcp, Udp };
     #endregion
 
 

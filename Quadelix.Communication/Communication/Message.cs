@@ -26,7 +26,7 @@ namespace Quadelix.Communication
 		{
 			get { return GetAttribute("MessageType"); }
 			// Kept as an ordinary attribute, so AddAttribute(x, "MessageType") changes it too.
-			set {  AddAttribute(value.ToString(), "MessageType");}
+			set {  AddAttribute(value, "MessageType");}
 		}
 		#endregion
 

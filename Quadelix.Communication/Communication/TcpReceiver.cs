@@ -83,7 +83,7 @@ namespace Quadelix.Communication
                     if (OnMessageReceived != null)
                     {
                         if (new Quadelix.Properties.Settings().IPMonitor)
-                            UdpSender.Monitor(sData, 2025, true);
+                            UdpSender.Monitor(sData, (int)DevicePort.Monitoring, true);
                         OnMessageReceived(sData);
                     }
                 }              

@@ -117,7 +117,7 @@ namespace Quadelix.Communication
 			// Track incoming and outgoing data via UDP
 			if (new Properties.Settings().IPMonitor)
 			{
-				UdpSender.Monitor(dataToSend, 2025, true);
+				UdpSender.Monitor(dataToSend, (int)DevicePort.Monitoring, true);
 			}
 
 			// Send data to IP Address

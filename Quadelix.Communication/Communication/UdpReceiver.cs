@@ -44,7 +44,7 @@ namespace Quadelix.Communication
 
 			this.sock  = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 			IPEndPoint ipep = new IPEndPoint(IPAddress.Any,Port);
-			EndPoint ep = (EndPoint)ipep;
+			EndPoint ep = ipep;
 
 			sock.Bind( ep );
 
@@ -81,7 +81,7 @@ namespace Quadelix.Communication
 
                 // Reached only when the loop ends because IsListening was cleared.
                 sock.Close();
-                ((IDisposable)sock).Dispose();
+                sock.Dispose();
             }
             catch(SocketException se)
             {

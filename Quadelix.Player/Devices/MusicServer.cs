@@ -32,13 +32,13 @@ namespace Quadelix.Devices
       {
         var newMessage = MessageGenerator.Sender;
         // The broadcast reaches every host listening on the music server port.
-        newMessage.NewMessage(IPAddress.Broadcast, DevicePort.Music_Server, ipAddress, "SERVER");
+        newMessage.NewMessage(IPAddress.Broadcast, DevicePort.Udp, ipAddress, "SERVER");
         newMessage.Command("AnnounceClient");
         newMessage.CommandData("DeviceFamily", "Player");
         newMessage.CommandData("DeviceName", deviceName);
         newMessage.CommandData("IPAddress", ipAddress);
         newMessage.CommandData("DeviceType", "PCClient");
-        newMessage.SendMessage(MessageType.Asynchronous);
+        newMessage.SendMessage(MessageType.Udp);
       }
       catch (Exception e)
       {

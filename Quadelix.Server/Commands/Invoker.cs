@@ -90,9 +90,9 @@ namespace Quadelix.Commands
 			StringBuilder details = new StringBuilder(InvokerName);
             foreach (object param in Parameters)
             {
-                string propert = GetPropertyDetails(param as PropertyInfo);
-                if (string.IsNullOrEmpty(propert)) propert = param as string;
-                if (propert != null) details.Append(" " + propert);
+                string paramDetails = GetPropertyDetails(param as PropertyInfo);
+                if (string.IsNullOrEmpty(paramDetails)) paramDetails = param as string;
+                if (paramDetails != null) details.Append(" " + paramDetails);
             }
 
             Exception ourError = new Exception(details.ToString(), e);

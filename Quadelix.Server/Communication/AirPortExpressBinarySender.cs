@@ -68,7 +68,7 @@ namespace Quadelix.Communication
         {
             get
             {
-                return DevicePort.AirPort;
+                return DevicePort.AirPortExpress;
             }
         }
 

@@ -36,7 +36,7 @@ namespace Quadelix.Devices
             }
 
             if (AddNewControllerEvent != null)
-                AddNewControllerEvent(newController.NetworkAddress, newController.DeviceName, DevicePort.ControlPort);
+                AddNewControllerEvent(newController.NetworkAddress, newController.DeviceName, DevicePort.PCClient);
             
         }
 

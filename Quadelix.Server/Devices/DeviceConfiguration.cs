@@ -63,13 +63,13 @@ namespace Quadelix.Devices
         public void GetXmlConfigList(ref MessageGenerator mGen)
         {
             mGen.AdHocXml.AddElement("DeviceConfiguration");
-            foreach (XmlNode xnSongComment in xConfig.GetElement.SelectNodes("./AudioConfigItem"))
+            foreach (XmlNode xnAudioItem in xConfig.GetElement.SelectNodes("./AudioConfigItem"))
             {
                 mGen.AdHocXml.AddElement("ConfigItem");
-                mGen.AdHocXml.AddAttributetoCurrentElement("Name", xnSongComment.Attributes.GetNamedItem("Name").Value);
-                mGen.AdHocXml.AddAttributetoCurrentElement("Value", xnSongComment.Attributes.GetNamedItem("Value").Value);
-                mGen.AdHocXml.AddAttributetoCurrentElement("Min", xnSongComment.Attributes.GetNamedItem("Min").Value);
-                mGen.AdHocXml.AddAttributetoCurrentElement("Max", xnSongComment.Attributes.GetNamedItem("Max").Value);
+                mGen.AdHocXml.AddAttributetoCurrentElement("Name", xnAudioItem.Attributes.GetNamedItem("Name").Value);
+                mGen.AdHocXml.AddAttributetoCurrentElement("Value", xnAudioItem.Attributes.GetNamedItem("Value").Value);
+                mGen.AdHocXml.AddAttributetoCurrentElement("Min", xnAudioItem.Attributes.GetNamedItem("Min").Value);
+                mGen.AdHocXml.AddAttributetoCurrentElement("Max", xnAudioItem.Attributes.GetNamedItem("Max").Value);
             }
         }
         public int AudioItemCount()

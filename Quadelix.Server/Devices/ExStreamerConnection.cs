@@ -54,7 +54,7 @@ namespace Quadelix.Devices
         /// <summary>
         /// Port number to connect with
         /// </summary>
-        private int _Port = 2020;
+        private int _Port = (int)Communication.DevicePort.ExStreamerTCP;
 
         /// <summary>
         /// Creates a new connection to the ExStreamer at the specified local network address

@@ -46,7 +46,7 @@ namespace Quadelix.Devices
     public void Search(string query, string sortType, string sourceIP)
     {
       string results = MusicLibrary.Search(query, sortType);      
-      TcpSender.Send(results, IPAddress.Parse(sourceIP), DevicePort.MediaConnectPort);
+      TcpSender.Send(results, IPAddress.Parse(sourceIP), DevicePort.PCClient);
     }
 
     public void RebuildLibrary(string newLibraryPath, string minBitRate, string minListeners)

@@ -16,7 +16,7 @@ namespace Quadelix.Devices.Streams
 		/// The new modifier hides the base state, so members here and in the base class track
 		/// different state values.
 		/// </summary>
-		protected new DeviceState DeviceState
+		protected DeviceState DeviceState
 		{
 			get { return _DeviceState; }
 			set { _DeviceState = value; }
@@ -109,8 +109,6 @@ namespace Quadelix.Devices.Streams
 				// Data is pulled in 20480-byte requests; an empty array means the source is
 				// finished.
 				byte[] data = StreamSource(20480, currentThread);
-				int packetLength = 0;
-				packetLength = data.Length;
 
 				//Issue command to device telling it to prepare to receive the stream.
 				ExStreamerHardware.SendHWCommand("Start", "", TargetIPAddress);

@@ -268,9 +268,9 @@ namespace Quadelix
         private void SendStatus(string deviceName)
         {
             //find the player
-            Player P = Players[deviceName, DeviceSearchCriteria.DeviceName];
+            Player player = Players[deviceName, DeviceSearchCriteria.DeviceName];
             //if we find the player
-            if (P != null)
+            if (player != null)
             {
                 for (int i = 0; i < Controllers.DeviceCount; i++)
                 {
@@ -281,18 +281,18 @@ namespace Quadelix
                                   SERVER);
                     mg.Command("Status", "true");
                     mg.AdHocXml.AddElement("Player");
-                    mg.AdHocXml.AddAttributetoCurrentElement("NetworkAddress", P.IPString);
+                    mg.AdHocXml.AddAttributetoCurrentElement("NetworkAddress", player.IPString);
                     mg.AdHocXml.AddAttributetoCurrentElement("DeviceState", 
-                        Array.IndexOf(ControllerStates, P.PlayerState.ToString()).ToString());
+                        Array.IndexOf(ControllerStates, player.PlayerState.ToString()).ToString());
                     mg.AdHocXml.AddAttributetoCurrentElement("ActiveTrack",
-                        P.ActiveTrack.ToString());
+                        player.ActiveTrack.ToString());
                     mg.AdHocXml.AddAttributetoCurrentElement("DeviceName",deviceName);
                     mg.AdHocXml.AddAttributetoCurrentElement("MusicFolder", DeviceConfigurationCollection.ActiveConfigurationCollection["MusicLibrary"]);
                     mg.AdHocXml.AddAttributetoCurrentElement("AvailableTracks",musicServer.MusicLibrary.AvailableTracks.ToString());
                     mg.AdHocXml.AddAttributetoCurrentElement("AvailableStations",musicServer.MusicLibrary.AvailableStations.ToString());
                     mg.AdHocXml.AddAttributetoCurrentElement("MinBitRate",DeviceConfigurationCollection.ActiveConfigurationCollection["MinBitRate"]);
                     mg.AdHocXml.AddAttributetoCurrentElement("MinListeners",DeviceConfigurationCollection.ActiveConfigurationCollection["MinListeners"]);
-                    foreach (QueueItem qi in P.MusicQueue.Items)
+                    foreach (QueueItem qi in player.MusicQueue.Items)
                     {
                         mg.AdHocXml.AddElement("Queue");
                         mg.AdHocXml.AddAttributetoCurrentElement("QueueName", qi.QueueName);
@@ -300,7 +300,7 @@ namespace Quadelix
                     }
                     mg.AdHocXml.MakeActiveNode("//Command");
                     //now chuck in local data
-                    P.Configuration.GetXmlConfigList(ref mg);
+                    player.Configuration.GetXmlConfigList(ref mg);
                     mg.SendMessage(true);
                 }
             }

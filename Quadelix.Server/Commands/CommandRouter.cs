@@ -65,9 +65,9 @@ namespace Quadelix.Commands
             // A null resolver stops the XML document from fetching external resources.
             routes.XmlResolver = null;
 
-            System.IO.Stream xsltFile = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quadelix.Xml.CommandRoutes.xml");
+            System.IO.Stream routesFile = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Quadelix.Xml.CommandRoutes.xml");
 
-            routes.Load(xsltFile);
+            routes.Load(routesFile);
 
             return routes;
         }

@@ -8,7 +8,7 @@ using Quadelix.Devices;
 
 namespace Quadelix.Commands
 {
-    #region enums
+    #region Interfaces
     /// <summary>
     /// Command invoker: finds the handler for a type, reads its parameters from a message, then
     /// invokes it on the command passed by reference.

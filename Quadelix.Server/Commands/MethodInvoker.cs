@@ -31,9 +31,7 @@ namespace Quadelix.Commands
             Method = Array.Find(type.GetMethods(), delegate(MethodInfo m) { return m.Name == InvokerName && m.GetParameters().Length == parameterCount; });
             if (Method == null)
             {
-                CommandRouterException cre
-                    = new CommandRouterException("Cannot find " + InvokerName + "in " + type.ToString());
-                throw cre;
+                throw new CommandRouterException("Cannot find " + InvokerName + "in " + type.ToString());
             }
         }
 

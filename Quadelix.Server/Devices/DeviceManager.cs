@@ -89,11 +89,11 @@ namespace Quadelix.Devices
             int iLocation = 0;
             bool blFound = false;
 
-            foreach (Device sDevice in DeviceList)
+            foreach (Device device in DeviceList)
             {
                 // Null slots left by Delete are skipped, though they still count towards the
                 // index.
-                if (sDevice != null && sDevice.DeviceName == deviceName)
+                if (device != null && device.DeviceName == deviceName)
                 {
                     blFound = true;
 
@@ -116,9 +116,9 @@ namespace Quadelix.Devices
             int iLocation = 0;
             bool blFound = false;
 
-            foreach (Device sDevice in DeviceList)
+            foreach (Device device in DeviceList)
             {
-                if (sDevice != null && sDevice.IPString == ipAddress)
+                if (device != null && device.IPString == ipAddress)
                 {
                     blFound = true;
 

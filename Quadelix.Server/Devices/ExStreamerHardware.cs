@@ -7,12 +7,12 @@ namespace Quadelix.Devices
     public class ExStreamerHardware
     {
         /// <summary>
-        /// Sends the command text over UDP to port 12301; an unrecognised item name sends an empty
+        /// Sends the command text over UDP to the ExStreamer's port; an unrecognised item name sends an empty
         /// string.
         /// </summary>
         public static void SendHWCommand(string itemName, string itemValue, IPAddress targetIPAddress)
         {
-            UdpSender.SendTo(GetBarixCommand(itemName, itemValue), 12301, targetIPAddress);
+            UdpSender.SendTo(GetBarixCommand(itemName, itemValue), (int)DevicePort.ExStreamerUDP, targetIPAddress);
         }
 
         private static string GetBarixCommand(string itemName, string itemValue)

@@ -16,7 +16,7 @@ namespace Quadelix.Devices
       Player player = null;
       try
       {
-        DeviceConfiguration configuration = DeviceConfigurationCollection.ActiveConfigurationCollection.GetConfiguration(ipAddress.ToString(), deviceFamily, deviceType, deviceName);
+        DeviceConfiguration configuration = DeviceConfigurationCollection.ActiveConfigurationCollection.GetConfiguration(ipAddress, deviceFamily, deviceType, deviceName);
         player = GetPlayer(deviceType, configuration);
       }
       catch (Exception ex)

@@ -80,8 +80,8 @@ namespace Quadelix.Devices
                 return;
             foreach (QueueItem q in sourcePlayer.MusicQueue.Items)
             {
-                QueueItem i = new QueueItem(q.QueueType, q.QueueName, q.QueueFile);
-                targetPlayer.MusicQueue.Add(i);
+                QueueItem copy = new QueueItem(q.QueueType, q.QueueName, q.QueueFile);
+                targetPlayer.MusicQueue.Add(copy);
             }
             if (action == "Move") sourcePlayer.EmptyQueue();
         }
@@ -123,9 +123,9 @@ namespace Quadelix.Devices
             get
             {
                 int i = Find(sSearch, edsc);
-                Player e = null;
-                if (i > -1) e = DeviceList[i] as Player;
-                return e;
+                Player player = null;
+                if (i > -1) player = DeviceList[i] as Player;
+                return player;
             }
             set
             {
@@ -144,9 +144,9 @@ namespace Quadelix.Devices
         {
             get
             {
-                Player e = null;
-                if (iDeviceNo > -1 && iDeviceNo < DeviceCount) e = DeviceList[iDeviceNo] as Player;
-                return e;
+                Player player = null;
+                if (iDeviceNo > -1 && iDeviceNo < DeviceCount) player = DeviceList[iDeviceNo] as Player;
+                return player;
             }
             set
             {

@@ -137,7 +137,7 @@ namespace Quadelix.Devices.Streams
 
             AirPortExpressBinarySender bs = BinarySender as AirPortExpressBinarySender;
             if (bs != null)
-                ((AirPortExpressBinarySender)BinarySender).Flush();
+                bs.Flush();
         }
 
         public event EventHandler OnSourcePlayed;

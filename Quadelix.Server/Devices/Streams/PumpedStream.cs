@@ -79,17 +79,16 @@ namespace Quadelix.Devices.Streams
 
         private void PrimePump()
         {
-            byte[] i = new byte[PumpSize];
-            i = _StreamSource.Invoke(PumpSize, _CurrentThread);
-            while (_StreamCache.Count == 0 || (i != null && i.Length > 0))
+            byte[] data = _StreamSource.Invoke(PumpSize, _CurrentThread);
+            while (_StreamCache.Count == 0 || (data != null && data.Length > 0))
             {
-                if (i != null && i.Length > 0) { Write(i, 0, i.Length); }
+                if (data != null && data.Length > 0) { Write(data, 0, data.Length); }
 
-                if (_StreamCache.Count == 0 && (i != null && i.Length > 0))
-                { i = _StreamSource.Invoke(PumpSize, _CurrentThread); }
-                else { i = new byte[0]; }
+                if (_StreamCache.Count == 0 && (data != null && data.Length > 0))
+                { data = _StreamSource.Invoke(PumpSize, _CurrentThread); }
+                else { data = new byte[0]; }
 
-                if (i.Length == 0)
+                if (data.Length == 0)
                 {
                     break;
                 }
@@ -107,8 +106,8 @@ namespace Quadelix.Devices.Streams
         {
             if (_StreamCache.Count > 0)
             {
-                byte[] i = _StreamCache.Dequeue();
-                Array.Copy(i, _ReadBuffer, i.Length);
+                byte[] cached = _StreamCache.Dequeue();
+                Array.Copy(cached, _ReadBuffer, cached.Length);
             }
             else { _ReadBuffer = new byte[0]; }
             _ReaderStartingPosition = 0;
@@ -160,9 +159,8 @@ namespace Quadelix.Devices.Streams
                         i = length + i;
                         _BytePosition += i;
                     }
-                    catch (Exception e1)
+                    catch (Exception)
                     {
-                        string s1 = e1.Message;
                     }
                 }
                 else

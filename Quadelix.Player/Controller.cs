@@ -4,7 +4,6 @@ using Quadelix.Errors;
 using Quadelix.Mp3Player;
 using System;
 using System.Timers;
-using System.Timers;
 using System.Net;
 using System.Net.Sockets;
 

@@ -163,9 +163,8 @@ namespace Quadelix.Mp3Player
               }
               pos += count;
             }
-            catch (Exception e)
+            catch (Exception)
             {
-              string message = e.Message;
             }
           }
         }

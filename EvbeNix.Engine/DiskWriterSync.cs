@@ -14,7 +14,7 @@ namespace EvbeNix.Engine
     public delegate void StreamEventHandler(object sender, StreamEventArgs e);
     public event StreamEventHandler StreamEvent;
     private Stream fs = null;
-    private SyncBucket b;
+    private SyncBucket bucket;
     private string prevTitle;
     private string destination;
     private string stationName = null;
@@ -34,7 +34,7 @@ namespace EvbeNix.Engine
         // written.
         fs = File.Open(destination + "temp.mp3", FileMode.OpenOrCreate, FileAccess.Write, FileShare.Read);
 			
-			b = bucket;
+			this.bucket = bucket;
 
       this.destination = destination;
       this.splitFiles = splitFiles;
@@ -76,9 +76,9 @@ namespace EvbeNix.Engine
         Packet p = null;
         MetaDataStripper stripper = new MetaDataStripper();
 
-        while (b.IsValid)
+        while (bucket.IsValid)
         {
-          p = b.PourBucket();
+          p = bucket.PourBucket();
 
           if (p == null)
           {
@@ -92,7 +92,7 @@ namespace EvbeNix.Engine
             if (!stripper.Strip(p, fs, out metadata))
             {
               Trace.WriteLine(DateTime.Now.ToLongTimeString() + " DW\tMetadata offset out of range\t" + DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture));
-              b.IsValid = false;
+              bucket.IsValid = false;
               break;
             }
             if (metadata != null)
@@ -197,14 +197,14 @@ namespace EvbeNix.Engine
       offset += 3;	// set to 3					// 0
 
       // Split the Artist and Title
-      string station = Utils.ParseString(prevTitle, "", "-").Trim();
+      string artist = Utils.ParseString(prevTitle, "", "-").Trim();
       string track = Utils.ParseString(prevTitle, "-", "").Trim();
 
       temp = ascii.GetBytes(track);
       Buffer.BlockCopy(temp, 0, data, offset, Math.Min(temp.Length, 30));
 
       offset += 30;	// set to 33					// 3
-      temp = ascii.GetBytes(station);
+      temp = ascii.GetBytes(artist);
       Buffer.BlockCopy(temp, 0, data, offset, Math.Min(temp.Length, 30));
 
       offset += 30;	// set to 63					// 33

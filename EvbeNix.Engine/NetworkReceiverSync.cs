@@ -54,7 +54,7 @@ namespace EvbeNix.Engine
 
 		private Socket socket;
 		private byte[] workSet;
-		private SyncBucket b;
+		private SyncBucket bucket;
 
 		public NetworkReceiverSync(string resource, string agent, SyncBucket bucket, ProxyInfo proxyInfo)
 		{
@@ -63,7 +63,7 @@ namespace EvbeNix.Engine
 			this.agent = agent;
 			this.proxyInfo = proxyInfo;
 
-			b = bucket;
+			this.bucket = bucket;
 
 			// SetupResourceAndPort replaces resource with the path and query, so the URL as given is
 			// kept here.
@@ -151,7 +151,6 @@ namespace EvbeNix.Engine
 		{
 			int segment = 0;
 			
-			SocketException se;
 
 			try
 			{
@@ -163,10 +162,9 @@ namespace EvbeNix.Engine
 			}
 			catch(SocketException e)
 			{
-				se = e;
 
-				OnStreamEvent(new StreamEventArgs(StreamOperationType.ConnectError, se.Message));
-				Trace.WriteLine(DateTime.Now.ToLongTimeString() + " NR\tException in connection: " + se.Message + "\t" + DateTime.Now.ToString(CultureInfo.InvariantCulture) );
+				OnStreamEvent(new StreamEventArgs(StreamOperationType.ConnectError, e.Message));
+				Trace.WriteLine(DateTime.Now.ToLongTimeString() + " NR\tException in connection: " + e.Message + "\t" + DateTime.Now.ToString(CultureInfo.InvariantCulture) );
 				
 				return;
 			}
@@ -184,7 +182,7 @@ namespace EvbeNix.Engine
 				// A redirect or non-200 reply has already cleared IsValid, so this loop never
 				// starts in that case. Otherwise it runs until a consumer clears IsValid or a
 				// SocketException occurs, a server that closes the stream among them.
-				while(b.IsValid)
+				while(bucket.IsValid)
 				{
 					int bytesReceived = socket.Receive(workSet, 0, workSet.Length, SocketFlags.None);
 					if(bytesReceived == 0)
@@ -196,22 +194,21 @@ namespace EvbeNix.Engine
 
 					// Past 4000 packets the oldest is dequeued and dropped. With 2048-byte reads
 					// this keeps the queue to roughly 8 MB.
-					if(b.QueueLength > 4000)
-						b.PourBucket();
+					if(bucket.QueueLength > 4000)
+						bucket.PourBucket();
 					
-					b.FillBucket(new Packet(segment, metaInterval, newArray));
+					bucket.FillBucket(new Packet(segment, metaInterval, newArray));
 					Trace.WriteLine(DateTime.Now.ToLongTimeString() + " NR\tBucket filled\t" + DateTime.Now.ToString(CultureInfo.InvariantCulture));
 				}
 			}
 			catch(SocketException e)
 			{
-				se = e;
-				Trace.WriteLine(DateTime.Now.ToLongTimeString() + " NR\tI think we have exception boyz: " + se.Message + "\t" + DateTime.Now.ToString(CultureInfo.InvariantCulture));
+				Trace.WriteLine(DateTime.Now.ToLongTimeString() + " NR\tI think we have exception boyz: " + e.Message + "\t" + DateTime.Now.ToString(CultureInfo.InvariantCulture));
 
 				// Clearing IsValid also pulses a consumer blocked in PourBucket.
-				b.IsValid = false;
+				bucket.IsValid = false;
 
-				OnStreamEvent(new StreamEventArgs(StreamOperationType.StreamError, "Streaming exception: " + se.Message, se));
+				OnStreamEvent(new StreamEventArgs(StreamOperationType.StreamError, "Streaming exception: " + e.Message, e));
 			}
 			finally
 			{
@@ -241,15 +238,15 @@ namespace EvbeNix.Engine
 			}
 			else
 			{
-				ProxySocket proxyPolly = new ProxySocket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+				ProxySocket proxySocket = new ProxySocket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 				// ProxyIP must be a numeric address; a host name makes IPAddress.Parse throw
 				// FormatException.
-				proxyPolly.ProxyEndPoint = new IPEndPoint(IPAddress.Parse(proxyInfo.ProxyIP), proxyInfo.ProxyPort);
-				proxyPolly.ProxyUser = proxyInfo.Username;
-				proxyPolly.ProxyPass = proxyInfo.Password;
-				proxyPolly.ProxyType = Org.Mentalis.Network.ProxySocket.ProxyType.Socks5;
+				proxySocket.ProxyEndPoint = new IPEndPoint(IPAddress.Parse(proxyInfo.ProxyIP), proxyInfo.ProxyPort);
+				proxySocket.ProxyUser = proxyInfo.Username;
+				proxySocket.ProxyPass = proxyInfo.Password;
+				proxySocket.ProxyType = Org.Mentalis.Network.ProxySocket.ProxyType.Socks5;
 
-				return proxyPolly;
+				return proxySocket;
 			}
 		}	// end CreateSocket()
 
@@ -274,7 +271,7 @@ namespace EvbeNix.Engine
 				// since this means that it must be resolved differently.
 				IsSetup = false;
 			}
-		}	// end SetupHostAndPort()
+		}	// end SetupResourceAndPort()
 
 		
 		//---------------------------------------------------------------------------------
@@ -325,7 +322,7 @@ namespace EvbeNix.Engine
 				// now pull the bytes following carriage returns, and put them in packet 0
 				if(carriageIndex != -1 && carriageIndex != messageReceived.Length - 4)
 				{
-					b.FillBucket(new Packet(0, metaInterval, Latin1.GetBytes(messageReceived.ToCharArray(), carriageIndex + 4, headerString.Length - carriageIndex - 4)));
+					bucket.FillBucket(new Packet(0, metaInterval, Latin1.GetBytes(messageReceived.ToCharArray(), carriageIndex + 4, headerString.Length - carriageIndex - 4)));
 				}
 			}
 		}	// end NegotiateTransfer()
@@ -343,7 +340,7 @@ namespace EvbeNix.Engine
 			}
 			else if(code.IndexOf(CODE_REDIRECT) != -1)
 			{
-				b.IsValid = false;
+				bucket.IsValid = false;
 
 				// The listener gets the Location value; this class does not follow the redirect
 				// itself.
@@ -351,7 +348,7 @@ namespace EvbeNix.Engine
 			}
 			else
 			{
-				b.IsValid = false;
+				bucket.IsValid = false;
 				OnStreamEvent(new StreamEventArgs(StreamOperationType.ConnectError, code));
 			}
 		}

@@ -84,7 +84,7 @@ namespace EvbeNix.Engine
 
 				return packets;
 			}
-		}	// end packets()
+		}	// end QueueLength
 
 
 		//---------------------------------------------------------------------------------

@@ -183,11 +183,11 @@ namespace EvbeNix.Engine
     {
       if (args.Type == StreamOperationType.StreamError)
       {
-        var ex = args.Exception as Exception;
+        var ex = args.Exception;
         if (ex is SocketException)
         {
           SocketException se = ex as SocketException;
-          if (se.ErrorCode == 10060) // Connection timed out
+          if (se.ErrorCode == (int)SocketError.TimedOut)
             return true;
         }
       }

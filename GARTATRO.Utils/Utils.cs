@@ -20,15 +20,15 @@ namespace GARTATRO.Utils
 
         public static string SanitizeFileName(string fileName)
         {
-            string unsafeFileName = new string(System.IO.Path.GetInvalidFileNameChars());
+            string unsafeCharacters = new string(System.IO.Path.GetInvalidFileNameChars());
             string safeFileName = fileName;
             // Colon, slashes, '*' and '?' are always replaced, even where the platform list allows
             // them.
-            unsafeFileName += ":/\\*?";
+            unsafeCharacters += ":/\\*?";
 
             // sanitize all characters in the string
             for (int i = 0; i < fileName.Length; i++)
-                if (unsafeFileName.IndexOf(fileName[i]) != -1)
+                if (unsafeCharacters.IndexOf(fileName[i]) != -1)
                     safeFileName = safeFileName.Replace(fileName[i], SANITIZE_CHAR);
 
             return safeFileName;
@@ -62,10 +62,7 @@ namespace GARTATRO.Utils
             // Matches an optional minus sign and digits, with an optional trailing fraction:
             // "-12.5" and "3." match, but ".5" and "1e3" do not.
             var isNumber = new Regex(@"^-?[0-9]{1,}\.?[0-9]{0,}$");
-            if (isNumber.Match(input).Success)
-                return true;
-            else
-                return false;
+            return isNumber.Match(input).Success;
         }
 	}
 }

@@ -139,16 +139,16 @@ namespace Quadelix.Mp3Player
         /// </summary>
         private void Filler(IntPtr data, int size)
         {
-            byte[] b = new byte[size];
+            byte[] buffer = new byte[size];
             if (!this.MP3Source.EndOfStream)
             {
                 // The loop also ends when State leaves Playing, so a pause leaves the unread tail
-                // of b as the zeros it was created with, which plays as silence.
+                // of buffer as the zeros it was created with, which plays as silence.
                 for (int i = 0; i < size && State == MP3State.Playing; )
                 {
                     // Read may return fewer bytes than asked for, so i advances by rc until the
                     // buffer is full.
-                    int rc = MP3Source.Read(b, i, size - i);
+                    int rc = MP3Source.Read(buffer, i, size - i);
 
                     // A zero read before end of stream just loops again, which keeps this callback
                     // busy until data arrives.
@@ -163,7 +163,7 @@ namespace Quadelix.Mp3Player
                         }
 
 
-                        System.Array.Copy(rawByteTempArray, 0, b, i, rawByteTempArray.Length);
+                        System.Array.Copy(rawByteTempArray, 0, buffer, i, rawByteTempArray.Length);
 
                         i = size; // done
                     }
@@ -176,15 +176,15 @@ namespace Quadelix.Mp3Player
             }
             else
             {
-                for (int i = 0; i < b.Length; i++)
+                for (int i = 0; i < buffer.Length; i++)
                 {
-                    b[i] = 0;
+                    buffer[i] = 0;
                 }
             }
 
             // The whole buffer is copied even when the source ran out, so the device always gets
             // size bytes.
-            Marshal.Copy(b, 0, (IntPtr)data, b.Length);
+            Marshal.Copy(buffer, 0, data, buffer.Length);
 
         }
 

@@ -34,11 +34,11 @@ namespace Quadelix.PDAInstaller
 
 		private void Installer_BeforeRollback(object sender, InstallEventArgs e)
 		{
-			String mydocsPath = this.GetAppInstallDirectory();
-			DirectoryInfo myDocs = new DirectoryInfo(mydocsPath);
+			String installPath = this.GetAppInstallDirectory();
+			DirectoryInfo installDirectory = new DirectoryInfo(installPath);
 
 			// Deletes the folder and everything in it, and throws if the folder is absent.
-			myDocs.Delete(true);
+			installDirectory.Delete(true);
 		}
 
 
@@ -54,18 +54,18 @@ namespace Quadelix.PDAInstaller
 			String installDir = (String)appKey.GetValue(INSTALLED_DIR);
 			// The subdirectory constant starts with a backslash, so "C:\Sync" becomes
 			// "C:\Sync\Quadelix".
-			String mydocsPath = installDir + APP_SUBDIR;
+			String installPath = installDir + APP_SUBDIR;
 			appKey.Close();
 			
-			return mydocsPath;
+			return installPath;
 		}
 
 		private void CustomInstaller_BeforeInstall	(object sender, InstallEventArgs e)
 		{
-			String mydocsPath = this.GetAppInstallDirectory();
-			System.IO.Directory.CreateDirectory(mydocsPath);
-			DirectoryInfo myDocs = new DirectoryInfo(mydocsPath);
-			myDocs.Attributes = FileAttributes.Normal;
+			String installPath = this.GetAppInstallDirectory();
+			System.IO.Directory.CreateDirectory(installPath);
+			DirectoryInfo installDirectory = new DirectoryInfo(installPath);
+			installDirectory.Attributes = FileAttributes.Normal;
 
 			//copy media files
 			String[] files = Directory.GetFiles(TEMP_PATH);
@@ -73,7 +73,7 @@ namespace Quadelix.PDAInstaller
 			foreach(String file in files)
 			{
 				// Overwrite is on so a reinstall replaces existing files.
-				System.IO.File.Copy(file,Path.Combine(mydocsPath,Path.GetFileName(file)),true);
+				System.IO.File.Copy(file,Path.Combine(installPath,Path.GetFileName(file)),true);
 			}
 
 			//if we have a local copy of ActiveSync installed, then run it.
@@ -86,7 +86,7 @@ namespace Quadelix.PDAInstaller
 
 				// Runs only after the copy, because the manager reads Setup.ini from this folder. The
 				// path is quoted in case it contains spaces.
-				Process.Start(ceAppMgr,"\"" + Path.Combine(mydocsPath,CEAPPMGR_INI_FILE) + "\"");
+				Process.Start(ceAppMgr,"\"" + Path.Combine(installPath,CEAPPMGR_INI_FILE) + "\"");
 			}
 
 		}
@@ -100,15 +100,15 @@ namespace Quadelix.PDAInstaller
 		
 		private void CustomInstaller_BeforeUninstall(object sender, InstallEventArgs e)
 		{
-			String mydocsPath = this.GetAppInstallDirectory();
+			String installPath = this.GetAppInstallDirectory();
 
-			foreach(String file in Directory.GetFiles(mydocsPath))
+			foreach(String file in Directory.GetFiles(installPath))
 			{
 				File.Delete(file);
 			}
 
 			// Non-recursive, so this succeeds only once the folder is empty.
-			Directory.Delete(mydocsPath);			
+			Directory.Delete(installPath);			
 		}
 
 	}

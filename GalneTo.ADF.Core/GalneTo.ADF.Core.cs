@@ -264,8 +264,8 @@ namespace GalneTo.ADF.Core
                 // Each row becomes one read-only item, in the order the procedure returns them.
                 while (safeDataReader.Read())
                 {
-                    SystemStoredProcedureReadOnly field = new SystemStoredProcedureReadOnly(safeDataReader);
-                    this.Add(field);
+                    SystemStoredProcedureReadOnly systemStoredProcedure = new SystemStoredProcedureReadOnly(safeDataReader);
+                    this.Add(systemStoredProcedure);
                 }
                 // The collection is locked again only after the last row is added. If a row fails
                 // to load, the exception leaves this method before this line runs.
@@ -849,8 +849,8 @@ namespace GalneTo.ADF.Core {
                 RaiseListChangedEvents = false;
                 while (safeDataReader.Read())
                 {
-                    SystemRole field = new SystemRole(safeDataReader);
-                    this.Add(field);
+                    SystemRole systemRole = new SystemRole(safeDataReader);
+                    this.Add(systemRole);
                 }
                 RaiseListChangedEvents = true;
             }
@@ -1118,8 +1118,8 @@ namespace GalneTo.ADF.Core {
                 RaiseListChangedEvents = false;
                 while (safeDataReader.Read())
                 {
-                    SystemApplication field = new SystemApplication(safeDataReader);
-                    this.Add(field);
+                    SystemApplication systemApplication = new SystemApplication(safeDataReader);
+                    this.Add(systemApplication);
                 }
                 RaiseListChangedEvents = true;
             }

@@ -65,13 +65,13 @@ namespace GalneTo.ADF.Core
         {
             // Empty segments are dropped, so "A;;B" has level 2 and display name "B"; a name that
             // is empty or only separators leaves the array empty and the next line throws.
-            string[] arrTemp = name.Split(CATEGORY_SEPARATOR.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+            string[] arrayReportCategoryLevel = name.Split(CATEGORY_SEPARATOR.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 
             _name = name;
             // The last segment is the display name, e.g. "Sales;Monthly" gives "Monthly" with
             // level 2.
-            _displayName = arrTemp[arrTemp.Length - 1];
-            _level = arrTemp.Length;
+            _displayName = arrayReportCategoryLevel[arrayReportCategoryLevel.Length - 1];
+            _level = arrayReportCategoryLevel.Length;
             // Entries built here only exist as parents of real categories, so they never hold
             // reports themselves.
             _hasReports = false;

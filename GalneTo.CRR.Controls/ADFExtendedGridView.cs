@@ -196,12 +196,12 @@ namespace GalneTo.CRR.Controls
                 SortDirection result = _defaultSortDirection;
                 if (!string.IsNullOrEmpty(base.SortExpression))
                 {
-                    string astest = base.SortExpression + base.SortDirection.ToString(); ;
+                    string currentSort = base.SortExpression + base.SortDirection.ToString(); ;
                     // InitialSort is set in OnInit on the first request only. On later requests it
                     // comes back through control state.
-                    astest = astest.ToLower().Replace(ControlStateData.InitialSort.ToLower(), "");
+                    currentSort = currentSort.ToLower().Replace(ControlStateData.InitialSort.ToLower(), "");
 
-                    if (astest.Length > 0)
+                    if (currentSort.Length > 0)
                         result = base.SortDirection;
                 }
                 return result;

@@ -29,12 +29,6 @@ namespace Quadelix.Library
       // path overwrites it with the long date only.
       DeviceConfigurationCollection.ActiveConfigurationCollection["RadioLibraryUpdated"] = DateTime.Now.ToString();
 
-      XmlDocument stationListSource = new XmlDocument();
-      XmlDocument stationList = new XmlDocument();
-
-      stationList.LoadXml("<Radio/>");
-      XmlNode tempNode = stationList.DocumentElement;
-
       XmlDocument knownGenres = new XmlDocument();                  
       try
       {
@@ -50,7 +44,7 @@ namespace Quadelix.Library
           Genre data = new Genre();
           data.Type = sGenreName;
           data.Search = Loader.GetSearchID(sGenreName.ToUpper());
-          GenreSearch find = new GenreSearch(data.Type);
+          GenreSearch genreSearch = new GenreSearch(data.Type);
         
           collection.Genres.Add(data);
 
@@ -83,7 +77,7 @@ namespace Quadelix.Library
                     stationItem.SourceURL = String.Format(Quadelix.Properties.Settings.Default.StationPlaylist, station.Attributes["id"].Value);
                     collection.Stations.Add(stationItem);
                   }
-                  if (collection.Genres.Find(find.Find) != null)
+                  if (collection.Genres.Find(genreSearch.Find) != null)
                     stationItem.Genres.Add(data);
                 }
               }

@@ -47,8 +47,7 @@ namespace Quadelix.Communication
             int currentBufferLoc = 0;
             if ((sendbuf.Length > udpClient.SendBufferSize) && (!manageBuffer))
             {
-                Exception Error = new Exception("Datagram message is larger than Send buffer.  Please use manage buffer overload in UdpSender");
-                throw (Error);
+                throw new Exception("Datagram message is larger than Send buffer.  Please use manage buffer overload in UdpSender");
             }
             else
             {
@@ -79,8 +78,7 @@ namespace Quadelix.Communication
                         // Reuses the byte offsets as character offsets, valid because ASCII maps
                         // one byte to one character.
                         err.Append(" messagedata:  "); err.Append(message.Substring(currentBufferLoc, datagramSendBuffer));
-                        Exception Error = new Exception(err.ToString(), E);
-                        throw (Error);
+                        throw new Exception(err.ToString(), E);
                     }
                     currentBufferLoc += datagramSendBuffer;
 
